@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class Tags
+{
+	/// <summary>
+	/// Must stay index-aligned with GameTags, because GetTagFor indexes this array by the enum
+	/// value.
+	/// </summary>
+	public static string[] TagValues = new string[11]{ "Player", "UI", "PersistentObject", "EnvBlock","FX","WindZone","CheckPoint","CheckpointCollider","EnvBoundary","Pickup","WeatherTrigger"};
+
+	public enum GameTags{Player,UI, PersistenObject, EnvBlock,FX,WindZone,CheckPoint,CheckpointCollider,EnvBoundary,Pickup,WeatherTrigger};
+
+	public static string GetTagFor(GameTags tag)
+	{
+		return TagValues[(int)tag];
+	}
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Plays a pooled particle effect and returns it to the pool once every child system has stopped.
+/// </summary>
+public class VELTEREL_FX : MonoBehaviour {
+
+    private ParticleSystem _ps;
+
+    void Awake()
+    {
+        _ps = GetComponent<ParticleSystem>();
+    }
+
+    public void Initialize()
+    {
+        _ps.Play(true);
+        StartCoroutine(AutoResturn());
+    }
+
+    IEnumerator AutoResturn()
+    {
+        // A looping system never stops playing, so it would never be returned.
+        while (_ps.isPlaying)
+        {
+            yield return null;
+        }
+
+        VELTEREL_DR_Singleton<ObjectPool>.Instance.ReturnItemToPool(this.gameObject);
+    }
+}
