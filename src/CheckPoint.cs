@@ -11,7 +11,8 @@ public class CheckPoint : MonoBehaviour, IResetToDefaults
 	public enum CheckPointType
 	{
 		Normal,
-		Finish
+		Finish,
+		NormalCheckPoint = Normal
 	}
 
 	public CheckPointType _type;

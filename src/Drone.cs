@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public class Drone : MonoBehaviour, IResetToDefaults
 {
-    public enum DroneMode { Normal, Showcase, MultiplayerPeer }
+    public enum DroneMode { Normal, Showcase, MultiplayerPeer, LocalPlayer = Normal }
     const float OriginResetAfterZVal = 75000f;
 
     #region events

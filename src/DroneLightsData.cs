@@ -16,6 +16,7 @@ public class DroneLightsData
 	{
 		Normal,			// Light can be any color
 		Preconfigured,	// The color is fixed, cant be changed
+		Single = Normal,
 	}
 
 	/// <summary>

@@ -33,6 +33,7 @@ public enum BonusObjectiveStatus
     AvailableButFailed,
     AvailableAndCompleted,
     NotAvailable,
+    AvailableButNotCompleted = AvailableButFailed,
 }
 
 //Drone Boost Type
@@ -49,4 +50,5 @@ public enum GameControlType
     Accelerometer,
     Joystick,
     Controller,
+    OnlyTouches = Accelerometer,
 }

@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using RalraTo;
 using VELTERELUtilities;
-using Tags;
+using static Tags;
 using UnityEngine.SceneManagement;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Analytics;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using RalraTo;
 using UnityEngine.SceneManagement;
-using Tags;
+using static Tags;
 /// <summary>
 /// Converts the stored "XP" balance into a level and reward payouts; level-ups are detected only by
 /// comparing the new level with currLevel.

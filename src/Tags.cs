@@ -14,4 +14,10 @@ public class Tags
 	{
 		return TagValues[(int)tag];
 	}
+
+	public static class AudioTags { public const string RocksFalling = "RocksFalling", LevelUp = "LevelUp"; }
+
+	public static class SpritesName { public const string DollarCoin = "DollarCoin", GoldCoin = "GoldCoin"; }
+
+	public static class Prefabs { public const string UI_Objective = "UI_Objective", UI_Profile = "UI_Profile", UI_SettingsMenu = "UI_SettingsMenu"; }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Tags;
+using static Tags;
 
 /// <summary>
 /// Mirrors the battery charge count as pips: filledPips and unfilledPips act as stacks, so charges

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Analytics;
 using System.Collections.Generic;
-using Tags;
+using static Tags;
 
 /// <summary>
 /// Refill menu: full recharge for 5 gold, or 2 charges per completed rewarded ad.

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using ResultReward_DisplayMode = ResultRewardComponent.DisplayType;
 
 /// <summary>
 /// End-of-level result screen. Rewards appear one by one, and pooled reward elements are returned

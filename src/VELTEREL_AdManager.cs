@@ -186,7 +186,7 @@ public class VELTEREL_AdManager : VELTEREL_DR_Singleton<VELTEREL_AdManager>,IIni
 		return (float)(UnbiasedTime.Instance.UtcNow () - lastAdShownTimeStamp.ToUniversalTime ()).TotalSeconds;
 	}
 
-	public void CheckIfAdToBeShown(float afterSeconds)
+	public void CheckIfAdToBeShown(float afterSeconds = 0)
 	{
 		// The first check after init skips the interval test, so one ad is scheduled regardless of
 		// elapsed time.

@@ -47,7 +47,8 @@ namespace RalraTo {
 
         public enum VirtualItemType {
            Consumable,
-           NonConsumable
+           NonConsumable,
+           Currency = Consumable
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using VELTEREL_EasyTesting;
+using static SolveTia.VELTEREL_EasyTesting;
 using UnityEngine;
 using UnityEngine.UI;
 

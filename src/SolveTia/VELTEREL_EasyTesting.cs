@@ -172,7 +172,7 @@ namespace SolveTia
             }
         }
 
-        private void VELTEREL_ET_ListItem_fieldItemClicked(_FieldInfo finfo)
+        private void VELTEREL_ET_ListItem_fieldItemClicked(FieldInfo finfo)
         {
             // The value is read again at click time because it may have become null since the list
             // was built. A destroyed script compares equal to null through Unity's overload, and
@@ -591,7 +591,7 @@ namespace SolveTia
             return FieldType.Unsupported;
         }
 
-        public void OpenNestedFieldWindow(_FieldInfo finfo, object val, string fieldName, string path, FieldType ftype)
+        public void OpenNestedFieldWindow(FieldInfo finfo, object val, string fieldName, string path, FieldType ftype)
         {
             switch (ftype)
             {
@@ -615,9 +615,9 @@ namespace SolveTia
             }
         }
 
-        private void OpenFieldInfoWindow(_FieldInfo finfo, FieldType ftype)
+        private void OpenFieldInfoWindow(FieldInfo finfo, FieldType ftype)
         {
-            _MemberInfo mInfo = (_MemberInfo)finfo;
+            MemberInfo mInfo = (MemberInfo)finfo;
             switch (ftype)
             {
                 case FieldType.List:
@@ -665,7 +665,7 @@ namespace SolveTia
             }
         }
 
-        private void CreatePrimitiveFieldInfoWindow(_FieldInfo finfo, FieldType fType, bool isEditable = true)
+        private void CreatePrimitiveFieldInfoWindow(FieldInfo finfo, FieldType fType, bool isEditable = true)
         {
             GameObject PF = Instantiate(ET_PrimitiveFieldPrefab);
             // SetParent keeps the world transform by default, which can leave a scale other than
@@ -676,7 +676,7 @@ namespace SolveTia
             PF.GetComponent<VELTEREL_ET_PrimitiveField>().Initialize(finfo, currObject.name + pathSep + currScript.GetType().Name, fType, currScript, isEditable);
         }
 
-        private void CreateBoolFieldInfoWindow(_FieldInfo finfo, FieldType fType, bool isEditable = true)
+        private void CreateBoolFieldInfoWindow(FieldInfo finfo, FieldType fType, bool isEditable = true)
         {
             GameObject BF = Instantiate(ET_BoolField);
             BF.transform.SetParent(this.gameObject.transform);
@@ -685,7 +685,7 @@ namespace SolveTia
             BF.GetComponent<VELTEREL_ET_BoolField>().Initialize(finfo, currObject.name + pathSep + currScript.GetType().Name, fType, currScript, isEditable);
         }
 
-        private void CreateVectorFieldInfoWindow(_FieldInfo finfo, FieldType fType)
+        private void CreateVectorFieldInfoWindow(FieldInfo finfo, FieldType fType)
         {
             GameObject VF = Instantiate(ET_VectorFieldPrefab);
             VF.transform.SetParent(this.gameObject.transform);
@@ -694,7 +694,7 @@ namespace SolveTia
             VF.GetComponent<VELTEREL_ET_VectorField>().Initialize(finfo, currObject.name + pathSep + currScript.GetType().Name, fType, currScript);
         }
 
-        private void CreateColorFieldInfoWindow(_FieldInfo finfo, FieldType fType, bool isEditable = true)
+        private void CreateColorFieldInfoWindow(FieldInfo finfo, FieldType fType, bool isEditable = true)
         {
             GameObject CF = Instantiate(ET_ColorFieldPrefab);
             CF.transform.SetParent(this.gameObject.transform);
@@ -703,7 +703,7 @@ namespace SolveTia
             CF.GetComponent<VELTEREL_ET_ColorField>().Initialize(finfo, currObject.name + pathSep + currScript.GetType().Name, fType, currScript,isEditable);
         }
 
-        private void CreateListFieldWindow(_FieldInfo finfo, System.Object listObj, string fieldName, string path, FieldType ftype)
+        private void CreateListFieldWindow(FieldInfo finfo, System.Object listObj, string fieldName, string path, FieldType ftype)
         {
             GameObject LF = Instantiate(ET_ListFieldPrefab);
             LF.transform.SetParent(this.gameObject.transform);
@@ -711,7 +711,7 @@ namespace SolveTia
             LF.GetComponent<VELTEREL_ET_ListField>().Initialize(finfo, listObj, fieldName, path, currScript, ftype);
         }
 
-        private void CreateDictFieldWindow(_FieldInfo finfo, System.Object dictObj, string fieldName, string path, FieldType ftype)
+        private void CreateDictFieldWindow(FieldInfo finfo, System.Object dictObj, string fieldName, string path, FieldType ftype)
         {
             GameObject DF = Instantiate(ET_DictFieldPrefab);
             DF.transform.SetParent(this.gameObject.transform);
@@ -719,7 +719,7 @@ namespace SolveTia
             DF.GetComponent<VELTEREL_ET_DictField>().Initialize(finfo, dictObj, fieldName, path, currScript, ftype);
         }
 
-        private void CreateCustomClassFieldWindow(_FieldInfo finfo, System.Object classObj, string fieldName, string path, FieldType ftype)
+        private void CreateCustomClassFieldWindow(FieldInfo finfo, System.Object classObj, string fieldName, string path, FieldType ftype)
         {
             GameObject CF = Instantiate(ET_CustClassFieldPrefab);
             CF.transform.SetParent(this.gameObject.transform);
@@ -733,7 +733,7 @@ namespace SolveTia
         /// Field items pass a null object and carry the FieldInfo; object and script items pass the
         /// object and no FieldInfo.
         /// </summary>
-        private GameObject CreateETLI(GameObject parent, string name, VELTEREL_ET_ListItem.LI_Type type, UnityEngine.Object obj, _FieldInfo fieldInfo = null)
+        private GameObject CreateETLI(GameObject parent, string name, VELTEREL_ET_ListItem.LI_Type type, UnityEngine.Object obj, FieldInfo fieldInfo = null)
         {
             GameObject LI = Instantiate(ET_LI_Prefab);
             LI.transform.SetParent(parent.transform);

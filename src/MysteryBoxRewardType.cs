@@ -1,0 +1,5 @@
+public enum MysteryBoxRewardType
+{
+	Cash,
+	Gold
+}

@@ -1,0 +1,6 @@
+public enum PickupType
+{
+	Cash,
+	Gold,
+	Star
+}

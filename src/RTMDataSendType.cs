@@ -1,0 +1,5 @@
+public enum RTMDataSendType
+{
+	RELIABLE,
+	UNRELIABLE
+}

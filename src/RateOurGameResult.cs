@@ -1,0 +1,6 @@
+public enum RateOurGameResult
+{
+	Later,
+	Yes,
+	No
+}

@@ -1,0 +1,81 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Shared UI services: info and confirm pop-ups, short notifications and a blocking loading
+/// panel, each a pooled UI prefab.
+/// </summary>
+public class UISystem : VELTEREL_DR_Singleton<UISystem>
+{
+	public enum NotificationLocation
+	{
+		Top
+	}
+
+	private const string infoPopUpName = "UI_InfoMenu";
+	private const string confirmPopUpName = "UI_ConfirmMenu";
+	private const string notificationName = "UI_InfoNotification";
+	private const string loadingName = "UI_GenericLoading";
+
+	private GameObject _loading;
+
+	void Start()
+	{
+		UISplashScreen.UnRegisterSingleton(gameObject);
+	}
+
+	UIPopUpHelper GetPopUp(string poolName)
+	{
+		return VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, poolName).GetComponent<UIPopUpHelper>();
+	}
+
+	public void OpenInfoPopUp(string msg, string iconID)
+	{
+		GetPopUp(infoPopUpName).Initialize(msg, iconID);
+	}
+
+	public void OpenInfoPopUp(string msg, Action<bool> callback)
+	{
+		GetPopUp(infoPopUpName).Initialize(msg, callback);
+	}
+
+	public void OpenInfoPopUp(string msg, string iconID, Action<bool> callback)
+	{
+		UIPopUpHelper popUp = GetPopUp(infoPopUpName);
+		popUp.Initialize(msg, iconID);
+		popUp.Initialize(msg, callback);
+	}
+
+	public void OpenConfirmPopUp(string msg, string heading, Action<bool> callback)
+	{
+		GetPopUp(confirmPopUpName).Initialize(msg, heading, callback);
+	}
+
+	// Only the top location exists, so loc changes nothing.
+	public void ShowGenericUINotification(string msg, NotificationLocation loc)
+	{
+		VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, notificationName).GetComponent<UIInfoNotification>().Initialize(msg);
+	}
+
+	public void ShowGenericUINotification(string msg, string iconID, NotificationLocation loc)
+	{
+		VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, notificationName).GetComponent<UIInfoNotification>().Initialize(msg, iconID);
+	}
+
+	public void ShowGenericLoading()
+	{
+		if (_loading == null || !_loading.activeInHierarchy)
+		{
+			_loading = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, loadingName);
+		}
+	}
+
+	public void CloseGenericLoading()
+	{
+		if (_loading != null)
+		{
+			VELTEREL_DR_Singleton<ObjectPool>.Instance.ReturnItemToPool(_loading);
+			_loading = null;
+		}
+	}
+}

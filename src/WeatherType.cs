@@ -1,0 +1,10 @@
+/// <summary>
+/// Sun, Fog and Night keep 0, 1 and 2 (RTM picks one by number); Day is the old name of Sun.
+/// </summary>
+public enum WeatherType
+{
+	Sun,
+	Fog,
+	Night,
+	Day = Sun
+}

@@ -1,0 +1,70 @@
+// Stand-in for the Unity engine: the event system, pointer event data, handler interfaces and EventTrigger.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => enabled && gameObject.activeInHierarchy;
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        [NonSerialized] public GameObject pointerOverGameObject; // set by the player program while a touch is over UI
+
+        void OnEnable() => current = this;
+        void OnDisable() { if (current == this) current = null; }
+        public bool IsPointerOverGameObject(int pointerId) => pointerOverGameObject != null;
+    }
+
+    public class BaseEventData
+    {
+        protected readonly EventSystem m_EventSystem;
+        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+
+    // Fires the entries whose eventID matches the pointer event it receives.
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
+        IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        void Execute(EventTriggerType id, BaseEventData data)
+        {
+            if (triggers == null) return;
+            foreach (var e in triggers.ToArray())
+                if (e != null && e.eventID == id) e.callback?.Invoke(data);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
+        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
+        public virtual void OnBeginDrag(PointerEventData eventData) => Execute(EventTriggerType.BeginDrag, eventData);
+        public virtual void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
+        public virtual void OnEndDrag(PointerEventData eventData) => Execute(EventTriggerType.EndDrag, eventData);
+    }
+}

@@ -1,0 +1,190 @@
+// The player program: the engine's part of running the game on the console. It loads the SplashScreen scene,
+// steps frames, prints the screen as text and turns console commands into touches, keys and tilts.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    const float SettleSeconds = 0.5f;
+
+    public static int Main(string[] args)
+    {
+        System.Reflection.Assembly.Load("Game");
+        SceneManager.LoadScene("SplashScreen");
+        for (int i = 0; i < 60 * 60 && (SceneManager.GetActiveScene().name == "SplashScreen" || LoadingShown()); i++)
+            EngineLoop.Step();
+        EngineLoop.Run(1f);
+        Console.WriteLine(Screen());
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            string answer;
+            try { answer = Execute(line); }
+            catch (Exception e) { answer = "error: " + (e.InnerException ?? e).Message; }
+            if (answer == "quit") break;
+            if (answer != null) Console.WriteLine(answer);
+            Console.WriteLine(Screen());
+        }
+        Application.Quit();
+        return 0;
+    }
+
+    static bool LoadingShown()
+    {
+        GameObject loading = GameObject.Find("UI_LoadingCanvas");
+        return loading != null && loading.activeInHierarchy;
+    }
+
+    static string Execute(string line)
+    {
+        string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string command = words[0].ToLowerInvariant(), rest = words.Length > 1 ? words[1].Trim() : "";
+        switch (command)
+        {
+            case "quit": return "quit";
+            case "screen": return null;
+            case "wait": EngineLoop.Run(Number(rest)); return null;
+            case "key":
+                InputFeed.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                break;
+            case "tilt":
+                string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                InputFeed.SetAcceleration(new Vector3(Number(xy[0]), Number(xy[1]), -1f));
+                break;
+            case "tap": Tap(Find(rest)); break;
+            case "hold": Send<IPointerDownHandler>(Find(rest), (h, e) => h.OnPointerDown(e)); break;
+            case "release": Send<IPointerUpHandler>(Find(rest), (h, e) => h.OnPointerUp(e)); break;
+            case "type":
+            {
+                string[] nameText = rest.Split(' ', 2);
+                InputField field = Find(nameText[0]).GetComponent<InputField>();
+                string text = nameText.Length > 1 ? nameText[1] : "";
+                field.text = text;
+                field.onEndEdit.Invoke(text);
+                break;
+            }
+            case "slide":
+            {
+                string[] nameValue = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                Find(nameValue[0]).GetComponent<Slider>().value = Number(nameValue[1]);
+                break;
+            }
+            case "drag":
+            {
+                string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                Drag(Find(parts[0]), new Vector2(Number(parts[1]), Number(parts[2])));
+                break;
+            }
+            default: return "unknown command: " + command;
+        }
+        EngineLoop.Run(SettleSeconds);
+        return null;
+    }
+
+    static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    /// The active object with that name, preferring one under a canvas.
+    static GameObject Find(string name)
+    {
+        GameObject found = null;
+        foreach (Transform t in AllTransforms())
+        {
+            if (t.name != name || !t.gameObject.activeInHierarchy) continue;
+            if (t.GetComponentInParent<Canvas>() != null) return t.gameObject;
+            found = found ?? t.gameObject;
+        }
+        if (found == null) throw new Exception("nothing active is named " + name);
+        return found;
+    }
+
+    static IEnumerable<Transform> AllTransforms()
+    {
+        foreach (GameObject root in Roots())
+            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+                yield return t;
+    }
+
+    static IEnumerable<GameObject> Roots() =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root.gameObject).Distinct();
+
+    static void Tap(GameObject target)
+    {
+        Button button = target.GetComponent<Button>();
+        Toggle toggle = target.GetComponent<Toggle>();
+        if (button != null)
+        {
+            if (!button.IsInteractable()) throw new Exception(target.name + " is not interactable");
+            button.onClick.Invoke();
+        }
+        else if (toggle != null) toggle.isOn = !toggle.isOn;
+        else
+        {
+            Send<IPointerDownHandler>(target, (h, e) => h.OnPointerDown(e));
+            Send<IPointerUpHandler>(target, (h, e) => h.OnPointerUp(e));
+            Send<IPointerClickHandler>(target, (h, e) => h.OnPointerClick(e));
+        }
+    }
+
+    static void Drag(GameObject target, Vector2 delta)
+    {
+        Vector2 start = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+        PointerEventData data = new PointerEventData(EventSystem.current) { position = start, pressPosition = start };
+        foreach (var h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+        foreach (var h in target.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
+        for (int i = 1; i <= 10; i++)
+        {
+            data.delta = delta / 10f;
+            data.position = start + delta * (i / 10f);
+            foreach (var h in target.GetComponents<IDragHandler>()) h.OnDrag(data);
+            EngineLoop.Step();
+        }
+        foreach (var h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
+        foreach (var h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+    }
+
+    static void Send<T>(GameObject target, Action<T, PointerEventData> call) where T : class
+    {
+        PointerEventData data = new PointerEventData(EventSystem.current);
+        foreach (T handler in target.GetComponents<T>()) call(handler, data);
+    }
+
+    /// The screen as text: the active scene, then what is shown under each canvas.
+    static string Screen()
+    {
+        StringBuilder screen = new StringBuilder("== " + SceneManager.GetActiveScene().name + " ==\n");
+        foreach (GameObject root in Roots())
+            Describe(root.transform, false, screen);
+        return screen.ToString().TrimEnd();
+    }
+
+    static void Describe(Transform t, bool underCanvas, StringBuilder screen)
+    {
+        if (!t.gameObject.activeSelf) return;
+        underCanvas |= t.GetComponent<Canvas>() != null;
+        if (underCanvas)
+        {
+            Text text = t.GetComponent<Text>();
+            Button button = t.GetComponent<Button>();
+            Toggle toggle = t.GetComponent<Toggle>();
+            Slider slider = t.GetComponent<Slider>();
+            InputField input = t.GetComponent<InputField>();
+            if (button != null) screen.Append("[" + t.name + "]" + (button.IsInteractable() ? "" : " (off)") + "\n");
+            if (toggle != null) screen.Append((toggle.isOn ? "[x] " : "[ ] ") + t.name + "\n");
+            if (slider != null) screen.Append(t.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "\n");
+            if (input != null) screen.Append(t.name + ": \"" + input.text + "\"\n");
+            else if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+                screen.Append("  " + t.name + ": " + text.text.Replace("\n", " ") + "\n");
+        }
+        foreach (Transform child in t) Describe(child, underCanvas, screen);
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for the crosstales Bad Word Filter: a small built-in English list, matched case-insensitively as whole words (plus common endings) and masked with '*'.
+using System;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+namespace Crosstales.BWF
+{
+    public class BWFManager : MonoBehaviour
+    {
+        static readonly string[] english =
+        {
+            "fuck", "motherfuck", "shit", "bullshit", "bitch", "bastard", "asshole", "arsehole", "cunt", "dick", "dickhead", "cock",
+            "prick", "pussy", "twat", "wanker", "slut", "whore", "piss", "crap", "damn", "bollocks", "douchebag", "jackass"
+        };
+
+        static readonly Regex pattern = new Regex(@"\b(?:" + string.Join("|", english) + @")(?:s|es|er|ers|ing|ed|y)?\b",
+            RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+
+        // `sources` names the word lists to use; only "english" exists here (none given = all).
+        public static string ReplaceAll(string text, params string[] sources)
+        {
+            if (string.IsNullOrEmpty(text)) return text;
+            if (sources != null && sources.Length > 0 && Array.FindIndex(sources, s => string.Equals(s, "english", StringComparison.OrdinalIgnoreCase)) < 0) return text;
+            return pattern.Replace(text, m => new string('*', m.Length));
+        }
+    }
+}

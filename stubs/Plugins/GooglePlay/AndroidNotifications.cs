@@ -1,0 +1,29 @@
+// Stand-in for the Android Native plug-in's local notifications: scheduled notifications are recorded; cancelling removes them.
+using System;
+using System.Collections.Generic;
+using SA.Common.Pattern;
+
+public class AndroidNotificationBuilder
+{
+    public AndroidNotificationBuilder(int id, string title, string message, int time) { Id = id; Title = title; Message = message; Time = time; }
+    public int Id;
+    public string Title, Message;
+    public int Time;                 // seconds from scheduling
+    public DateTime FireTimeUtc;     // set when scheduled
+}
+
+public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
+{
+    public List<AndroidNotificationBuilder> scheduled = new List<AndroidNotificationBuilder>();
+
+    public int ScheduleLocalNotification(AndroidNotificationBuilder builder)
+    {
+        scheduled.RemoveAll(n => n.Id == builder.Id);
+        builder.FireTimeUtc = DateTime.UtcNow.AddSeconds(builder.Time);
+        scheduled.Add(builder);
+        return builder.Id;
+    }
+
+    public void CancelLocalNotification(int id, bool clearFromPrefs = true) => scheduled.RemoveAll(n => n.Id == id);
+    public void CancelAllLocalNotifications() => scheduled.Clear();
+}
