@@ -193,7 +193,7 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
         // which Load then treats as corrupt and replaces.
         using (StreamWriter file = new StreamWriter(File.Create(Application.persistentDataPath + SaveFileName)))
         {
-            using (BsonWriter writer = new BsonWriter(file.BaseStream))
+            using (BsonWriter writer = new BsonWriter(file.BaseStream) { CloseOutput = false })
             {
                 JsonSerializer serializer = new JsonSerializer();
                 serializer.Serialize(writer, gameData);
@@ -220,7 +220,7 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
             {
                 try
                 {
-                    using (BsonReader reader = new BsonReader(oFile.BaseStream))
+                    using (BsonReader reader = new BsonReader(oFile.BaseStream) { CloseInput = false })
                     {
                         JsonSerializer serializer = new JsonSerializer();
                         SaveData sdata = serializer.Deserialize<SaveData>(reader);

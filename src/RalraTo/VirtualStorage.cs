@@ -58,7 +58,7 @@ namespace RalraTo {
 			// File.Create truncates before writing, so an error part way through leaves a broken
 			// file that LoadData then deletes.
 			using (StreamWriter file = new StreamWriter(File.Create(Application.persistentDataPath + SaveFileName))) {
-				using (BsonWriter writer = new BsonWriter(file.BaseStream)) {
+				using (BsonWriter writer = new BsonWriter(file.BaseStream) { CloseOutput = false }) {
 					JsonSerializer serializer = new JsonSerializer();
 					serializer.Serialize(writer, vsg);
 				}
@@ -75,7 +75,7 @@ namespace RalraTo {
 			{
 				try
 				{
-					using (BsonReader reader = new BsonReader(file.BaseStream))
+					using (BsonReader reader = new BsonReader(file.BaseStream) { CloseInput = false })
 					{
 						JsonSerializer serializer = new JsonSerializer();
 						VirtualStorageData vsg = serializer.Deserialize<VirtualStorageData>(reader);

@@ -17,7 +17,10 @@ public static class Program
     public static int Main(string[] args)
     {
         System.Reflection.Assembly.Load("Game");
+        if (Environment.GetEnvironmentVariable("GAME_LOG") == "2")
+            AppDomain.CurrentDomain.FirstChanceException += (s, e) => Console.Error.WriteLine("first chance: " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + Environment.StackTrace);
         SceneManager.LoadScene("SplashScreen");
+        EngineLoop.Step();
         for (int i = 0; i < 60 * 60 && (SceneManager.GetActiveScene().name == "SplashScreen" || LoadingShown()); i++)
             EngineLoop.Step();
         EngineLoop.Run(1f);
@@ -41,8 +44,7 @@ public static class Program
 
     static bool LoadingShown()
     {
-        GameObject loading = GameObject.Find("UI_LoadingCanvas");
-        return loading != null && loading.activeInHierarchy;
+        return Roots().Any(root => root.name.StartsWith("UI_LoadingCanvas") && root.activeInHierarchy);
     }
 
     static string Execute(string line)
@@ -162,12 +164,20 @@ public static class Program
     static string Screen()
     {
         StringBuilder screen = new StringBuilder("== " + SceneManager.GetActiveScene().name + " ==\n");
+        List<string> lines = new List<string>();
         foreach (GameObject root in Roots())
-            Describe(root.transform, false, screen);
+            Describe(root.transform, false, lines);
+        for (int i = 0; i < lines.Count; i++)
+        {
+            int same = 1;
+            while (i + same < lines.Count && lines[i + same] == lines[i]) same++;
+            screen.Append(lines[i] + (same > 1 ? " x" + same : "") + "\n");
+            i += same - 1;
+        }
         return screen.ToString().TrimEnd();
     }
 
-    static void Describe(Transform t, bool underCanvas, StringBuilder screen)
+    static void Describe(Transform t, bool underCanvas, List<string> screen)
     {
         if (!t.gameObject.activeSelf) return;
         underCanvas |= t.GetComponent<Canvas>() != null;
@@ -178,12 +188,15 @@ public static class Program
             Toggle toggle = t.GetComponent<Toggle>();
             Slider slider = t.GetComponent<Slider>();
             InputField input = t.GetComponent<InputField>();
-            if (button != null) screen.Append("[" + t.name + "]" + (button.IsInteractable() ? "" : " (off)") + "\n");
-            if (toggle != null) screen.Append((toggle.isOn ? "[x] " : "[ ] ") + t.name + "\n");
-            if (slider != null) screen.Append(t.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "\n");
-            if (input != null) screen.Append(t.name + ": \"" + input.text + "\"\n");
+            Image image = t.GetComponent<Image>();
+            if (button != null) screen.Add("[" + t.name + "]" + (button.IsInteractable() ? "" : " (off)"));
+            if (toggle != null) screen.Add((toggle.isOn ? "[x] " : "[ ] ") + t.name);
+            if (slider != null) screen.Add(t.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
+            if (input != null) screen.Add(t.name + ": \"" + input.text + "\"");
             else if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
-                screen.Append("  " + t.name + ": " + text.text.Replace("\n", " ") + "\n");
+                screen.Add("  " + t.name + ": " + text.text.Replace("\n", " "));
+            else if (button == null && toggle == null && image != null && image.enabled && image.sprite != null)
+                screen.Add("  (" + image.sprite.name + ")");
         }
         foreach (Transform child in t) Describe(child, underCanvas, screen);
     }

@@ -38,7 +38,7 @@ namespace UnityEngine
                 inFixed = true;
                 try
                 {
-                    Life.Tick("FixedUpdate");
+                    Life.Tick(Life.FixedUpdate);
                     try { Physics.Simulate(Time.fixedDeltaTime); } catch (Exception e) { Life.Report(e); }
                     Coroutines.Pass(Coroutines.Fixed);
                 }
@@ -46,10 +46,10 @@ namespace UnityEngine
                 Life.FlushDestroys();
             }
             Life.RunStarts();
-            Life.Tick("Update");
+            Life.Tick(Life.Update);
             Coroutines.Pass(Coroutines.Frame);
             Life.FlushDestroys();
-            Life.Tick("LateUpdate");
+            Life.Tick(Life.LateUpdate);
             Coroutines.Pass(Coroutines.EndOfFrame);
             Life.FlushDestroys();
             Life.Compact();
@@ -98,10 +98,11 @@ namespace UnityEngine
         internal static int BuildingAsset;
         internal static int ActiveSceneHandle;
         static readonly List<GameObject> live = new List<GameObject>();
-        static readonly List<Component> ticking = new List<Component>();
+        static readonly List<(Component c, MethodInfo m)>[] ticking = { new List<(Component, MethodInfo)>(), new List<(Component, MethodInfo)>(), new List<(Component, MethodInfo)>() };
         static readonly List<Component> startQueue = new List<Component>();
         static readonly List<(Object o, double at)> destroyQueue = new List<(Object, double)>();
         static readonly Dictionary<(Type, string, bool), (MethodInfo m, Type p)[]> cache = new Dictionary<(Type, string, bool), (MethodInfo, Type)[]>();
+        internal const int Update = 0, LateUpdate = 1, FixedUpdate = 2;
         static readonly string[] tickNames = { "Update", "LateUpdate", "FixedUpdate" };
 
         internal static IEnumerable<GameObject> LiveObjects() { foreach (var g in live.ToArray()) if (!g.dead) yield return g; }
@@ -111,7 +112,10 @@ namespace UnityEngine
         }
 
         internal static void Register(GameObject g, int scene) { g.scene = scene; live.Add(g); }
-        internal static void Track(Component c) { if (tickNames.Any(n => Find(c.GetType(), n, true).Length > 0)) ticking.Add(c); }
+        internal static void Track(Component c)
+        {
+            for (int i = 0; i < 3; i++) foreach (var (m, p) in Find(c.GetType(), tickNames[i], true)) if (p == null) ticking[i].Add((c, m));
+        }
         // Turns a built (asset) hierarchy into live scene objects and wakes it up.
         internal static void GoLive(List<GameObject> roots, int scene)
         {
@@ -158,16 +162,17 @@ namespace UnityEngine
             }
         }
 
-        internal static void Tick(string msg)
+        internal static void Tick(int phase)
         {
-            foreach (var c in ticking.ToArray())
-                if (c.started && c.live && !c.dead) Send(c, msg);
+            foreach (var (c, m) in ticking[phase].ToArray())
+                if (c.started && c.live && !c.dead)
+                    try { m.Invoke(c, null); } catch (Exception e) { Report(e); }
         }
 
         internal static void Compact()
         {
             live.RemoveAll(g => g.dead);
-            ticking.RemoveAll(c => c.dead);
+            foreach (var l in ticking) l.RemoveAll(x => x.c.dead);
             Coroutines.Compact();
         }
 

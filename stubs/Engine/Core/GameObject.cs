@@ -53,7 +53,7 @@ namespace UnityEngine
             foreach (RequireComponent rq in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in new[] { rq.m_Type0, rq.m_Type1, rq.m_Type2 })
                     if (t != null && !typeof(Transform).IsAssignableFrom(t) && GetComponent(t) == null) AddComponent(t);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Loader.New(type);
             Attach(c);
             if (!asset) Life.Track(c);
             if (activeInHierarchy) Life.Sync(c);

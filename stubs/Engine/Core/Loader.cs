@@ -326,7 +326,12 @@ namespace UnityEngine
         internal static object New(Type t)
         {
             try { return Activator.CreateInstance(t, true); }
-            catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
+            catch (MissingMethodException)
+            {
+                var o = RuntimeHelpers.GetUninitializedObject(t);
+                if (o is Object u) { u.id = Object.NextId(); u._name = ""; }
+                return o;
+            }
         }
     }
 
@@ -373,7 +378,7 @@ namespace UnityEngine
             map[src] = g; map[src.tf] = g.tf;
             if (parent != null) { g.tf.parent0 = parent; parent.kids.Add(g.tf); }
             foreach (var c in src.comps.Skip(1))
-                if (!c.dead) { var n = (Component)Activator.CreateInstance(c.GetType(), true); g.Attach(n); map[c] = n; }
+                if (!c.dead) { var n = (Component)Loader.New(c.GetType()); g.Attach(n); map[c] = n; }
             foreach (var k in src.tf.kids) CloneTree(k.gameObject, g.tf, map);
             return g;
         }

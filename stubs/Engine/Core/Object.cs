@@ -29,6 +29,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !(o is null) && !o.dead;
 
+        internal static int NextId() => ++lastId;
         internal Object CloneAsset() { var c = (Object)MemberwiseClone(); c.id = ++lastId; c.dead = false; return c; }
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);

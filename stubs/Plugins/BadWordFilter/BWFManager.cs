@@ -1,4 +1,4 @@
-// Stand-in for the crosstales Bad Word Filter: a small built-in English list, matched case-insensitively as whole words (plus common endings) and masked with '*'.
+// Stand-in for the crosstales Bad Word Filter: a small built-in English list, matched case-insensitively as whole words (plus common endings such as -s, -ing, -ty) and masked with '*'.
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -13,7 +13,7 @@ namespace Crosstales.BWF
             "prick", "pussy", "twat", "wanker", "slut", "whore", "piss", "crap", "damn", "bollocks", "douchebag", "jackass"
         };
 
-        static readonly Regex pattern = new Regex(@"\b(?:" + string.Join("|", english) + @")(?:s|es|er|ers|ing|ed|y)?\b",
+        static readonly Regex pattern = new Regex(@"\b(?:" + string.Join("|", english) + @")(?:\w?(?:s|es|er|ers|ing|ed|y))?\b",
             RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
         // `sources` names the word lists to use; only "english" exists here (none given = all).

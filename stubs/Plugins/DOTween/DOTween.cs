@@ -86,10 +86,11 @@ namespace DG.Tweening
 
         internal override void Apply(float time)
         {
+            if (time >= duration) { target.localPosition = start; return; }
             float seg = duration / points.Length;
-            int i = seg <= 0f ? points.Length - 1 : System.Math.Min((int)(time / seg), points.Length - 1);
+            int i = System.Math.Min((int)(time / seg), points.Length - 1);
             Vector3 a = i == 0 ? Vector3.zero : points[i - 1];
-            float f = seg <= 0f ? 1f : System.Math.Min((time - i * seg) / seg, 1f);
+            float f = System.Math.Min((time - i * seg) / seg, 1f);
             target.localPosition = start + Vector3.Lerp(a, points[i], f);
         }
     }

@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+/// Runs the player program as a child process on a fresh data folder, as a player would.
+public sealed class GameSession : IDisposable
+{
+    public readonly string DataDir = Directory.CreateTempSubdirectory("game-test-").FullName;
+
+    /// Starts the game, types the commands and returns everything the screen showed.
+    public string Play(params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        start.Environment["GAME_DATA_DIR"] = DataDir;
+        using Process player = Process.Start(start);
+        var error = player.StandardError.ReadToEndAsync();
+        var output = player.StandardOutput.ReadToEndAsync();
+        foreach (string command in commands) player.StandardInput.WriteLine(command);
+        player.StandardInput.Close();
+        if (!player.WaitForExit(180_000)) { player.Kill(true); throw new TimeoutException(output.Result); }
+        if (player.ExitCode != 0) throw new Exception("player failed: " + error.Result + output.Result);
+        return output.Result;
+    }
+
+    /// The screen printed after the last command.
+    public static string LastScreen(string output) => output.Substring(output.LastIndexOf("== ", StringComparison.Ordinal));
+
+    public JObject PlayerPrefs() => JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "playerprefs.json")));
+
+    public void Dispose() { try { Directory.Delete(DataDir, true); } catch (IOException) { } }
+}
