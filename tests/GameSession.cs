@@ -29,7 +29,7 @@ public sealed class GameSession : IDisposable
     }
 
     /// The screen printed after the last command.
-    public static string LastScreen(string output) => output.Substring(output.LastIndexOf("== ", StringComparison.Ordinal));
+    public static string LastScreen(string output) => output.Substring(output.LastIndexOf("\n== ", StringComparison.Ordinal) + 1);
 
     public JObject PlayerPrefs() => JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "playerprefs.json")));
 

@@ -13,6 +13,7 @@ using UnityEngine.UI;
 public static class Program
 {
     const float SettleSeconds = 0.5f;
+    static int shownErrors;
 
     public static int Main(string[] args)
     {
@@ -116,8 +117,7 @@ public static class Program
                 yield return t;
     }
 
-    static IEnumerable<GameObject> Roots() =>
-        UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root.gameObject).Distinct();
+    static IEnumerable<GameObject> Roots() => EngineLoop.Roots();
 
     static void Tap(GameObject target)
     {
@@ -163,7 +163,10 @@ public static class Program
     /// The screen as text: the active scene, then what is shown under each canvas.
     static string Screen()
     {
-        StringBuilder screen = new StringBuilder("== " + SceneManager.GetActiveScene().name + " ==\n");
+        StringBuilder screen = new StringBuilder();
+        for (; shownErrors < EngineLoop.Errors.Count; shownErrors++)
+            screen.Append("! " + EngineLoop.Errors[shownErrors].Split('\n')[0] + "\n");
+        screen.Append("== " + SceneManager.GetActiveScene().name + " ==\n");
         List<string> lines = new List<string>();
         foreach (GameObject root in Roots())
             Describe(root.transform, false, lines);
