@@ -6,7 +6,7 @@ public class LevelMap
 
 	public List<WeatherType> _weatherTypes;	
 
-	public string _levelID;	
+	public string _levelID = string.Empty;	// generated maps (1v1, endless) have no id
 	public string _levelName;
 	public DroneData.DroneClass _minDroneClass;
 	public string _unlockReqLevelID;

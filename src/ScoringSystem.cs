@@ -1,10 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Collections.Generic;
+using RalraTo;
 
 /// <summary>
 /// Scores the current game session and tells the HUD about timers, bonuses and the session's end.
-/// Only the surface the game uses so far; the scoring rules per game type come later.
+/// Timed levels count down from the level's initial time once the player has control; at the end
+/// it gives the rewards, saves the level's completion and opens the result screen.
 /// </summary>
 public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 {
@@ -31,11 +34,30 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	private float _flipComboScore;
 	private bool _rtmIsGameEnded;
 
+	private bool isSessionActive;
+	private bool isTimed;
+	private bool isTimerRunning;
+	private bool isTimeUp;
+
 	public float TimerValue { get { return _timerValue; } }
 	public float SpeedBonusVal { get { return _speedBonusVal; } }
 	public float FlipBonusTime { get { return _flipBonusTime; } }
 	public int FlipBonusCash { get { return _flipBonusCash; } }
 	public bool RTM_IsGameEnded { get { return _rtmIsGameEnded; } }
+
+	void OnEnable()
+	{
+		UIMainGame.giveControlToUser += UIMainGame_giveControlToUser;
+		CheckPoint.checkPointCrossed += CheckPoint_checkPointCrossed;
+		GameManager.gameFinished += GameManager_gameFinished;
+	}
+
+	void OnDisable()
+	{
+		UIMainGame.giveControlToUser -= UIMainGame_giveControlToUser;
+		CheckPoint.checkPointCrossed -= CheckPoint_checkPointCrossed;
+		GameManager.gameFinished -= GameManager_gameFinished;
+	}
 
 	void Start()
 	{
@@ -53,6 +75,194 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		_flipBonusCash = 0;
 		_flipComboScore = 0;
 		_rtmIsGameEnded = false;
+		isSessionActive = true;
+		isTimerRunning = false;
+		isTimeUp = false;
+		isTimed = false;
+
+		switch (CurrentGame.currentLevelData._gameType)
+		{
+		case GameType.Checkpoint:
+			isTimed = true;
+			_timerValue = CurrentGame.currentLevelData._initialTimeGiven;
+			break;
+		}
+
+		if (isTimed && showTimer != null)
+		{
+			showTimer();
+		}
+	}
+
+	// The clock starts at "GO" and, on scaled time, stands still while the game is paused.
+	void UIMainGame_giveControlToUser()
+	{
+		isTimerRunning = isSessionActive && isTimed;
+	}
+
+	void Update()
+	{
+		if (isTimerRunning)
+		{
+			_timerValue -= Time.deltaTime;
+			if (_timerValue <= 0)
+			{
+				_timerValue = 0;
+				isTimerRunning = false;
+				isTimeUp = true;
+				if (missionFailed != null)
+				{
+					missionFailed();
+				}
+			}
+		}
+	}
+
+	void CheckPoint_checkPointCrossed(float addTime, CheckPoint.CheckPointType type)
+	{
+		if (isSessionActive && isTimed && type == CheckPoint.CheckPointType.Normal)
+		{
+			_timerValue += addTime;
+		}
+	}
+
+	void GameManager_gameFinished()
+	{
+		if (!isSessionActive)
+		{
+			return;
+		}
+		isSessionActive = false;
+		isTimerRunning = false;
+		if (hideTimer != null)
+		{
+			hideTimer();
+		}
+
+		switch (CurrentGame.currentLevelData._gameType)
+		{
+		case GameType.Checkpoint:
+			EndCareerRace(!isTimeUp);
+			break;
+		}
+	}
+
+	/// <summary>
+	/// Gives a won race's rewards and saves the level (and its bonus) as complete, then opens the
+	/// result screen. A replay is judged before the completion is saved.
+	/// </summary>
+	void EndCareerRace(bool success)
+	{
+		LevelMap lmap = CurrentGame.currentLevelData;
+		GameDataManager gdm = VELTEREL_DR_Singleton<GameDataManager>.Instance;
+		BonusObjectiveStatus bonusStatus = GetBonusStatus(lmap, success, _timerValue);
+		List<ResultRewardComponent> lines = new List<ResultRewardComponent>();
+
+		if (success)
+		{
+			int cash, gold, xp;
+			string droneID = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetCurrentSelectedDrone();
+			lines = GetRewardLines(lmap, gdm.GetCompletionStatusOfLevel(lmap._levelID), bonusStatus == BonusObjectiveStatus.AvailableAndCompleted,
+				VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneDataFor(droneID)._boostData, lmap._weatherTypes,
+				VirtualStorage.GetItemBalance("velterel_dr_double_cash") > 0, out cash, out gold, out xp);
+
+			gdm.SetCompletionOfLevel(lmap._levelID, true);
+			if (bonusStatus == BonusObjectiveStatus.AvailableAndCompleted)
+			{
+				gdm.SetBonusCompletionOfLevel(lmap._levelID, true);
+			}
+			gdm.Save();
+
+			VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveCash(cash);
+			if (gold > 0)
+			{
+				VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveGold(gold);
+			}
+			VELTEREL_DR_Singleton<ProgressionManager>.Instance.GiveXP(xp);
+		}
+
+		if (GameSessionEnded != null)
+		{
+			GameSessionEnded();
+		}
+
+		VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_GameResult").GetComponent<UIGameResult>()
+			.Initialize(success, bonusStatus, isTimeUp, success ? VELTEREL_DR_Strings.OBJECTIVE_COMPLETE : VELTEREL_DR_Strings.OBJECTIVE_FAILED, lines);
+	}
+
+	/// <summary>
+	/// A level with bonus gold has a bonus objective: finishing with at least _bonusWithTimeLeft
+	/// seconds on the clock.
+	/// </summary>
+	public static BonusObjectiveStatus GetBonusStatus(LevelMap lmap, bool success, float timeLeft)
+	{
+		if (lmap._bonusGoldReward <= 0)
+		{
+			return BonusObjectiveStatus.NotAvailable;
+		}
+		return success && timeLeft >= lmap._bonusWithTimeLeft ? BonusObjectiveStatus.AvailableAndCompleted : BonusObjectiveStatus.AvailableButNotCompleted;
+	}
+
+	/// <summary>
+	/// The result lines of a won level and their sums. A replay pays a tenth of the level's cash;
+	/// the drone's boost, fog and night add their share of that cash (or the boost's share of the
+	/// XP); double cash doubles the cash total. Amounts are rounded down.
+	/// </summary>
+	public static List<ResultRewardComponent> GetRewardLines(LevelMap lmap, bool isReplay, bool bonusMet, DroneBoostData boost,
+		List<WeatherType> weathers, bool hasDoubleCash, out int cash, out int gold, out int xp)
+	{
+		List<ResultRewardComponent> lines = new List<ResultRewardComponent>();
+		int levelCash = isReplay ? lmap._cashReward / 10 : lmap._cashReward;
+		cash = levelCash;
+		xp = lmap._xpReward;
+		gold = bonusMet ? lmap._bonusGoldReward : 0;
+		AddLine(lines, VELTEREL_DR_Strings.OBJECTIVE_COMPLETE, levelCash, GameManager.cashIconID);
+		if (gold > 0)
+		{
+			AddLine(lines, VELTEREL_DR_Strings.BONUS, gold, GameManager.goldIconID);
+		}
+		if (boost._boostType == DroneBoostType.Cash)
+		{
+			int boostCash = levelCash * boost._boostPercentage / 100;
+			cash += boostCash;
+			AddLine(lines, VELTEREL_DR_Strings.DRONE_BONUS, boostCash, GameManager.cashIconID);
+		}
+		else if (boost._boostType == DroneBoostType.XP)
+		{
+			int boostXP = xp * boost._boostPercentage / 100;
+			xp += boostXP;
+			AddLine(lines, VELTEREL_DR_Strings.DRONE_BONUS, boostXP, "XPStarWithText");
+		}
+		if (weathers != null && weathers.Contains(WeatherType.Fog))
+		{
+			int fogCash = (int)(levelCash * GameManager.fogModeBonusCashMultiplier);
+			cash += fogCash;
+			AddLine(lines, VELTEREL_DR_Strings.FOG_BONUS, fogCash, GameManager.cashIconID);
+		}
+		if (weathers != null && weathers.Contains(WeatherType.Night))
+		{
+			int nightCash = (int)(levelCash * GameManager.nightModeBonusCashMultiplier);
+			cash += nightCash;
+			AddLine(lines, VELTEREL_DR_Strings.NIGHT_BONUS, nightCash, GameManager.cashIconID);
+		}
+		if (hasDoubleCash)
+		{
+			AddLine(lines, VELTEREL_DR_Strings.DOUBLE_CASH, cash, GameManager.cashIconID);
+			cash *= 2;
+		}
+		AddLine(lines, VELTEREL_DR_Strings.TOTAL_CASH, cash, GameManager.cashIconID)._displayType = ResultRewardComponent.DisplayType.TOTAL;
+		AddLine(lines, VELTEREL_DR_Strings.TOTAL_XP, xp, "XPStarWithText")._displayType = ResultRewardComponent.DisplayType.TOTAL;
+		return lines;
+	}
+
+	static ResultRewardComponent AddLine(List<ResultRewardComponent> lines, string label, int amount, string iconID)
+	{
+		ResultRewardComponent line = new ResultRewardComponent();
+		line._rewardForName = label;
+		line._rewardInfo = amount.ToString();
+		line._rewardTypeIconID = iconID;
+		lines.Add(line);
+		return line;
 	}
 
 	public float GetFlipComboScore()
@@ -64,13 +274,20 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	{
 	}
 
-	// The 1v1 entry fee.
+	// The 1v1 entry fee (half the class reward) and one race's battery.
 	public void TakeCashAndBattery()
 	{
+		VELTEREL_DR_Singleton<ResourceManager>.Instance.TakeCash(VELTEREL_DR_Singleton<GameManager>.Instance.GetRTMEntryFeeForDroneClass(VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance.CurrentSelectedDroneClass));
+		VELTEREL_DR_Singleton<GameManager>.Instance.ConsumeOneGamesWorthBattery();
 	}
 
+	/// <summary>
+	/// Ends the session without a result, e.g. when the player quits the level.
+	/// </summary>
 	public void EndCurrentSession()
 	{
+		isSessionActive = false;
+		isTimerRunning = false;
 		if (GameSessionEnded != null)
 		{
 			GameSessionEnded();

@@ -1,9 +1,10 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// Shared UI services: info and confirm pop-ups, short notifications and a blocking loading
-/// panel, each a pooled UI prefab.
+/// panel, each a pooled UI prefab. Notifications are queued and shown one at a time.
 /// </summary>
 public class UISystem : VELTEREL_DR_Singleton<UISystem>
 {
@@ -18,10 +19,21 @@ public class UISystem : VELTEREL_DR_Singleton<UISystem>
 	private const string loadingName = "UI_GenericLoading";
 
 	private GameObject _loading;
+	private GameObject _notification;
+	private Queue<NotificationQueueItem> notificationQueue = new Queue<NotificationQueueItem>();
 
 	void Start()
 	{
 		UISplashScreen.UnRegisterSingleton(gameObject);
+	}
+
+	// The next notification shows once the current one has closed itself (back in the pool).
+	void Update()
+	{
+		if (notificationQueue.Count > 0 && (_notification == null || !_notification.activeSelf))
+		{
+			notificationQueue.Dequeue().action();
+		}
 	}
 
 	UIPopUpHelper GetPopUp(string poolName)
@@ -54,12 +66,20 @@ public class UISystem : VELTEREL_DR_Singleton<UISystem>
 	// Only the top location exists, so loc changes nothing.
 	public void ShowGenericUINotification(string msg, NotificationLocation loc)
 	{
-		VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, notificationName).GetComponent<UIInfoNotification>().Initialize(msg);
+		QueueNotification(msg, n => n.Initialize(msg));
 	}
 
 	public void ShowGenericUINotification(string msg, string iconID, NotificationLocation loc)
 	{
-		VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, notificationName).GetComponent<UIInfoNotification>().Initialize(msg, iconID);
+		QueueNotification(msg, n => n.Initialize(msg, iconID));
+	}
+
+	void QueueNotification(string msg, Action<UIInfoNotification> initialize)
+	{
+		notificationQueue.Enqueue(new NotificationQueueItem { ID = msg, action = () => {
+			_notification = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, notificationName);
+			initialize(_notification.GetComponent<UIInfoNotification>());
+		}});
 	}
 
 	public void ShowGenericLoading()

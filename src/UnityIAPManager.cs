@@ -1,18 +1,49 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
+using RalraTo;
 
 /// <summary>
-/// Unity IAP wrapper: the product catalogue and the purchase calls. No billing service is
-/// connected yet, so no product has metadata and nothing can be bought or restored.
+/// Unity IAP wrapper: the product catalogue, each product with the virtual items a purchase gives,
+/// and the store listener that grants them.
 /// </summary>
-public class UnityIAPManager : VELTEREL_DR_Singleton<UnityIAPManager>
+public class UnityIAPManager : VELTEREL_DR_Singleton<UnityIAPManager>, IStoreListener
 {
-    List<VELTEREL_IAPData> iapDataList = new List<VELTEREL_IAPData>();
+    List<VELTEREL_IAPData> iapDataList = new List<VELTEREL_IAPData>()
+    {
+        new VELTEREL_IAPData("velterel_dr_starter_pack", "Starter Pack", new List<VELTEREL_IAPVirtualItemData>() {
+            new VELTEREL_IAPVirtualItemData("velterel_dr_starter_pack", 1), new VELTEREL_IAPVirtualItemData("Cash", 10000), new VELTEREL_IAPVirtualItemData("Gold", 10) },
+            "", VELTEREL_IAPData.IAPType.NonConsumable),
+        new VELTEREL_IAPData("velterel_dr_falconx", "FalconX", Items("velterel_dr_falconx", 1), "", VELTEREL_IAPData.IAPType.NonConsumable),
+        new VELTEREL_IAPData("velterel_dr_remove_ads", "Remove Ads", Items("velterel_dr_remove_ads", 1), "", VELTEREL_IAPData.IAPType.NonConsumable),
+        new VELTEREL_IAPData("velterel_dr_infinite_battery", "Infinite Battery", Items("velterel_dr_infinite_battery", 1), "", VELTEREL_IAPData.IAPType.NonConsumable),
+        new VELTEREL_IAPData("velterel_dr_double_cash", "Double Cash", Items("velterel_dr_double_cash", 1), "", VELTEREL_IAPData.IAPType.NonConsumable),
+        new VELTEREL_IAPData("velterel_dr_key", "Key", Items("velterel_dr_key", 1)),
+        new VELTEREL_IAPData("velterel_dr_cash_pack", "25000 Cash", Items("Cash", 25000)),
+        new VELTEREL_IAPData("velterel_dr_gold_pack", "50 Gold", Items("Gold", 50)),
+    };
+
+    IStoreController storeController;
+    IExtensionProvider storeExtensions;
+
+    static List<VELTEREL_IAPVirtualItemData> Items(string itemID, int amount)
+    {
+        return new List<VELTEREL_IAPVirtualItemData>() { new VELTEREL_IAPVirtualItemData(itemID, amount) };
+    }
 
     void Start()
     {
         UISplashScreen.UnRegisterSingleton(gameObject);
+    }
+
+    public void InitializePurchasing()
+    {
+        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        foreach (VELTEREL_IAPData data in iapDataList)
+        {
+            builder.AddProduct(data.iapProductID, data.iapType == VELTEREL_IAPData.IAPType.NonConsumable ? ProductType.NonConsumable : ProductType.Consumable);
+        }
+        UnityPurchasing.Initialize(this, builder);
     }
 
     public VELTEREL_IAPData GetIAPDataFor(string productId)
@@ -21,20 +52,65 @@ public class UnityIAPManager : VELTEREL_DR_Singleton<UnityIAPManager>
     }
 
     /// <summary>
-    /// Null until a billing service reports the product.
+    /// Null until the billing service reports the product.
     /// </summary>
     public ProductMetadata GetProductMetadata(string productId)
     {
-        return null;
+        Product product = storeController == null ? null : storeController.products.WithID(productId);
+        return product == null ? null : product.metadata;
     }
 
     public void BuyProductID(string productId)
     {
-        Debug.Log("BuyProductID FAIL. Not initialized: " + productId);
+        Product product = storeController == null ? null : storeController.products.WithID(productId);
+        if (product != null && product.availableToPurchase)
+        {
+            storeController.InitiatePurchase(product);
+        }
+        else
+        {
+            OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
+        }
     }
 
     public void RestorePurchases()
     {
-        Debug.Log("RestorePurchases FAIL. Not initialized.");
+        if (storeExtensions == null)
+        {
+            Debug.Log("RestorePurchases FAIL. Not initialized.");
+            return;
+        }
+        // Restored products come back through ProcessPurchase.
+        storeExtensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => Debug.Log("RestorePurchases: " + result));
+    }
+
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        storeController = controller;
+        storeExtensions = extensions;
+    }
+
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        Debug.Log("IAP init failed: " + error);
+    }
+
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
+    {
+        VELTEREL_IAPData data = GetIAPDataFor(e.purchasedProduct.definition.id);
+        if (data != null)
+        {
+            foreach (VELTEREL_IAPVirtualItemData item in data.listOfItemsToBeGiven)
+            {
+                VirtualStorage.GiveItem(item.itemID, item.amountToBeGiven);
+            }
+        }
+        return PurchaseProcessingResult.Complete;
+    }
+
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
+    {
+        Debug.Log("Purchase failed: " + reason);
+        VELTEREL_DR_Singleton<UISystem>.Instance.OpenInfoPopUp(VELTEREL_DR_Strings.PURCHASE_FAILED, string.Empty);
     }
 }

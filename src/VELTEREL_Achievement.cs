@@ -17,10 +17,11 @@ public class VELTEREL_Achievement
 	UnlockCriteria unlockCriteria;
 	AchievementType achievementType;
 
-	public VELTEREL_Achievement(string AchID,bool Achieved,string StatID,int count,UnlockCriteria criteria,AchievementType type)
+	// Json.NET loads a saved achievement through this constructor, matching parameters to properties by name.
+	public VELTEREL_Achievement(string AchID,bool IsAchieved,string StatID,int count,UnlockCriteria criteria,AchievementType type)
 	{
 		id = AchID;
-		isAchieved = Achieved;
+		isAchieved = IsAchieved;
 		associatedStatID = StatID;
 		unlockCount = count;
 		unlockCriteria = criteria;

@@ -1,56 +1,60 @@
 using UnityEngine;
 using System;
+using ChartboostSDK;
 
 /// <summary>
-/// Wrapper over the rewarded-video and interstitial ad network. An ad can be shown once cached;
-/// showing uses it up, and a rewarded video reports completion.
+/// Wrapper over the Chartboost SDK's interstitials and rewarded videos at the default location. An
+/// ad can be shown once cached; a rewarded video reports completion and dismissal.
 /// </summary>
 public class VELTEREL_ChartBoost : VELTEREL_DR_Singleton<VELTEREL_ChartBoost>
 {
 	public static event Action rewardedVideoCompleted;
 	public static event Action rewardedVideoDismissed;
 
-	private bool _interstitialCached;
-	private bool _rewardedVideoCached;
-
 	void Start()
 	{
+		Chartboost.didCompleteRewardedVideo += Chartboost_didCompleteRewardedVideo;
+		Chartboost.didDismissRewardedVideo += Chartboost_didDismissRewardedVideo;
 		UISplashScreen.UnRegisterSingleton(gameObject);
+	}
+
+	void Chartboost_didCompleteRewardedVideo(CBLocation location, int reward)
+	{
+		if (rewardedVideoCompleted != null) rewardedVideoCompleted();
+	}
+
+	void Chartboost_didDismissRewardedVideo(CBLocation location)
+	{
+		if (rewardedVideoDismissed != null) rewardedVideoDismissed();
 	}
 
 	public bool IsInterstitialAvailable()
 	{
-		return _interstitialCached;
+		return Chartboost.hasInterstitial(CBLocation.Default);
 	}
 
 	public void CacheInterstitial()
 	{
-		_interstitialCached = true;
+		Chartboost.cacheInterstitial(CBLocation.Default);
 	}
 
 	public void ShowInterstitial()
 	{
-		_interstitialCached = false;
+		Chartboost.showInterstitial(CBLocation.Default);
 	}
 
 	public bool IsRewardVideoAvailable()
 	{
-		return _rewardedVideoCached;
+		return Chartboost.hasRewardedVideo(CBLocation.Default);
 	}
 
 	public void CacheRewardedVideo()
 	{
-		_rewardedVideoCached = true;
+		Chartboost.cacheRewardedVideo(CBLocation.Default);
 	}
 
 	public void ShowRewardedVideo()
 	{
-		if (!_rewardedVideoCached)
-		{
-			if (rewardedVideoDismissed != null) rewardedVideoDismissed();
-			return;
-		}
-		_rewardedVideoCached = false;
-		if (rewardedVideoCompleted != null) rewardedVideoCompleted();
+		Chartboost.showRewardedVideo(CBLocation.Default);
 	}
 }

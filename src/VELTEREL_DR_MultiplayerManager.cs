@@ -43,11 +43,9 @@ public class VELTEREL_DR_MP_TransformData
     public string _transformName;
     public int _packetNumber;
 
-    /// <summary>
-    /// These fields are private, so JsonConvert leaves them out by default; received transforms
-    /// read back as zero position and identity rotation from the getters' null checks.
-    /// </summary>
+    [JsonProperty]
     Vector3Serializable _pos;
+    [JsonProperty]
     QuaternionSerializable _quat;
 
     public VELTEREL_DR_MP_TransformData() { }

@@ -7,8 +7,11 @@ public class Vector3Serializable {
 	/// Fields are private, so serializers that write only public members, such as Unity's
 	/// JsonUtility, skip them; BinaryFormatter keeps them.
 	/// </summary>
+	[Newtonsoft.Json.JsonProperty]
 	private float x;
+	[Newtonsoft.Json.JsonProperty]
 	private float y;
+	[Newtonsoft.Json.JsonProperty]
 	private float z;
 
 	public Vector3Serializable() {;}

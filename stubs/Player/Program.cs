@@ -27,7 +27,7 @@ public static class Program
         EngineLoop.Run(1f);
         Console.WriteLine(Screen());
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;
@@ -64,6 +64,8 @@ public static class Program
                 string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 InputFeed.SetAcceleration(new Vector3(Number(xy[0]), Number(xy[1]), -1f));
                 break;
+            case "background": EngineLoop.Broadcast("OnApplicationPause", true); break;
+            case "foreground": EngineLoop.Broadcast("OnApplicationPause", false); break;
             case "tap": Tap(Find(rest)); break;
             case "hold": Send<IPointerDownHandler>(Find(rest), (h, e) => h.OnPointerDown(e)); break;
             case "release": Send<IPointerUpHandler>(Find(rest), (h, e) => h.OnPointerUp(e)); break;
@@ -106,6 +108,9 @@ public static class Program
             if (t.GetComponentInParent<Canvas>() != null) return t.gameObject;
             found = found ?? t.gameObject;
         }
+        // Else the first active button whose label reads NAME (items cloned from one prefab share a name).
+        found = found ?? AllTransforms().Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<Button>() != null
+            && g.GetComponentsInChildren<Text>().Any(x => x.text == name));
         if (found == null) throw new Exception("nothing active is named " + name);
         return found;
     }
@@ -156,7 +161,9 @@ public static class Program
 
     static void Send<T>(GameObject target, Action<T, PointerEventData> call) where T : class
     {
-        PointerEventData data = new PointerEventData(EventSystem.current);
+        // A tap lands in the middle of the screen, where a drag starts too.
+        Vector2 centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+        PointerEventData data = new PointerEventData(EventSystem.current) { position = centre, pressPosition = centre };
         foreach (T handler in target.GetComponents<T>()) call(handler, data);
     }
 

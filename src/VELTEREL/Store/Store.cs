@@ -18,6 +18,7 @@ namespace VELTEREL.Store
         public void Init(System.Action callBack)
         {
             VirtualStorage.Initialize(new VirtualAssets());
+            VELTEREL_DR_Singleton<UnityIAPManager>.Instance.InitializePurchasing();
             storeInitialized = true;
             UISplashScreen.UnRegisterSingleton(gameObject);
             callBack();

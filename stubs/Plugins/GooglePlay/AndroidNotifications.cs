@@ -1,6 +1,9 @@
 // Stand-in for the Android Native plug-in's local notifications: scheduled notifications are recorded; cancelling removes them.
+// The system keeps them past the app, so the list is also written to notifications.json under the data folder.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using SA.Common.Pattern;
 
 public class AndroidNotificationBuilder
@@ -21,9 +24,12 @@ public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
         scheduled.RemoveAll(n => n.Id == builder.Id);
         builder.FireTimeUtc = DateTime.UtcNow.AddSeconds(builder.Time);
         scheduled.Add(builder);
+        Record();
         return builder.Id;
     }
 
-    public void CancelLocalNotification(int id, bool clearFromPrefs = true) => scheduled.RemoveAll(n => n.Id == id);
-    public void CancelAllLocalNotifications() => scheduled.Clear();
+    public void CancelLocalNotification(int id, bool clearFromPrefs = true) { scheduled.RemoveAll(n => n.Id == id); Record(); }
+    public void CancelAllLocalNotifications() { scheduled.Clear(); Record(); }
+
+    void Record() => File.WriteAllText(Path.Combine(UnityEngine.Application.persistentDataPath, "notifications.json"), JsonConvert.SerializeObject(scheduled));
 }

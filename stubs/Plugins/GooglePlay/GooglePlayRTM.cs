@@ -1,4 +1,4 @@
-// Stand-in for the real-time multiplayer and invitations part of the Android Native plug-in: rooms with the local player, recorded outgoing data, and entry points for a peer to join, send and leave.
+// Stand-in for the real-time multiplayer and invitations part of the Android Native plug-in: rooms with the local player, recorded outgoing data, entry points for a peer to join, send and leave, and the loopback peer (LoopbackPeer.cs) that joins each room.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -124,11 +124,15 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
         currentRoom = new GP_RTM_Room { id = "room_" + ++roomCount };
         currentRoom.participants.Add(LocalParticipant());
         ActionRoomCreated?.Invoke(GP_GamesStatusCodes.STATUS_OK);
+        LoopbackPeer.Instance.Join(currentRoom.id);
     }
 
-    // The friend picker has nobody to offer here, so it closes as cancelled.
+    // The friend picker offers the loopback peer: the invitation is sent, and the room is made for it to join.
     public void OpenInvitationBoxUI(int minPlayers, int maxPlayers)
-        => ActionInvitationBoxUIClosed?.Invoke(new AndroidActivityResult(AN_ActivityResultCode.RESULT_CANCELED));
+    {
+        ActionInvitationBoxUIClosed?.Invoke(new AndroidActivityResult(AN_ActivityResultCode.RESULT_OK));
+        FindMatch(minPlayers, maxPlayers, LoopbackPeer.Instance.playerId);
+    }
 
     // Joins the inviter's room; both are then connected.
     public void AcceptInvitation(string invitationId)
@@ -162,6 +166,7 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
         var to = currentRoom.participants.FindAll(p => p.id != me).ConvertAll(p => p.id).ToArray();
         if (sent.Count >= 1000) sent.RemoveAt(0);
         sent.Add(new GP_RTM_SentPackage { roomId = currentRoom.id, recipients = to, type = sendType, data = (byte[])data.Clone() });
+        LoopbackPeer.Instance.Receive(data);
     }
 
     // Entry points for the remote side of a room (a peer or a test).

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class CareerRaceTests
+{
+    // The screens printed by each "screen" command, in order.
+    static string[] Screens(string output) =>
+        output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+
+    [Fact]
+    public void FirstPlayRunsTheTutorialToItsRewardsThenLevelOneIsLostOnTime()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap PlayButton", "wait 2", "tap JoystickToggle", "tap DoneButton", "wait 3", "tap OkButton",
+            "wait 2", "hold AccelerateButton", "wait 15", "screen",
+            "tap CloseButton", "tap CareerMapButton", "wait 2", "screen",
+            "tap PlayButton", "wait 3", "tap OkButton", "wait 80", "screen",
+            "tap HomeButton", "wait 2", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = Screens(output);
+        Assert.Contains("ResultText: Objective Complete", s[0]);
+        Assert.Contains("RewardForText: Total Cash\n  RewardAmtText: 100", s[0]);
+        Assert.Contains("RewardForText: Total XP\n  RewardAmtText: 150", s[0]);
+        Assert.Contains("NewLevelText: 2", s[0]);
+        Assert.Contains("CurrLevelNameText: Level 1", s[1]);
+        Assert.Contains("ResultText: Objective Failed", s[2]);
+        Assert.Contains("TimeUpText: Time up", s[2]);
+        Assert.DoesNotContain("RewardAmtText", s[2]);
+        // 100 for the tutorial and 200 for reaching level 2; two races took two batteries.
+        Assert.Contains("CashText: 300", s[3]);
+        Assert.Contains("GoldText: 1", s[3]);
+        Assert.Contains("(BatteryCharge) x8", s[3]);
+        using var r = new BsonDataReader(File.OpenRead(Path.Combine(game.DataDir, "DRData.DRS")));
+        JToken levels = JObject.Load(r)["CareerLevelsDataDict"];
+        Assert.True((bool)levels["tutorial"]["isComplete"]);
+        Assert.False((bool)levels["1"]["isComplete"]);
+    }
+
+    static LevelMap Level() => new LevelMap { _cashReward = 250, _xpReward = 120, _bonusGoldReward = 2, _bonusWithTimeLeft = 10 };
+
+    static (int cash, int gold, int xp) Rewards(bool replay = false, bool bonus = false, DroneBoostType boost = DroneBoostType.None,
+        int percent = 0, bool doubleCash = false, params WeatherType[] weathers)
+    {
+        ScoringSystem.GetRewardLines(Level(), replay, bonus, new DroneBoostData { _boostType = boost, _boostPercentage = percent },
+            new List<WeatherType>(weathers), doubleCash, out int cash, out int gold, out int xp);
+        return (cash, gold, xp);
+    }
+
+    [Fact]
+    public void RewardLinesAddTheBonusReplayBoostWeatherAndDoubleCash()
+    {
+        Assert.Equal((250, 0, 120), Rewards(weathers: WeatherType.Sun));
+        Assert.Equal((250, 2, 120), Rewards(bonus: true));
+        Assert.Equal((25, 0, 120), Rewards(replay: true));
+        Assert.Equal((275, 0, 120), Rewards(boost: DroneBoostType.Cash, percent: 10));
+        Assert.Equal((250, 0, 144), Rewards(boost: DroneBoostType.XP, percent: 20));
+        Assert.Equal((250 + 37 + 75, 0, 120), Rewards(weathers: new[] { WeatherType.Fog, WeatherType.Night }));
+        Assert.Equal((2 * (25 + 3), 0, 120), Rewards(replay: true, doubleCash: true, weathers: WeatherType.Fog));
+        List<ResultRewardComponent> lines = ScoringSystem.GetRewardLines(Level(), false, true, new DroneBoostData(),
+            new List<WeatherType>(), false, out _, out _, out _);
+        Assert.Equal(new[] { "Objective Complete:250", "Bonus:2", "Total Cash:250", "Total XP:120" },
+            lines.Select(l => l._rewardForName + ":" + l._rewardInfo));
+    }
+
+    [Fact]
+    public void BonusNeedsAWinWithEnoughTimeLeftOnALevelThatHasOne()
+    {
+        Assert.Equal(BonusObjectiveStatus.AvailableAndCompleted, ScoringSystem.GetBonusStatus(Level(), true, 10f));
+        Assert.Equal(BonusObjectiveStatus.AvailableButNotCompleted, ScoringSystem.GetBonusStatus(Level(), true, 9.9f));
+        Assert.Equal(BonusObjectiveStatus.AvailableButNotCompleted, ScoringSystem.GetBonusStatus(Level(), false, 30f));
+        Assert.Equal(BonusObjectiveStatus.NotAvailable, ScoringSystem.GetBonusStatus(new LevelMap(), true, 30f));
+    }
+}
