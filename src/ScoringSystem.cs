@@ -39,6 +39,13 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	private bool isTimerRunning;
 	private bool isTimeUp;
 
+	// 1v1: each racer's result, the local clock from "GO", and whether the opponent is awaited.
+	private RTMPlayerScoreData _rtmP1;
+	private RTMPlayerScoreData _rtmP2;
+	private float _rtmStartTime;
+	private bool _rtmWaitingForP2;
+	public float rtmWaitForP2Time = 30f;
+
 	public float TimerValue { get { return _timerValue; } }
 	public float SpeedBonusVal { get { return _speedBonusVal; } }
 	public float FlipBonusTime { get { return _flipBonusTime; } }
@@ -50,6 +57,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		UIMainGame.giveControlToUser += UIMainGame_giveControlToUser;
 		CheckPoint.checkPointCrossed += CheckPoint_checkPointCrossed;
 		GameManager.gameFinished += GameManager_gameFinished;
+		VELTEREL_DR_MultiplayerManager.playerFinishedRaceWithTime += VELTEREL_DR_MultiplayerManager_playerFinishedRaceWithTime;
+		VELTEREL_DR_MultiplayerManager.opponentPlayerLeftRoom += VELTEREL_DR_MultiplayerManager_opponentPlayerLeftRoom;
+		VELTEREL_DR_MultiplayerManager.rtmGameVoid += VELTEREL_DR_MultiplayerManager_rtmGameVoid;
 	}
 
 	void OnDisable()
@@ -57,6 +67,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		UIMainGame.giveControlToUser -= UIMainGame_giveControlToUser;
 		CheckPoint.checkPointCrossed -= CheckPoint_checkPointCrossed;
 		GameManager.gameFinished -= GameManager_gameFinished;
+		VELTEREL_DR_MultiplayerManager.playerFinishedRaceWithTime -= VELTEREL_DR_MultiplayerManager_playerFinishedRaceWithTime;
+		VELTEREL_DR_MultiplayerManager.opponentPlayerLeftRoom -= VELTEREL_DR_MultiplayerManager_opponentPlayerLeftRoom;
+		VELTEREL_DR_MultiplayerManager.rtmGameVoid -= VELTEREL_DR_MultiplayerManager_rtmGameVoid;
 	}
 
 	void Start()
@@ -75,6 +88,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		_flipBonusCash = 0;
 		_flipComboScore = 0;
 		_rtmIsGameEnded = false;
+		_rtmP1 = null;
+		_rtmP2 = null;
+		_rtmWaitingForP2 = false;
 		isSessionActive = true;
 		isTimerRunning = false;
 		isTimeUp = false;
@@ -98,6 +114,7 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	void UIMainGame_giveControlToUser()
 	{
 		isTimerRunning = isSessionActive && isTimed;
+		_rtmStartTime = Time.time;
 	}
 
 	void Update()
@@ -143,6 +160,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		{
 		case GameType.Checkpoint:
 			EndCareerRace(!isTimeUp);
+			break;
+		case GameType.RTMRaceToFinish:
+			RTM_LocalPlayerFinished();
 			break;
 		}
 	}
@@ -279,6 +299,114 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	{
 		VELTEREL_DR_Singleton<ResourceManager>.Instance.TakeCash(VELTEREL_DR_Singleton<GameManager>.Instance.GetRTMEntryFeeForDroneClass(VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance.CurrentSelectedDroneClass));
 		VELTEREL_DR_Singleton<GameManager>.Instance.ConsumeOneGamesWorthBattery();
+	}
+
+	/// <summary>
+	/// Sends the local race time; the result is decided at once when the opponent's time is in or
+	/// it has gone, otherwise after UIWaitForP2FinishRTM (the opponent's time or the wait's end).
+	/// </summary>
+	void RTM_LocalPlayerFinished()
+	{
+		_rtmP1 = new RTMPlayerScoreData(true, Time.time - _rtmStartTime);
+		string data = string.Format("{0}{1}{2}", (int)RTMDataType.PlayerRaceTime, VELTEREL_DR_MultiplayerManager.DATA_SEP, Newtonsoft.Json.JsonConvert.SerializeObject(_rtmP1._raceTime));
+		VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance.RTM_SendDataToAll(VELTEREL_Utilities.ConvertToBytesUTF8(data), RTMDataSendType.RELIABLE);
+		if (_rtmP2 != null || !VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance._p2Connected)
+		{
+			RTM_DecideResult();
+		}
+		else
+		{
+			_rtmWaitingForP2 = true;
+			VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_WaitForP2FinishRTM").GetComponent<UIWaitForP2FinishRTM>().Initialize(rtmWaitForP2Time, RTM_DecideResult);
+		}
+	}
+
+	void VELTEREL_DR_MultiplayerManager_playerFinishedRaceWithTime(string participantId, float raceTime)
+	{
+		if (_rtmIsGameEnded || CurrentGame.currentLevelData == null || CurrentGame.currentLevelData._gameType != GameType.RTMRaceToFinish)
+		{
+			return;
+		}
+		_rtmP2 = new RTMPlayerScoreData(true, raceTime);
+		if (_rtmWaitingForP2)
+		{
+			if (RTM_stopWaitingForP2 != null)
+			{
+				RTM_stopWaitingForP2();
+			}
+			RTM_DecideResult();
+		}
+	}
+
+	// An opponent who leaves before finishing did not finish.
+	void VELTEREL_DR_MultiplayerManager_opponentPlayerLeftRoom()
+	{
+		if (_rtmWaitingForP2)
+		{
+			if (RTM_stopWaitingForP2 != null)
+			{
+				RTM_stopWaitingForP2();
+			}
+			RTM_DecideResult();
+		}
+	}
+
+	// The opponent left before the race started: no result, and the fee goes back.
+	void VELTEREL_DR_MultiplayerManager_rtmGameVoid()
+	{
+		if (!isSessionActive || CurrentGame.currentLevelData._gameType != GameType.RTMRaceToFinish)
+		{
+			return;
+		}
+		isSessionActive = false;
+		int fee = VELTEREL_DR_Singleton<GameManager>.Instance.GetRTMEntryFeeForDroneClass(VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance.CurrentSelectedDroneClass);
+		VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveCash(fee);
+		List<ResultRewardComponent> lines = new List<ResultRewardComponent>();
+		AddLine(lines, VELTEREL_DR_Strings.FEE_HAS_BEEN_RETURNED_BACK_TO_YOU, fee, GameManager.cashIconID);
+		RTM_EndGame(false, lines, true);
+	}
+
+	/// <summary>
+	/// A win gives the class reward (cash and XP); either way the win or loss is logged, which
+	/// updates the 1v1 profile and the win streak.
+	/// </summary>
+	void RTM_DecideResult()
+	{
+		_rtmWaitingForP2 = false;
+		if (_rtmP2 == null)
+		{
+			_rtmP2 = new RTMPlayerScoreData(false, 0);
+		}
+		bool win = IsRTMWin(_rtmP1, _rtmP2);
+		List<ResultRewardComponent> lines = new List<ResultRewardComponent>();
+		if (win)
+		{
+			RTM_ClassReward reward = VELTEREL_DR_Singleton<GameManager>.Instance.GetRTMRewardForDroneClass(VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance.CurrentSelectedDroneClass);
+			VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveCash(reward.cash);
+			VELTEREL_DR_Singleton<ProgressionManager>.Instance.GiveXP(reward.xp);
+			AddLine(lines, VELTEREL_DR_Strings.TOTAL_CASH, reward.cash, GameManager.cashIconID)._displayType = ResultRewardComponent.DisplayType.TOTAL;
+			AddLine(lines, VELTEREL_DR_Strings.TOTAL_XP, reward.xp, "XPStarWithText")._displayType = ResultRewardComponent.DisplayType.TOTAL;
+		}
+		VELTEREL_DR_Singleton<GameStatistics>.Instance.LogIncreasingStat(win ? GameStatistics.RTM_WINS : GameStatistics.RTM_LOSSES, 1);
+		RTM_EndGame(win, lines, false);
+	}
+
+	// A racer who finished beats one who did not; between two finishers the shorter time wins.
+	public static bool IsRTMWin(RTMPlayerScoreData p1, RTMPlayerScoreData p2)
+	{
+		return p1._didFinish && (!p2._didFinish || p1._raceTime < p2._raceTime);
+	}
+
+	void RTM_EndGame(bool win, List<ResultRewardComponent> lines, bool isRaceVoid)
+	{
+		_rtmIsGameEnded = true;
+		if (RTM_GameEnded != null)
+		{
+			RTM_GameEnded();
+		}
+		VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_GameResultRTM").GetComponent<UIGameResultRTM>()
+			.Initialize(win, win ? VELTEREL_DR_Strings.YOU_WIN : VELTEREL_DR_Strings.YOU_LOSE, lines,
+				_rtmP1 ?? new RTMPlayerScoreData(false, 0), _rtmP2 ?? new RTMPlayerScoreData(false, 0), isRaceVoid);
 	}
 
 	/// <summary>

@@ -50,6 +50,7 @@ public class VELTEREL_DR_MP_TransformData
 
     public VELTEREL_DR_MP_TransformData() { }
 
+    [JsonIgnore]
     public Vector3 PositionVector
     {
         get
@@ -64,6 +65,7 @@ public class VELTEREL_DR_MP_TransformData
         }
     }
 
+    [JsonIgnore]
     public Quaternion RotationQuaternion
     {
         get

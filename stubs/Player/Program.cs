@@ -62,7 +62,7 @@ public static class Program
                 break;
             case "tilt":
                 string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                InputFeed.SetAcceleration(new Vector3(Number(xy[0]), Number(xy[1]), -1f));
+                InputFeed.SetAcceleration(InputFeed.RestingHold + new Vector3(Number(xy[0]), 0f, Number(xy[1])));
                 break;
             case "background": EngineLoop.Broadcast("OnApplicationPause", true); break;
             case "foreground": EngineLoop.Broadcast("OnApplicationPause", false); break;

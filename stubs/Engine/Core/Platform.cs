@@ -149,7 +149,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static Touch[] touches0 = new Touch[0];
         internal static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
-        public static Vector3 acceleration { get; internal set; } = new Vector3(0, 0, -1);
+        public static Vector3 acceleration { get; internal set; } = InputFeed.RestingHold; // a phone held at 45 degrees
         public static Vector3 mousePosition { get; internal set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool touchSupported => true;
@@ -194,6 +194,7 @@ namespace UnityEngine
     // Feeds Input from the player program or a test; everything takes effect at the start of the next frame.
     public static class InputFeed
     {
+        public static readonly Vector3 RestingHold = new Vector3(0, -0.7071f, -0.7071f);
         internal static readonly List<KeyCode> presses = new List<KeyCode>(), holds = new List<KeyCode>(), releases = new List<KeyCode>();
         internal static readonly List<Touch> nextTouches = new List<Touch>();
         internal static readonly bool[] mouseNext = new bool[3];

@@ -4,7 +4,7 @@
 // and standing, its own name and win/loss record), the host id 2 s later (the lowest participant id; the peer's sorts after the
 // local player's, so the local player hosts and builds the track, which the peer has no data to do), ready to load once the track
 // arrives, ready to start and started once the local player is ready, then its transform every 0.3 s flying the lane mirrored
-// from the local player's at a steady speed, and its race time once it has flown the map at its pace (seconds per block).
+// from the local player's at a steady pace (seconds per block of the map), and its race time once it has flown the map.
 // It answers a rematch request with its data and a request of its own.
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ public class LoopbackPeer : Singleton<LoopbackPeer>
         StartSuccessful = 7, Rematch = 8, DataUpdate = 9;
 
     public string playerId = "remote_player", playerName = "Opponent";
-    public float joinDelay = 1f, latency = 0.1f, hostDelay = 2f, countdown = 2.5f, speed = 150f, secondsPerBlock = 6f;
+    public float joinDelay = 1f, latency = 0.1f, hostDelay = 2f, countdown = 2.5f, secondsPerBlock = 3f, blockDepth = 600f;
     public int wins, losses, streak, bestStreak;
 
     string roomId, localData;
@@ -119,7 +119,7 @@ public class LoopbackPeer : Singleton<LoopbackPeer>
         if (!hasLane || Now < nextTransform || localData == null) return;
         nextTransform = Now + 0.3f;
         float flown = startAt < 0 || Now < startAt ? 0 : Mathf.Min(Now, finishAt) - startAt;
-        var pos = new { x = lane.x, y = lane.y, z = lane.z + speed * flown };
+        var pos = new { x = lane.x, y = lane.y, z = lane.z + blockDepth / secondsPerBlock * flown };
         Send(TransformData, new JObject { ["_transformName"] = (string)JObject.Parse(localData)["_currDroneName"], ["_packetNumber"] = 0,
             ["_pos"] = JObject.FromObject(pos), ["_quat"] = JObject.FromObject(new { x = 0, y = 0, z = 0, w = 1 }) }.ToString(Newtonsoft.Json.Formatting.None));
         if (timeSent || startAt < 0 || Now < finishAt) return;
