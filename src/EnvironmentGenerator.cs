@@ -528,6 +528,17 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
 
                             envBlkScript.CheckPointObj = cpObj;
                         }
+                        // A weather change trigger is placed on the block's near edge the same way.
+                        if (currLmap._envBlocksList[blkCounter]._weatherChangeData != null)
+                        {
+                            EnvironmentBlock envBlkScript = blkObj.GetComponent<EnvironmentBlock>();
+                            GameObject wcObj = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.WeatherTrigger, "WeatherChangeTrigger");
+                            wcObj.transform.SetParent(blkObj.transform);
+                            wcObj.transform.localPosition = new Vector3(0, 0, -envBlkScript.Size.z / 2);
+                            wcObj.transform.localScale = Vector3.one;
+                            wcObj.GetComponent<WeatherChangeTrigger>().Initialize(currLmap._envBlocksList[blkCounter]._weatherChangeData);
+                            envBlkScript.WeatherChangeTriggerObj = wcObj;
+                        }
                     }
                     // Only level blocks advance the counter. The start and finish blocks do not,
                     // so blkCounter matches the index into _envBlocksList.

@@ -46,6 +46,17 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	private bool _rtmWaitingForP2;
 	public float rtmWaitForP2Time = 30f;
 
+	// Highscore (endless): the distance flown and the score won on top of it, the cash and gold
+	// picked up, and the gold a continue costs.
+	private bool isHighscoreRun;
+	private bool isHighscoreCounting;
+	private float _distance;
+	private float _highscoreBonus;
+	private int _cashCollected;
+	private int _goldCollected;
+	public int highscoreContinueGold = 5;
+	const float highscoreNearMissScore = 500f;
+
 	public float TimerValue { get { return _timerValue; } }
 	public float SpeedBonusVal { get { return _speedBonusVal; } }
 	public float FlipBonusTime { get { return _flipBonusTime; } }
@@ -60,6 +71,10 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		VELTEREL_DR_MultiplayerManager.playerFinishedRaceWithTime += VELTEREL_DR_MultiplayerManager_playerFinishedRaceWithTime;
 		VELTEREL_DR_MultiplayerManager.opponentPlayerLeftRoom += VELTEREL_DR_MultiplayerManager_opponentPlayerLeftRoom;
 		VELTEREL_DR_MultiplayerManager.rtmGameVoid += VELTEREL_DR_MultiplayerManager_rtmGameVoid;
+		UIHighscoreContinueMenu.isContinueResult += UIHighscoreContinueMenu_isContinueResult;
+		Pickup.onPickup += Pickup_onPickup;
+		onFlipCombo += ScoringSystem_onFlipCombo;
+		onNearMiss += ScoringSystem_onNearMiss;
 	}
 
 	void OnDisable()
@@ -70,6 +85,10 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		VELTEREL_DR_MultiplayerManager.playerFinishedRaceWithTime -= VELTEREL_DR_MultiplayerManager_playerFinishedRaceWithTime;
 		VELTEREL_DR_MultiplayerManager.opponentPlayerLeftRoom -= VELTEREL_DR_MultiplayerManager_opponentPlayerLeftRoom;
 		VELTEREL_DR_MultiplayerManager.rtmGameVoid -= VELTEREL_DR_MultiplayerManager_rtmGameVoid;
+		UIHighscoreContinueMenu.isContinueResult -= UIHighscoreContinueMenu_isContinueResult;
+		Pickup.onPickup -= Pickup_onPickup;
+		onFlipCombo -= ScoringSystem_onFlipCombo;
+		onNearMiss -= ScoringSystem_onNearMiss;
 	}
 
 	void Start()
@@ -95,12 +114,21 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		isTimerRunning = false;
 		isTimeUp = false;
 		isTimed = false;
+		isHighscoreRun = false;
+		isHighscoreCounting = false;
+		_distance = 0;
+		_highscoreBonus = 0;
+		_cashCollected = 0;
+		_goldCollected = 0;
 
 		switch (CurrentGame.currentLevelData._gameType)
 		{
 		case GameType.Checkpoint:
 			isTimed = true;
 			_timerValue = CurrentGame.currentLevelData._initialTimeGiven;
+			break;
+		case GameType.Highscore:
+			isHighscoreRun = true;
 			break;
 		}
 
@@ -114,6 +142,7 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	void UIMainGame_giveControlToUser()
 	{
 		isTimerRunning = isSessionActive && isTimed;
+		isHighscoreCounting = isSessionActive && isHighscoreRun;
 		_rtmStartTime = Time.time;
 	}
 
@@ -132,6 +161,51 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 					missionFailed();
 				}
 			}
+		}
+
+		// From "GO" the endless score grows with the distance the live drone flies forward.
+		if (isSessionActive && isHighscoreCounting)
+		{
+			Drone drone = VELTEREL_DR_Singleton<GameManager>.Instance.LocalPlayerDroneScript;
+			if (drone != null && drone.IsAlive)
+			{
+				_distance += drone.GetSpeed() * Time.deltaTime;
+			}
+			scoreText.text = GetHighscore().ToString();
+		}
+	}
+
+	int GetHighscore()
+	{
+		return (int)(_distance + _highscoreBonus);
+	}
+
+	void Pickup_onPickup(PickupType ptype, int amt, GameObject obj)
+	{
+		if (ptype == PickupType.Cash)
+		{
+			_cashCollected += amt;
+		}
+		else if (ptype == PickupType.Gold)
+		{
+			_goldCollected += amt;
+		}
+	}
+
+	// Flip combos and near misses add to the endless score what the HUD shows for them.
+	void ScoringSystem_onFlipCombo(int comboNumber, float comboLifeTime)
+	{
+		if (isSessionActive && isHighscoreRun)
+		{
+			_highscoreBonus += GetFlipComboScore();
+		}
+	}
+
+	void ScoringSystem_onNearMiss()
+	{
+		if (isSessionActive && isHighscoreRun)
+		{
+			_highscoreBonus += highscoreNearMissScore;
 		}
 	}
 
@@ -163,6 +237,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 			break;
 		case GameType.RTMRaceToFinish:
 			RTM_LocalPlayerFinished();
+			break;
+		case GameType.Highscore:
+			EndHighscoreRun();
 			break;
 		}
 	}
@@ -290,8 +367,85 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		return _flipComboScore;
 	}
 
+	/// <summary>
+	/// A crash in an endless run offers a continue for gold, or for a rewarded video when one is
+	/// available; the menu's answer comes back through isContinueResult.
+	/// </summary>
 	public void HighscoreModeDroneCrash()
 	{
+		if (!isSessionActive)
+		{
+			return;
+		}
+		VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_HighscoreContinueMenu").GetComponent<UIHighscoreContinueMenu>()
+			.Inititalize(highscoreContinueGold, VELTEREL_DR_Singleton<VELTEREL_AdManager>.Instance.IsRewardedVideoAvailable());
+	}
+
+	void UIHighscoreContinueMenu_isContinueResult(bool isContinue)
+	{
+		if (isContinue)
+		{
+			VELTEREL_DR_Singleton<GameManager>.Instance.RespawnDrone();
+		}
+		else
+		{
+			VELTEREL_DR_Singleton<GameManager>.Instance.GameFinished();
+		}
+	}
+
+	/// <summary>
+	/// Keeps the score as the best overall and for the weather, pays the cash and gold picked up
+	/// (the drone's cash boost, fog and night adding their share of that cash, double cash
+	/// doubling it) and opens the result screen.
+	/// </summary>
+	void EndHighscoreRun()
+	{
+		int score = GetHighscore();
+		VELTEREL_DR_Singleton<GameStatistics>.Instance.LogMaxStat(GameStatistics.HIGHSCORE, score);
+
+		List<ResultRewardComponent> lines = new List<ResultRewardComponent>();
+		int cash = _cashCollected;
+		AddLine(lines, VELTEREL_DR_Strings.TOTAL_DISTANCE, (int)_distance, string.Empty);
+		AddLine(lines, VELTEREL_DR_Strings.CASH_COLLECTED, _cashCollected, GameManager.cashIconID);
+		DroneBoostData boost = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneDataFor(VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetCurrentSelectedDrone())._boostData;
+		if (boost._boostType == DroneBoostType.Cash)
+		{
+			int boostCash = _cashCollected * boost._boostPercentage / 100;
+			cash += boostCash;
+			AddLine(lines, VELTEREL_DR_Strings.DRONE_BONUS, boostCash, GameManager.cashIconID);
+		}
+		if (CurrentGame.currEndlessModeWeatherType == WeatherType.Fog)
+		{
+			int fogCash = (int)(_cashCollected * GameManager.fogModeBonusCashMultiplier);
+			cash += fogCash;
+			AddLine(lines, VELTEREL_DR_Strings.FOG_BONUS, fogCash, GameManager.cashIconID);
+		}
+		else if (CurrentGame.currEndlessModeWeatherType == WeatherType.Night)
+		{
+			int nightCash = (int)(_cashCollected * GameManager.nightModeBonusCashMultiplier);
+			cash += nightCash;
+			AddLine(lines, VELTEREL_DR_Strings.NIGHT_BONUS, nightCash, GameManager.cashIconID);
+		}
+		if (VirtualStorage.GetItemBalance("velterel_dr_double_cash") > 0)
+		{
+			AddLine(lines, VELTEREL_DR_Strings.DOUBLE_CASH, cash, GameManager.cashIconID);
+			cash *= 2;
+		}
+		if (_goldCollected > 0)
+		{
+			AddLine(lines, VELTEREL_DR_Strings.GOLD_COLLECTED, _goldCollected, GameManager.goldIconID);
+			VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveGold(_goldCollected);
+		}
+		AddLine(lines, VELTEREL_DR_Strings.TOTAL_CASH, cash, GameManager.cashIconID)._displayType = ResultRewardComponent.DisplayType.TOTAL;
+		VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveCash(cash);
+
+		if (GameSessionEnded != null)
+		{
+			GameSessionEnded();
+		}
+
+		VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_GameResult").GetComponent<UIGameResult>()
+			.Initialize(true, BonusObjectiveStatus.NotAvailable, false, VELTEREL_DR_Strings.SCORE + ": " + score, lines);
 	}
 
 	// The 1v1 entry fee (half the class reward) and one race's battery.

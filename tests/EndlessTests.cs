@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class EndlessTests
+{
+    static JObject Read(GameSession game, string file)
+    {
+        using var r = new BsonDataReader(File.OpenRead(Path.Combine(game.DataDir, file)));
+        return JObject.Load(r);
+    }
+
+    // A returning player: the first Play press no longer runs the tutorial.
+    static GameSession Returning(Action<GameSession> edit = null)
+    {
+        var game = new GameSession();
+        game.Play("quit");
+        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"FirstTimeBoot\":1,\"TutorialAccelerate\":1}");
+        edit?.Invoke(game);
+        return game;
+    }
+
+    static string[] Screens(string output) =>
+        output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+
+    static int Score(string screen) => int.Parse(Regex.Match(screen, @"ScoreText: (\d+)").Groups[1].Value);
+
+    [Fact]
+    public void AnEndlessRunContinuesForGoldThenEndsWhenThePlayerGivesUpAndKeepsTheHighscore()
+    {
+        using var game = Returning();
+        // Steering into the side wall crashes the drone; the continue menu stays up for 6 s.
+        string output = game.Play("tap CheatMenuButton", "type GoldField 7", "tap GiveGoldButton", "tap CloseCheatMenuButton",
+            "tap PlayButton", "tap EndlessButton", "tap SunnyButton", "wait 4", "hold AccelerateButton", "wait 4", "tilt 1 0", "wait 2", "screen",
+            "tilt 0 0", "tap ContinueGoldButton", "wait 5", "screen",
+            "tilt 1 0", "wait 3", "tap GiveUpButton", "wait 3", "screen",
+            "tap HomeButton", "wait 2", "tap PlayButton", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = Screens(output);
+        Assert.Contains("ContinueGoldAmtText: 5", s[0]);
+        Assert.DoesNotContain("ContinueGoldAmtText", s[1]);
+        Assert.True(Score(s[1]) > Score(s[0]));
+        int score = Score(s[2]);
+        Assert.True(score > Score(s[1]));
+        Assert.Contains("ResultText: Score: " + score, s[2]);
+        Assert.Contains("RewardForText: Total Cash", s[2]);
+        Assert.Contains("HighscoreText: " + score, s[3]);
+        Match gold = Regex.Match(s[2], @"Gold Collected\n  RewardAmtText: (\d+)");
+        Assert.Contains("GoldText: " + (2 + (gold.Success ? int.Parse(gold.Groups[1].Value) : 0)), s[3]);
+        Assert.Contains("(BatteryCharge) x9", s[3]);
+        JToken stats = Read(game, "DRData.DRS")["GameStats"];
+        Assert.Equal(score, (int)stats["STAT_HIGHSCORE"]["Count"]);
+        Assert.Equal(score, (int)stats["STAT_HIGHSCORE_SUN"]["Count"]);
+        Assert.Equal(0, (int)stats["STAT_HIGHSCORE_FOG"]["Count"]);
+        Assert.Equal(1, (int)stats["STAT_TIMES_HIGHSCORE_CONTINUE_USED"]["Count"]);
+    }
+
+    [Fact]
+    public void FogIsLockedBelowItsLevelAndOpensWithAKey()
+    {
+        using var game = Returning(g =>
+        {
+            JObject vs = Read(g, "VSData.DRS");
+            vs["items"]["velterel_dr_key"]["_balance"] = 1;
+            using var w = new BsonDataWriter(File.Create(Path.Combine(g.DataDir, "VSData.DRS")));
+            vs.WriteTo(w);
+        });
+        string output = game.Play("tap PlayButton", "tap EndlessButton", "screen", "tap FogUnlockButton", "tap UnlockButton", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = Screens(output);
+        Assert.Contains("[SunnyButton]\n", s[0]);
+        Assert.Contains("[FogButton] (off)\n  FogLevelReqText: 8", s[0]);
+        Assert.Contains("[FogButton]\n", s[1]);
+        Assert.DoesNotContain("FogUnlockButton", s[1]);
+        Assert.Contains("[NightButton] (off)", s[1]);
+        Assert.Equal(0, (int)Read(game, "VSData.DRS")["items"]["velterel_dr_key"]["_balance"]);
+        // The waiver is saved: the next start shows Fog open.
+        Assert.Contains("[FogButton]\n", GameSession.LastScreen(game.Play("tap PlayButton", "tap EndlessButton", "screen")));
+    }
+}

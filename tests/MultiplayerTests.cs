@@ -1,0 +1,56 @@
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+public class MultiplayerTests
+{
+    [Fact]
+    public void SignedInPlayerRacesTheLoopbackPeerInClassCToTheResultAndTheProfileKeepsIt()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
+            "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector",
+            "tap QuickMatchButton", "wait 4", "wait 8", "hold AccelerateButton", "wait 34");
+        string[] screens = output.Split("\n> ");
+        Assert.Contains("InfoText: Sign into Google Play", screens[5]);
+        Assert.Contains("(ClassCIcon)\n  FeeAmtText: 400\n  RewardAmtText: 800", screens[8]);
+        Assert.Contains("StatusText: Searching...", screens[10]);
+        string room = screens[11];
+        Assert.Contains("CashText: 600", room);
+        Assert.Contains("(BatteryCharge) x9", room);
+        Assert.Contains("P2Name: Opponent", room);
+        Assert.Contains("(StartingGameIndicator)", room);
+        Assert.StartsWith("wait 8\n== MainLevel ==", screens[12]);
+        string result = GameSession.LastScreen(output);
+        Assert.Matches(@"Heading: You (Win|Lose)!", result);
+        Assert.Matches(@"P1RaceTimeText: 00:\d\d:\d+", result);
+        Assert.Contains("P2Name: Opponent", result);
+        string record = result.Contains("You Win!") ? "1 W / 0 L [100%]" : "0 W / 1 L [0%]";
+        Assert.Contains("P1StatsText: " + record, result);
+        Assert.DoesNotContain("\n! ", output);
+
+        string again = GameSession.LastScreen(game.Play("tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector"));
+        Assert.Contains("P1StatsText: " + record, again);
+    }
+
+    [Fact]
+    public void AFinisherBeatsANonFinisherAndTheShorterTimeWins()
+    {
+        Assert.True(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 40f), new RTMPlayerScoreData(true, 41f)));
+        Assert.False(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 41f), new RTMPlayerScoreData(true, 40f)));
+        Assert.False(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 40f), new RTMPlayerScoreData(true, 40f)));
+        Assert.True(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 90f), new RTMPlayerScoreData(false, 0f)));
+        Assert.False(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(false, 0f), new RTMPlayerScoreData(true, 90f)));
+    }
+
+    [Fact]
+    public void ATransformMessageCarriesItsPositionAndRotation()
+    {
+        var sent = new VELTEREL_DR_MP_TransformData { _transformName = "scout", PositionVector = new Vector3(-35f, 50f, 1200f), RotationQuaternion = new Quaternion(0f, 0.5f, 0f, 0.866f) };
+        var got = JsonConvert.DeserializeObject<VELTEREL_DR_MP_TransformData>(JsonConvert.SerializeObject(sent));
+        Assert.Equal("scout", got._transformName);
+        Assert.Equal(new Vector3(-35f, 50f, 1200f), got.PositionVector);
+        Assert.Equal(0.5f, got.RotationQuaternion.y);
+        Assert.Equal(0.866f, got.RotationQuaternion.w);
+    }
+}
