@@ -63,6 +63,20 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	public int FlipBonusCash { get { return _flipBonusCash; } }
 	public bool RTM_IsGameEnded { get { return _rtmIsGameEnded; } }
 
+	// Star runs count the stars picked up and crash-limited runs the crashes. A flip within
+	// flipComboLifeTime of the last one carries the combo on; each step is worth a near miss more
+	// (seconds on the clock, 1v1 cash, endless score). Top speed holds the speed bonus.
+	private int _starsCollected;
+	private int _crashes;
+	private int _flipComboNumber;
+	private float _flipComboTimeLeft;
+	private bool isSpeedBonusActive;
+	public float flipComboLifeTime = 3f;
+	const float nearMissBonusTime = 0.5f;
+	const int flipComboCash = 10;
+	const float flipComboScore = 500f;
+	const float speedBonusMinSpeed = 320f;
+
 	void OnEnable()
 	{
 		UIMainGame.giveControlToUser += UIMainGame_giveControlToUser;
@@ -75,6 +89,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		Pickup.onPickup += Pickup_onPickup;
 		onFlipCombo += ScoringSystem_onFlipCombo;
 		onNearMiss += ScoringSystem_onNearMiss;
+		DroneController.flipComplete += DroneController_flipComplete;
+		NearMissObjectTrigger.nearMissToObject += NearMissObjectTrigger_nearMissToObject;
+		Drone.droneDeath += Drone_droneDeath;
 	}
 
 	void OnDisable()
@@ -89,6 +106,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		Pickup.onPickup -= Pickup_onPickup;
 		onFlipCombo -= ScoringSystem_onFlipCombo;
 		onNearMiss -= ScoringSystem_onNearMiss;
+		DroneController.flipComplete -= DroneController_flipComplete;
+		NearMissObjectTrigger.nearMissToObject -= NearMissObjectTrigger_nearMissToObject;
+		Drone.droneDeath -= Drone_droneDeath;
 	}
 
 	void Start()
@@ -120,10 +140,15 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		_highscoreBonus = 0;
 		_cashCollected = 0;
 		_goldCollected = 0;
+		_starsCollected = 0;
+		_crashes = 0;
+		_flipComboNumber = 0;
 
 		switch (CurrentGame.currentLevelData._gameType)
 		{
 		case GameType.Checkpoint:
+		case GameType.StarCollectRun:
+		case GameType.LimitedCrashRun:
 			isTimed = true;
 			_timerValue = CurrentGame.currentLevelData._initialTimeGiven;
 			break;
@@ -135,6 +160,126 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		if (isTimed && showTimer != null)
 		{
 			showTimer();
+		}
+		UpdateObjectiveProgress();
+	}
+
+	void UpdateObjectiveProgress()
+	{
+		LevelMap lmap = CurrentGame.currentLevelData;
+		if (lmap._gameType == GameType.StarCollectRun)
+		{
+			objectiveProgressText.text = _starsCollected + "/" + lmap._starsToCollect;
+		}
+		else if (lmap._gameType == GameType.LimitedCrashRun)
+		{
+			objectiveProgressText.text = _crashes + "/" + lmap._maxRespawns;
+		}
+	}
+
+	/// <summary>
+	/// A Checkpoint race is won at the finish in time, a star run once its stars are in, a
+	/// crash-limited run at the finish in time with no more crashes than it allows.
+	/// </summary>
+	public static bool IsCareerRaceWon(LevelMap lmap, bool isTimeUp, int stars, int crashes)
+	{
+		switch (lmap._gameType)
+		{
+		case GameType.StarCollectRun:
+			return stars >= lmap._starsToCollect;
+		case GameType.LimitedCrashRun:
+			return !isTimeUp && crashes <= lmap._maxRespawns;
+		default:
+			return !isTimeUp;
+		}
+	}
+
+	void DroneController_flipComplete()
+	{
+		if (!isSessionActive)
+		{
+			return;
+		}
+		_flipComboNumber++;
+		_flipComboTimeLeft = flipComboLifeTime;
+		_flipBonusTime = nearMissBonusTime * _flipComboNumber;
+		_flipBonusCash = flipComboCash * _flipComboNumber;
+		_flipComboScore = flipComboScore * _flipComboNumber;
+		if (isTimed)
+		{
+			_timerValue += _flipBonusTime;
+		}
+		if (onFlipCombo != null)
+		{
+			onFlipCombo(_flipComboNumber, flipComboLifeTime);
+		}
+	}
+
+	void NearMissObjectTrigger_nearMissToObject()
+	{
+		if (!isSessionActive)
+		{
+			return;
+		}
+		if (isTimed)
+		{
+			_timerValue += nearMissBonusTime;
+		}
+		if (onNearMiss != null)
+		{
+			onNearMiss();
+		}
+	}
+
+	// A crash-limited run allows _maxRespawns crashes; one more fails the mission.
+	void Drone_droneDeath()
+	{
+		if (!isSessionActive || CurrentGame.currentLevelData._gameType != GameType.LimitedCrashRun)
+		{
+			return;
+		}
+		_crashes++;
+		UpdateObjectiveProgress();
+		if (_crashes > CurrentGame.currentLevelData._maxRespawns && missionFailed != null)
+		{
+			missionFailed();
+		}
+	}
+
+	// The combo ends flipComboLifeTime after its last flip. The speed bonus counts the seconds the
+	// live drone holds top speed in the session and starts again from 0 each time.
+	void UpdateBonuses()
+	{
+		if (_flipComboNumber > 0)
+		{
+			_flipComboTimeLeft -= Time.deltaTime;
+			if (_flipComboTimeLeft <= 0)
+			{
+				_flipComboNumber = 0;
+				if (onFlipComboEnd != null)
+				{
+					onFlipComboEnd();
+				}
+			}
+		}
+		Drone drone = isSessionActive ? VELTEREL_DR_Singleton<GameManager>.Instance.LocalPlayerDroneScript : null;
+		bool atTopSpeed = drone != null && drone.IsAlive && drone.GetSpeed() >= speedBonusMinSpeed;
+		if (atTopSpeed)
+		{
+			_speedBonusVal += Time.deltaTime;
+		}
+		if (atTopSpeed != isSpeedBonusActive)
+		{
+			isSpeedBonusActive = atTopSpeed;
+			_speedBonusVal = 0;
+			if (atTopSpeed && speedBonusActive != null)
+			{
+				speedBonusActive();
+			}
+			else if (!atTopSpeed && speedBonusInactive != null)
+			{
+				speedBonusInactive();
+			}
 		}
 	}
 
@@ -162,6 +307,7 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 				}
 			}
 		}
+		UpdateBonuses();
 
 		// From "GO" the endless score grows with the distance the live drone flies forward.
 		if (isSessionActive && isHighscoreCounting)
@@ -189,6 +335,15 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		else if (ptype == PickupType.Gold)
 		{
 			_goldCollected += amt;
+		}
+		else if (isSessionActive && CurrentGame.currentLevelData._gameType == GameType.StarCollectRun)
+		{
+			_starsCollected += amt;
+			UpdateObjectiveProgress();
+			if (_starsCollected >= CurrentGame.currentLevelData._starsToCollect)
+			{
+				VELTEREL_DR_Singleton<GameManager>.Instance.GameFinished();
+			}
 		}
 	}
 
@@ -233,7 +388,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		switch (CurrentGame.currentLevelData._gameType)
 		{
 		case GameType.Checkpoint:
-			EndCareerRace(!isTimeUp);
+		case GameType.StarCollectRun:
+		case GameType.LimitedCrashRun:
+			EndCareerRace(IsCareerRaceWon(CurrentGame.currentLevelData, isTimeUp, _starsCollected, _crashes));
 			break;
 		case GameType.RTMRaceToFinish:
 			RTM_LocalPlayerFinished();

@@ -16,7 +16,8 @@ public class CareerRaceTests
     {
         using var game = new GameSession();
         string output = game.Play("tap PlayButton", "wait 2", "tap JoystickToggle", "tap DoneButton", "wait 3", "tap OkButton",
-            "wait 2", "hold AccelerateButton", "wait 15", "screen",
+            "wait 2", "hold AccelerateButton", "wait 5", "tap OkButton", "wait 4", "tap OkButton",
+            "release AccelerateButton", "hold AccelerateButton", "wait 18", "screen",
             "tap CloseButton", "tap CareerMapButton", "wait 2", "screen",
             "tap PlayButton", "wait 3", "tap OkButton", "wait 80", "screen",
             "tap HomeButton", "wait 2", "screen");

@@ -45,6 +45,20 @@ public class EconomyTests
     }
 
     [Fact]
+    public void WhileTheGameRunsTheRechargeIntervalGivesABatteryBack()
+    {
+        using var game = new GameSession();
+        game.Play();
+        EditSave(game, data => { data.batteryData.currBatteryCount = 9; data.batteryData.batteryTimerStamp = DateTime.UtcNow; });
+        string output = game.Play("wait 360", "wait 40");
+        Assert.DoesNotContain("\n! ", output);
+        string[] screens = output.Split("\n> ");
+        Assert.Contains("(BatteryCharge) x9", screens[1]);
+        Assert.Contains("(BatteryCharge) x10", screens[2]);
+        Assert.Equal(10, SavedBatteries(game));
+    }
+
+    [Fact]
     public void WithNoBatteryTheDetailsOpenInsteadOfTheRaceAndARewardedAdAddsCharges()
     {
         using var game = new GameSession();

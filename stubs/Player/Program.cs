@@ -105,12 +105,14 @@ public static class Program
         foreach (Transform t in AllTransforms())
         {
             if (t.name != name || !t.gameObject.activeInHierarchy) continue;
-            if (t.GetComponentInParent<Canvas>() != null) return t.gameObject;
+            if (t.GetComponentInParent<Canvas>() != null) { found = t.gameObject; break; }
             found = found ?? t.gameObject;
         }
-        // Else the first active button whose label reads NAME (items cloned from one prefab share a name).
-        found = found ?? AllTransforms().Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<Button>() != null
-            && g.GetComponentsInChildren<Text>().Any(x => x.text == name));
+        // Else (or when that one takes no touch) the first active button whose label reads NAME: items cloned from one
+        // prefab share a name, and a list may label them by other objects' names (the field inspector).
+        if (found == null || found.GetComponent<Selectable>() == null && found.GetComponent<IEventSystemHandler>() == null)
+            found = AllTransforms().Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<Button>() != null
+                && g.GetComponentsInChildren<Text>().Any(x => x.text == name)) ?? found;
         if (found == null) throw new Exception("nothing active is named " + name);
         return found;
     }
@@ -128,11 +130,8 @@ public static class Program
     {
         Button button = target.GetComponent<Button>();
         Toggle toggle = target.GetComponent<Toggle>();
-        if (button != null)
-        {
-            if (!button.IsInteractable()) throw new Exception(target.name + " is not interactable");
-            button.onClick.Invoke();
-        }
+        if ((button ?? (Selectable)toggle)?.IsInteractable() == false) throw new Exception(target.name + " is not interactable");
+        if (button != null) button.onClick.Invoke();
         else if (toggle != null) toggle.isOn = !toggle.isOn;
         else
         {

@@ -185,7 +185,7 @@ namespace UnityEngine
             touching = now;
             foreach (var n in now)
             {
-                if (n.a == null || n.b == null) continue;
+                if (!Live(n.a) || !Live(n.b)) continue; // a collider turned off by an earlier message this step gets no more
                 bool was = before.Exists(o => Same(o, n));
                 if (n.trigger) { Send(n.a, n.ra, was ? "OnTriggerStay" : "OnTriggerEnter", n.b); Send(n.b, n.rb, was ? "OnTriggerStay" : "OnTriggerEnter", n.a); }
                 else if (!was)

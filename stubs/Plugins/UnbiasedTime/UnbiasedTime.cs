@@ -1,4 +1,4 @@
-// Stand-in for the Unbiased Time asset: a kept-alive instance whose clock is the system UTC clock.
+// Stand-in for the Unbiased Time asset: a kept-alive instance whose clock is the system UTC clock at start, advanced by Time.realtimeSinceStartup.
 using System;
 using UnityEngine;
 
@@ -20,5 +20,7 @@ public class UnbiasedTime : MonoBehaviour
         }
     }
 
-    public DateTime UtcNow() => DateTime.UtcNow;
+    static readonly DateTime start = DateTime.UtcNow;
+
+    public DateTime UtcNow() => start.AddSeconds(Time.realtimeSinceStartup);
 }
