@@ -139,8 +139,11 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        internal GameObject go;
-        internal bool awoken, live, started;
+        private GameObject m_Go; internal GameObject go { get => m_Go; set => m_Go = value; }
+        private bool m_Awoken, m_Live, m_Started;
+        internal bool awoken { get => m_Awoken; set => m_Awoken = value; }
+        internal bool live { get => m_Live; set => m_Live = value; }
+        internal bool started { get => m_Started; set => m_Started = value; }
         public override string name { get => go != null ? go.name : _name; set { if (go != null) go.name = value; else _name = value; } }
         public GameObject gameObject => go;
         public Transform transform => go?.tf;

@@ -8,9 +8,10 @@ namespace UnityEngine
     public class Object
     {
         static int lastId;
-        internal int id = ++lastId;
-        internal bool dead;
-        internal string _name = "";
+        // Private, like Unity's native fields, so reflection over a game script does not list them.
+        private int m_Id = ++lastId; internal int id { get => m_Id; set => m_Id = value; }
+        private bool m_Dead; internal bool dead { get => m_Dead; set => m_Dead = value; }
+        private string m_Name = ""; internal string _name { get => m_Name; set => m_Name = value; }
 
         public virtual string name { get => _name; set => _name = value; }
         public int GetInstanceID() => id;

@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class RaceRulesTests
+{
+    static string[] Screens(string output) =>
+        output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+
+    static string Timer(string screen) => screen.Split('\n').First(l => l.Contains("TimerText:"));
+
+    // The career map always offers the latest open level; each race is flown by holding Accelerate after "GO".
+    static readonly string[] NextLevel = { "tap CareerMapButton", "wait 2", "tap PlayButton", "wait 3", "tap OkButton", "wait 3", "hold AccelerateButton" };
+
+    [Fact]
+    public void AStarRunIsWonByItsStarsAndACrashLimitedRunIsLostOnOneCrashTooMany()
+    {
+        using var game = new GameSession();
+        string[] tutorial = { "tap PlayButton", "wait 2", "tap DoneButton", "wait 3", "tap OkButton", "wait 2", "hold AccelerateButton",
+            "wait 5", "tap OkButton", "wait 4", "tap OkButton", "release AccelerateButton", "hold AccelerateButton", "wait 18", "tap CloseButton" };
+        string output = game.Play(tutorial.Concat(NextLevel).Append("wait 16")
+            .Concat(NextLevel).Concat(new[] { "wait 15", "screen", "tap CloseButton" })
+            .Concat(NextLevel).Append("wait 20")
+            .Concat(NextLevel).Concat(new[] { "tilt 1 0", "wait 25", "screen" }).ToArray());
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = Screens(output);
+        Assert.Contains("ObjectiveText: Collect 10 Stars in given time\n  ObjectiveProgressText: 10/10", s[0]);
+        Assert.Contains("ResultText: Objective Complete", s[0]);
+        Assert.Contains("RewardForText: Objective Complete\n  RewardAmtText: 300", s[0]);
+        Assert.Contains("ObjectiveText: Dont crash more than 3 times\n  ObjectiveProgressText: 4/3", s[1]);
+        Assert.Contains("ResultText: Objective Failed", s[1]);
+        Assert.DoesNotContain("TimeUpText", s[1]);
+        using var r = new BsonDataReader(File.OpenRead(Path.Combine(game.DataDir, "DRData.DRS")));
+        JToken levels = JObject.Load(r)["CareerLevelsDataDict"];
+        Assert.True((bool)levels["2"]["isComplete"]);
+        Assert.True((bool)levels["3"]["isComplete"]);
+        Assert.False((bool)levels["4"]["isComplete"]);
+    }
+
+    [Fact]
+    public void PauseHoldsTheRaceResumesWithACountdownRestartsForABatteryAndQuitsHome()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap PlayButton", "wait 2", "tap DoneButton", "wait 3", "tap OkButton", "wait 2",
+            "tap PauseButton", "screen", "wait 2", "screen", "tap SettingsButton", "screen", "tap CloseButton",
+            "tap ResumeButton", "screen", "wait 2", "screen", "key Escape", "screen",
+            "tap RestartButton", "wait 3", "screen", "tap DoneButton", "wait 3", "tap OkButton", "wait 3",
+            "background", "foreground", "wait 2", "screen", "tap QuitButton", "wait 3", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = Screens(output);
+        Assert.Contains("PausedText: Paused", s[0]);
+        Assert.Equal(Timer(s[0]), Timer(s[1]));
+        Assert.Contains("MusicSlider", s[2]);
+        Assert.DoesNotContain("PausedText", s[3]);
+        Assert.Contains("GoText: ", s[3]);
+        Assert.NotEqual(Timer(s[3]), Timer(s[4]));
+        Assert.Contains("PausedText: Paused", s[5]);
+        Assert.Contains("TimerText: 120.0", s[6]);
+        Assert.Contains("[DoneButton]", s[6]);
+        Assert.Contains("PausedText: Paused", s[7]);
+        Assert.Contains("== MainMenu ==", s[8]);
+        // The first race and the restart took a battery each.
+        Assert.Contains("(BatteryCharge) x8", s[8]);
+    }
+
+    [Fact]
+    public void EachFlipOfAComboAddsHalfASecondMoreAndTheComboEndsAfterItsLife()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap PlayButton", "wait 2", "tap DoneButton", "wait 3", "tap OkButton", "wait 2",
+            "hold AccelerateButton", "hold FlipButton", "tilt 0.2 0", "tilt 0 0", "wait 0.5", "screen",
+            "release FlipButton", "hold FlipButton", "tilt -0.2 0", "tilt 0 0", "wait 0.5", "screen",
+            "release FlipButton", "release AccelerateButton", "tap OkButton", "wait 5", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = Screens(output);
+        Assert.Contains("BonusText: +0.5s", s[0]);
+        Assert.DoesNotContain("ComboNumberText", s[0]);
+        Assert.Contains("ComboNumberText: 2\n  BonusText: +1.0s", s[1]);
+        Assert.DoesNotContain("ComboNumberText", s[2]);
+    }
+
+    [Fact]
+    public void StarsWinAStarRunAndCrashesPastTheLimitLoseACrashLimitedRun()
+    {
+        var stars = new LevelMap { _gameType = GameType.StarCollectRun, _starsToCollect = 10 };
+        var crashes = new LevelMap { _gameType = GameType.LimitedCrashRun, _maxRespawns = 3 };
+        Assert.True(ScoringSystem.IsCareerRaceWon(stars, false, 10, 0));
+        Assert.False(ScoringSystem.IsCareerRaceWon(stars, false, 9, 0));
+        Assert.False(ScoringSystem.IsCareerRaceWon(stars, true, 9, 0));
+        Assert.True(ScoringSystem.IsCareerRaceWon(crashes, false, 0, 3));
+        Assert.False(ScoringSystem.IsCareerRaceWon(crashes, false, 0, 4));
+        Assert.False(ScoringSystem.IsCareerRaceWon(crashes, true, 0, 0));
+        Assert.False(ScoringSystem.IsCareerRaceWon(new LevelMap { _gameType = GameType.Checkpoint }, true, 0, 0));
+    }
+}
