@@ -41,6 +41,20 @@ public class CareerRaceTests
         Assert.False((bool)levels["1"]["isComplete"]);
     }
 
+    [Fact]
+    public void TheJoystickSteersByHowFarItIsPulledFromWhereItSits()
+    {
+        using var game = new GameSession();
+        string[] tutorial = { "tap PlayButton", "wait 2", "tap JoystickToggle", "tap DoneButton", "wait 3", "tap OkButton", "wait 2" };
+        string output = game.Play(tutorial.Concat(Enumerable.Repeat("drag TouchJoystick 3 0", 8)).Append("screen")
+            .Concat(Enumerable.Repeat("drag TouchJoystick 0 -100", 6)).ToArray());
+        Assert.DoesNotContain("\n! ", output);
+        // Nudges barely steer; pulled right down, the drone sinks into the floor.
+        string[] parts = output.Split("> screen\n");
+        Assert.DoesNotContain("Crashed", parts[0]);
+        Assert.Contains("CrashedText: Crashed", parts[1]);
+    }
+
     static LevelMap Level() => new LevelMap { _cashReward = 250, _xpReward = 120, _bonusGoldReward = 2, _bonusWithTimeLeft = 10 };
 
     static (int cash, int gold, int xp) Rewards(bool replay = false, bool bonus = false, DroneBoostType boost = DroneBoostType.None,

@@ -60,6 +60,20 @@ public class EndlessTests
     }
 
     [Fact]
+    public void ContinuingForARewardedAdRespawnsTheDroneAndCountsTheContinue()
+    {
+        using var game = Returning();
+        string output = game.Play("tap PlayButton", "tap EndlessButton", "tap SunnyButton", "wait 4", "hold AccelerateButton", "wait 4", "tilt 1 0", "wait 2",
+            "tilt 0 0", "tap ContinueAdButton", "wait 5", "screen", "tilt 1 0", "wait 3", "tap GiveUpButton", "wait 3", "screen", "tap HomeButton", "wait 2");
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = Screens(output);
+        Assert.DoesNotContain("ContinueAdButton", s[0]);
+        Assert.Contains("ResultText: Score: " + Score(s[1]), s[1]);
+        Assert.True(Score(s[1]) > Score(s[0]));
+        Assert.Equal(1, (int)Read(game, "DRData.DRS")["GameStats"]["STAT_TIMES_HIGHSCORE_CONTINUE_USED"]["Count"]);
+    }
+
+    [Fact]
     public void FogIsLockedBelowItsLevelAndOpensWithAKey()
     {
         using var game = Returning(g =>

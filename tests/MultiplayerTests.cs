@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,26 @@ public class MultiplayerTests
 
         string again = GameSession.LastScreen(game.Play("tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector"));
         Assert.Contains("P1StatsText: " + record, again);
+    }
+
+    [Fact]
+    public void ARematchRacesAgainForAnotherFeeAndBatteryThenHomeReturnsToTheMenu()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
+            "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector", "tap QuickMatchButton",
+            "wait 12", "hold AccelerateButton", "wait 34", "tap RematchButton", "wait 12", "release AccelerateButton", "hold AccelerateButton",
+            "wait 34", "screen", "tap HomeButton", "wait 3", "tap ProfileButton");
+        Assert.DoesNotContain("\n! ", output);
+        Assert.Contains("InfoText: Rematch request sent", output);
+        string[] screens = output.Split("\n> ");
+        Assert.Matches(@"Heading: You (Win|Lose)![\s\S]*P1StatsText: (2 W / 0|1 W / 1|0 W / 2) L", screens[^4]);
+        string home = GameSession.LastScreen(output);
+        Assert.StartsWith("== MainMenu ==", home);
+        Assert.Contains("(BatteryCharge) x8", home);
+        // Cash earned counts the 1000 given and every reward, so two fees are what is missing.
+        int earned = int.Parse(Regex.Match(home, @"Cash earned\n  ValueText: (\d+)").Groups[1].Value);
+        Assert.Contains("CashText: " + (earned - 800) + "\n", home);
     }
 
     [Fact]
