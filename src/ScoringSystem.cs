@@ -127,6 +127,7 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		_flipBonusCash = 0;
 		_flipComboScore = 0;
 		_rtmIsGameEnded = false;
+		_rtmStartTime = 0;
 		_rtmP1 = null;
 		_rtmP2 = null;
 		_rtmWaitingForP2 = false;
@@ -179,14 +180,17 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 
 	/// <summary>
 	/// A Checkpoint race is won at the finish in time, a star run once its stars are in, a
-	/// crash-limited run at the finish in time with no more crashes than it allows.
+	/// crash-limited run at the finish in time with no more crashes than it allows, a career
+	/// Highscore level once its score target is reached.
 	/// </summary>
-	public static bool IsCareerRaceWon(LevelMap lmap, bool isTimeUp, int stars, int crashes)
+	public static bool IsCareerRaceWon(LevelMap lmap, bool isTimeUp, int stars, int crashes, int score = 0)
 	{
 		switch (lmap._gameType)
 		{
 		case GameType.StarCollectRun:
 			return stars >= lmap._starsToCollect;
+		case GameType.Highscore:
+			return score >= lmap._scoreTarget;
 		case GameType.LimitedCrashRun:
 			return !isTimeUp && crashes <= lmap._maxRespawns;
 		default:
@@ -283,12 +287,13 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		}
 	}
 
-	// The clock starts at "GO" and, on scaled time, stands still while the game is paused.
+	// The clock starts at "GO" and, on scaled time, stands still while the game is paused. Calibrate
+	// raises the same event later, which leaves the 1v1 race clock as it is.
 	void UIMainGame_giveControlToUser()
 	{
 		isTimerRunning = isSessionActive && isTimed;
 		isHighscoreCounting = isSessionActive && isHighscoreRun;
-		_rtmStartTime = Time.time;
+		if (_rtmStartTime == 0) _rtmStartTime = Time.time;
 	}
 
 	void Update()
@@ -318,6 +323,11 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 				_distance += drone.GetSpeed() * Time.deltaTime;
 			}
 			scoreText.text = GetHighscore().ToString();
+			// A career Highscore level (endless maps have no id) ends once its score target is reached.
+			if (CurrentGame.currentLevelData._levelID != string.Empty && GetHighscore() >= CurrentGame.currentLevelData._scoreTarget)
+			{
+				VELTEREL_DR_Singleton<GameManager>.Instance.GameFinished();
+			}
 		}
 	}
 
@@ -396,7 +406,14 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 			RTM_LocalPlayerFinished();
 			break;
 		case GameType.Highscore:
-			EndHighscoreRun();
+			if (CurrentGame.currentLevelData._levelID != string.Empty)
+			{
+				EndCareerRace(IsCareerRaceWon(CurrentGame.currentLevelData, false, 0, 0, GetHighscore()));
+			}
+			else
+			{
+				EndHighscoreRun();
+			}
 			break;
 		}
 	}

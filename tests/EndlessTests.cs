@@ -74,6 +74,29 @@ public class EndlessTests
     }
 
     [Fact]
+    public void ACareerHighscoreLevelIsCompletedWhenItsScoreTargetIsReached()
+    {
+        using var game = Returning(g =>
+        {
+            JObject d = Read(g, "DRData.DRS");
+            foreach (JProperty l in d["CareerLevelsDataDict"].Children<JProperty>().Where(l => l.Name != "11"))
+                l.Value["isComplete"] = true;
+            using var w = new BsonDataWriter(File.Create(Path.Combine(g.DataDir, "DRData.DRS")));
+            d.WriteTo(w);
+        });
+        string output = game.Play("tap PlayButton", "tap CareerButton", "wait 2", "tap PlayButton", "wait 4", "hold AccelerateButton",
+            "wait 30", "screen", "wait 10", "screen", "tap HomeButton", "wait 2", "tap PlayButton", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = Screens(output);
+        Assert.True(Score(s[0]) < 10000);
+        Assert.DoesNotContain("ResultText", s[0]);
+        Assert.Contains("ResultText: Objective Complete", s[1]);
+        Assert.Contains("RewardForText: Objective Complete\n  RewardAmtText: 2000", s[1]);
+        Assert.Contains("RewardForText: Total XP\n  RewardAmtText: 500", s[1]);
+        Assert.Contains("CareerProgressText: 12/12", s[2]);
+    }
+
+    [Fact]
     public void FogIsLockedBelowItsLevelAndOpensWithAKey()
     {
         using var game = Returning(g =>
