@@ -65,9 +65,12 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 
 	// Star runs count the stars picked up and crash-limited runs the crashes. A flip within
 	// flipComboLifeTime of the last one carries the combo on; each step is worth a near miss more
-	// (seconds on the clock, 1v1 cash, endless score). Top speed holds the speed bonus.
+	// (seconds on the clock, 1v1 cash paid with the 1v1 result, endless score). Top speed holds the
+	// speed bonus.
 	private int _starsCollected;
 	private int _crashes;
+	private int _flipCashWon;
+	private int _nearMissCashWon;
 	private int _flipComboNumber;
 	private float _flipComboTimeLeft;
 	private bool isSpeedBonusActive;
@@ -143,6 +146,8 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		_goldCollected = 0;
 		_starsCollected = 0;
 		_crashes = 0;
+		_flipCashWon = 0;
+		_nearMissCashWon = 0;
 		_flipComboNumber = 0;
 
 		switch (CurrentGame.currentLevelData._gameType)
@@ -208,6 +213,7 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		_flipComboTimeLeft = flipComboLifeTime;
 		_flipBonusTime = nearMissBonusTime * _flipComboNumber;
 		_flipBonusCash = flipComboCash * _flipComboNumber;
+		_flipCashWon += _flipBonusCash;
 		_flipComboScore = flipComboScore * _flipComboNumber;
 		if (isTimed)
 		{
@@ -229,6 +235,7 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		{
 			_timerValue += nearMissBonusTime;
 		}
+		_nearMissCashWon += flipComboCash;
 		if (onNearMiss != null)
 		{
 			onNearMiss();
@@ -435,7 +442,7 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 			string droneID = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetCurrentSelectedDrone();
 			lines = GetRewardLines(lmap, gdm.GetCompletionStatusOfLevel(lmap._levelID), bonusStatus == BonusObjectiveStatus.AvailableAndCompleted,
 				VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneDataFor(droneID)._boostData, lmap._weatherTypes,
-				VirtualStorage.GetItemBalance("velterel_dr_double_cash") > 0, out cash, out gold, out xp);
+				VirtualStorage.GetItemBalance("velterel_dr_double_cash") > 0, _cashCollected, _goldCollected, out cash, out gold, out xp);
 
 			gdm.SetCompletionOfLevel(lmap._levelID, true);
 			if (bonusStatus == BonusObjectiveStatus.AvailableAndCompleted)
@@ -476,22 +483,24 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 
 	/// <summary>
 	/// The result lines of a won level and their sums. A replay pays a tenth of the level's cash;
-	/// the drone's boost, fog and night add their share of that cash (or the boost's share of the
-	/// XP); double cash doubles the cash total. Amounts are rounded down.
+	/// the cash and gold picked up are added; the drone's boost, fog and night add their share of
+	/// the level's cash (or the boost's share of the XP); double cash doubles the cash total.
+	/// Amounts are rounded down.
 	/// </summary>
 	public static List<ResultRewardComponent> GetRewardLines(LevelMap lmap, bool isReplay, bool bonusMet, DroneBoostData boost,
-		List<WeatherType> weathers, bool hasDoubleCash, out int cash, out int gold, out int xp)
+		List<WeatherType> weathers, bool hasDoubleCash, int cashCollected, int goldCollected, out int cash, out int gold, out int xp)
 	{
 		List<ResultRewardComponent> lines = new List<ResultRewardComponent>();
 		int levelCash = isReplay ? lmap._cashReward / 10 : lmap._cashReward;
-		cash = levelCash;
 		xp = lmap._xpReward;
 		gold = bonusMet ? lmap._bonusGoldReward : 0;
 		AddLine(lines, VELTEREL_DR_Strings.OBJECTIVE_COMPLETE, levelCash, GameManager.cashIconID);
+		cash = levelCash + AddIfAny(lines, VELTEREL_DR_Strings.CASH_COLLECTED, cashCollected, GameManager.cashIconID);
 		if (gold > 0)
 		{
 			AddLine(lines, VELTEREL_DR_Strings.BONUS, gold, GameManager.goldIconID);
 		}
+		gold += AddIfAny(lines, VELTEREL_DR_Strings.GOLD_COLLECTED, goldCollected, GameManager.goldIconID);
 		if (boost._boostType == DroneBoostType.Cash)
 		{
 			int boostCash = levelCash * boost._boostPercentage / 100;
@@ -534,6 +543,16 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		line._rewardTypeIconID = iconID;
 		lines.Add(line);
 		return line;
+	}
+
+	// A line for an amount won on the way, when there is one; returns the amount.
+	static int AddIfAny(List<ResultRewardComponent> lines, string label, int amount, string iconID)
+	{
+		if (amount > 0)
+		{
+			AddLine(lines, label, amount, iconID);
+		}
+		return amount;
 	}
 
 	public float GetFlipComboScore()
@@ -695,8 +714,9 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 	}
 
 	/// <summary>
-	/// A win gives the class reward (cash and XP); either way the win or loss is logged, which
-	/// updates the 1v1 profile and the win streak.
+	/// A win gives the class reward (cash and XP); win or lose, the cash and gold picked up and the
+	/// flip and near-miss cash are paid. Either way the win or loss is logged, which updates the 1v1
+	/// profile and the win streak.
 	/// </summary>
 	void RTM_DecideResult()
 	{
@@ -707,12 +727,22 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		}
 		bool win = IsRTMWin(_rtmP1, _rtmP2);
 		List<ResultRewardComponent> lines = new List<ResultRewardComponent>();
+		RTM_ClassReward reward = win ? VELTEREL_DR_Singleton<GameManager>.Instance.GetRTMRewardForDroneClass(VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance.CurrentSelectedDroneClass) : null;
+		int cash = (win ? reward.cash : 0) + AddIfAny(lines, VELTEREL_DR_Strings.CASH_COLLECTED, _cashCollected, GameManager.cashIconID)
+			+ AddIfAny(lines, VELTEREL_DR_Strings.FLIP_BONUS, _flipCashWon, GameManager.cashIconID)
+			+ AddIfAny(lines, VELTEREL_DR_Strings.NEAR_MISS_BONUS, _nearMissCashWon, GameManager.cashIconID);
+		if (AddIfAny(lines, VELTEREL_DR_Strings.GOLD_COLLECTED, _goldCollected, GameManager.goldIconID) > 0)
+		{
+			VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveGold(_goldCollected);
+		}
+		if (cash > 0)
+		{
+			VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveCash(cash);
+			AddLine(lines, VELTEREL_DR_Strings.TOTAL_CASH, cash, GameManager.cashIconID)._displayType = ResultRewardComponent.DisplayType.TOTAL;
+		}
 		if (win)
 		{
-			RTM_ClassReward reward = VELTEREL_DR_Singleton<GameManager>.Instance.GetRTMRewardForDroneClass(VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance.CurrentSelectedDroneClass);
-			VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveCash(reward.cash);
 			VELTEREL_DR_Singleton<ProgressionManager>.Instance.GiveXP(reward.xp);
-			AddLine(lines, VELTEREL_DR_Strings.TOTAL_CASH, reward.cash, GameManager.cashIconID)._displayType = ResultRewardComponent.DisplayType.TOTAL;
 			AddLine(lines, VELTEREL_DR_Strings.TOTAL_XP, reward.xp, "XPStarWithText")._displayType = ResultRewardComponent.DisplayType.TOTAL;
 		}
 		VELTEREL_DR_Singleton<GameStatistics>.Instance.LogIncreasingStat(win ? GameStatistics.RTM_WINS : GameStatistics.RTM_LOSSES, 1);

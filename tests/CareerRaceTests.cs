@@ -58,15 +58,15 @@ public class CareerRaceTests
     static LevelMap Level() => new LevelMap { _cashReward = 250, _xpReward = 120, _bonusGoldReward = 2, _bonusWithTimeLeft = 10 };
 
     static (int cash, int gold, int xp) Rewards(bool replay = false, bool bonus = false, DroneBoostType boost = DroneBoostType.None,
-        int percent = 0, bool doubleCash = false, params WeatherType[] weathers)
+        int percent = 0, bool doubleCash = false, int picked = 0, params WeatherType[] weathers)
     {
         ScoringSystem.GetRewardLines(Level(), replay, bonus, new DroneBoostData { _boostType = boost, _boostPercentage = percent },
-            new List<WeatherType>(weathers), doubleCash, out int cash, out int gold, out int xp);
+            new List<WeatherType>(weathers), doubleCash, picked, 0, out int cash, out int gold, out int xp);
         return (cash, gold, xp);
     }
 
     [Fact]
-    public void RewardLinesAddTheBonusReplayBoostWeatherAndDoubleCash()
+    public void RewardLinesAddTheBonusPickupsReplayBoostWeatherAndDoubleCash()
     {
         Assert.Equal((250, 0, 120), Rewards(weathers: WeatherType.Sun));
         Assert.Equal((250, 2, 120), Rewards(bonus: true));
@@ -75,9 +75,11 @@ public class CareerRaceTests
         Assert.Equal((250, 0, 144), Rewards(boost: DroneBoostType.XP, percent: 20));
         Assert.Equal((250 + 37 + 75, 0, 120), Rewards(weathers: new[] { WeatherType.Fog, WeatherType.Night }));
         Assert.Equal((2 * (25 + 3), 0, 120), Rewards(replay: true, doubleCash: true, weathers: WeatherType.Fog));
+        // Cash picked up is doubled with the rest but earns no boost share.
+        Assert.Equal((2 * (275 + 27), 0, 120), Rewards(picked: 27, boost: DroneBoostType.Cash, percent: 10, doubleCash: true));
         List<ResultRewardComponent> lines = ScoringSystem.GetRewardLines(Level(), false, true, new DroneBoostData(),
-            new List<WeatherType>(), false, out _, out _, out _);
-        Assert.Equal(new[] { "Objective Complete:250", "Bonus:2", "Total Cash:250", "Total XP:120" },
+            new List<WeatherType>(), false, 40, 4, out _, out _, out _);
+        Assert.Equal(new[] { "Objective Complete:250", "Cash Collected:40", "Bonus:2", "Gold Collected:4", "Total Cash:290", "Total XP:120" },
             lines.Select(l => l._rewardForName + ":" + l._rewardInfo));
     }
 

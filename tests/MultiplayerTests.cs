@@ -11,7 +11,8 @@ public class MultiplayerTests
         using var game = new GameSession();
         string output = game.Play("tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
             "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector",
-            "tap QuickMatchButton", "wait 4", "wait 8", "hold AccelerateButton", "wait 34");
+            "tap QuickMatchButton", "wait 4", "wait 8", "hold AccelerateButton", "hold FlipButton", "tilt 0.2 0", "tilt 0 0",
+            "release FlipButton", "wait 38");
         string[] screens = output.Split("\n> ");
         Assert.Contains("InfoText: Sign into Google Play", screens[5]);
         Assert.Contains("(ClassCIcon)\n  FeeAmtText: 400\n  RewardAmtText: 800", screens[8]);
@@ -28,6 +29,9 @@ public class MultiplayerTests
         Assert.Contains("P2Name: Opponent", result);
         string record = result.Contains("You Win!") ? "1 W / 0 L [100%]" : "0 W / 1 L [0%]";
         Assert.Contains("P1StatsText: " + record, result);
+        // The flip's combo cash the HUD showed is paid with the result, on top of a win's class reward.
+        Assert.Contains("RewardForText: Flip Bonus\n  RewardAmtText: 10", result);
+        Assert.Contains("RewardForText: Total Cash\n  RewardAmtText: " + (result.Contains("You Win!") ? 810 : 10), result);
         Assert.DoesNotContain("\n! ", output);
 
         string again = GameSession.LastScreen(game.Play("tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector"));
