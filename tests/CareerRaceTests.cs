@@ -1,16 +1,10 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class CareerRaceTests
 {
-    // The screens printed by each "screen" command, in order.
-    static string[] Screens(string output) =>
-        output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
-
     [Fact]
     public void FirstPlayRunsTheTutorialToItsRewardsThenLevelOneIsLostOnTime()
     {
@@ -22,7 +16,7 @@ public class CareerRaceTests
             "tap PlayButton", "wait 3", "tap OkButton", "wait 80", "screen",
             "tap HomeButton", "wait 2", "screen");
         Assert.DoesNotContain("\n! ", output);
-        string[] s = Screens(output);
+        string[] s = GameSession.Screens(output);
         Assert.Contains("ResultText: Objective Complete", s[0]);
         Assert.Contains("RewardForText: Total Cash\n  RewardAmtText: 100", s[0]);
         Assert.Contains("RewardForText: Total XP\n  RewardAmtText: 150", s[0]);
@@ -35,8 +29,7 @@ public class CareerRaceTests
         Assert.Contains("CashText: 300", s[3]);
         Assert.Contains("GoldText: 1", s[3]);
         Assert.Contains("(BatteryCharge) x8", s[3]);
-        using var r = new BsonDataReader(File.OpenRead(Path.Combine(game.DataDir, "DRData.DRS")));
-        JToken levels = JObject.Load(r)["CareerLevelsDataDict"];
+        JToken levels = game.ReadSave()["CareerLevelsDataDict"];
         Assert.True((bool)levels["tutorial"]["isComplete"]);
         Assert.False((bool)levels["1"]["isComplete"]);
     }

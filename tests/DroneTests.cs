@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -11,12 +9,6 @@ public class DroneTests
         new[] { "tap CheatMenuButton", "type CashField " + cash, "tap GiveCashButton" }
             .Concat(xp > 0 ? new[] { "type XPField " + xp, "tap GiveXPButton" } : new string[0])
             .Append("tap CloseCheatMenuButton").Concat(then).ToArray();
-
-    static JObject Read(GameSession game, string file)
-    {
-        using var r = new BsonDataReader(File.OpenRead(Path.Combine(game.DataDir, file)));
-        return JObject.Load(r);
-    }
 
     static string Screen(string output)
     {
@@ -30,7 +22,7 @@ public class DroneTests
         using var game = new GameSession(); // 144 XP is level 2, hornet's level, and pays 200 cash
         string screen = Screen(game.Play(Give(2000, 144, "tap DronesButton", "tap NextButton", "tap BuyButton", "tap DoneButton", "wait 1", "screen")));
         Assert.Contains("CashText: 700", screen);
-        JObject save = Read(game, "DRData.DRS");
+        JObject save = game.ReadSave();
         Assert.Equal("hornet", (string)save["CurrentSelectedDroneID"]);
         Assert.True((bool)save["DronesDataDict"]["hornet"]["isBought"]);
     }
@@ -42,7 +34,7 @@ public class DroneTests
         string screen = Screen(game.Play(Give(800, 144, "tap DronesButton", "tap NextButton", "tap BuyButton", "screen")));
         Assert.Contains("500</color> more Cash Required!", screen);
         Assert.Contains("[DoneButton] (off)", screen);
-        Assert.False((bool)Read(game, "DRData.DRS")["DronesDataDict"]["hornet"]["isBought"]);
+        Assert.False((bool)game.ReadSave()["DronesDataDict"]["hornet"]["isBought"]);
     }
 
     [Fact]
@@ -52,7 +44,7 @@ public class DroneTests
         string screen = Screen(game.Play(Give(1000, 0, "tap DronesButton", "tap CustomizeButton", "drag PaintPicker 75 -25",
             "tap BuyButton", "tap CloseButton", "tap DoneButton", "wait 1", "screen")));
         Assert.Contains("CashText: 750", screen); // class C paint costs 250
-        Assert.Equal("0000FF", (string)Read(game, "DRData.DRS")["DronesDataDict"]["scout"]["customizationData"]["paintData"]["_paintColorHex"]);
+        Assert.Equal("0000FF", (string)game.ReadSave()["DronesDataDict"]["scout"]["customizationData"]["paintData"]["_paintColorHex"]);
     }
 
     [Fact]
@@ -68,14 +60,14 @@ public class DroneTests
     {
         using var game = new GameSession();
         game.Play("quit"); // keys come only from the store, so the key is put into the save the game wrote
-        JObject vs = Read(game, "VSData.DRS");
+        JObject vs = game.ReadSave("VSData.DRS");
         vs["items"]["velterel_dr_key"]["_balance"] = 1;
-        using (var w = new BsonDataWriter(File.Create(Path.Combine(game.DataDir, "VSData.DRS")))) vs.WriteTo(w);
+        game.WriteSave("VSData.DRS", vs);
         string screen = Screen(game.Play("tap DronesButton", "tap NextButton", "tap BuyButton", "tap UnlockButton", "screen"));
         Assert.Contains("BuyButtonText: Buy", screen);
         Assert.DoesNotContain("LevelReqText", screen);
         Assert.DoesNotContain("[UnlockButton]", screen);
-        Assert.True((bool)Read(game, "DRData.DRS")["DronesDataDict"]["hornet"]["isFreeFromLevelReq"]);
-        Assert.Equal(0, (int)Read(game, "VSData.DRS")["items"]["velterel_dr_key"]["_balance"]);
+        Assert.True((bool)game.ReadSave()["DronesDataDict"]["hornet"]["isFreeFromLevelReq"]);
+        Assert.Equal(0, (int)game.ReadSave("VSData.DRS")["items"]["velterel_dr_key"]["_balance"]);
     }
 }

@@ -2,18 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class EndlessTests
 {
-    static JObject Read(GameSession game, string file)
-    {
-        using var r = new BsonDataReader(File.OpenRead(Path.Combine(game.DataDir, file)));
-        return JObject.Load(r);
-    }
-
     // A returning player: the first Play press no longer runs the tutorial.
     static GameSession Returning(Action<GameSession> edit = null)
     {
@@ -23,9 +16,6 @@ public class EndlessTests
         edit?.Invoke(game);
         return game;
     }
-
-    static string[] Screens(string output) =>
-        output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
 
     static int Score(string screen) => int.Parse(Regex.Match(screen, @"ScoreText: (\d+)").Groups[1].Value);
 
@@ -40,7 +30,7 @@ public class EndlessTests
             "tilt 1 0", "wait 3", "tap GiveUpButton", "wait 3", "screen",
             "tap HomeButton", "wait 2", "tap PlayButton", "screen");
         Assert.DoesNotContain("\n! ", output);
-        string[] s = Screens(output);
+        string[] s = GameSession.Screens(output);
         Assert.Contains("ContinueGoldAmtText: 5", s[0]);
         Assert.DoesNotContain("ContinueGoldAmtText", s[1]);
         Assert.True(Score(s[1]) > Score(s[0]));
@@ -52,7 +42,7 @@ public class EndlessTests
         Match gold = Regex.Match(s[2], @"Gold Collected\n  RewardAmtText: (\d+)");
         Assert.Contains("GoldText: " + (2 + (gold.Success ? int.Parse(gold.Groups[1].Value) : 0)), s[3]);
         Assert.Contains("(BatteryCharge) x9", s[3]);
-        JToken stats = Read(game, "DRData.DRS")["GameStats"];
+        JToken stats = game.ReadSave()["GameStats"];
         Assert.Equal(score, (int)stats["STAT_HIGHSCORE"]["Count"]);
         Assert.Equal(score, (int)stats["STAT_HIGHSCORE_SUN"]["Count"]);
         Assert.Equal(0, (int)stats["STAT_HIGHSCORE_FOG"]["Count"]);
@@ -66,11 +56,11 @@ public class EndlessTests
         string output = game.Play("tap PlayButton", "tap EndlessButton", "tap SunnyButton", "wait 4", "hold AccelerateButton", "wait 4", "tilt 1 0", "wait 2",
             "tilt 0 0", "tap ContinueAdButton", "wait 5", "screen", "tilt 1 0", "wait 3", "tap GiveUpButton", "wait 3", "screen", "tap HomeButton", "wait 2");
         Assert.DoesNotContain("\n! ", output);
-        string[] s = Screens(output);
+        string[] s = GameSession.Screens(output);
         Assert.DoesNotContain("ContinueAdButton", s[0]);
         Assert.Contains("ResultText: Score: " + Score(s[1]), s[1]);
         Assert.True(Score(s[1]) > Score(s[0]));
-        Assert.Equal(1, (int)Read(game, "DRData.DRS")["GameStats"]["STAT_TIMES_HIGHSCORE_CONTINUE_USED"]["Count"]);
+        Assert.Equal(1, (int)game.ReadSave()["GameStats"]["STAT_TIMES_HIGHSCORE_CONTINUE_USED"]["Count"]);
     }
 
     [Fact]
@@ -78,16 +68,15 @@ public class EndlessTests
     {
         using var game = Returning(g =>
         {
-            JObject d = Read(g, "DRData.DRS");
+            JObject d = g.ReadSave();
             foreach (JProperty l in d["CareerLevelsDataDict"].Children<JProperty>().Where(l => l.Name != "11"))
                 l.Value["isComplete"] = true;
-            using var w = new BsonDataWriter(File.Create(Path.Combine(g.DataDir, "DRData.DRS")));
-            d.WriteTo(w);
+            g.WriteSave("DRData.DRS", d);
         });
         string output = game.Play("tap PlayButton", "tap CareerButton", "wait 2", "tap PlayButton", "wait 4", "hold AccelerateButton",
             "wait 30", "screen", "wait 10", "screen", "tap HomeButton", "wait 2", "tap PlayButton", "screen");
         Assert.DoesNotContain("\n! ", output);
-        string[] s = Screens(output);
+        string[] s = GameSession.Screens(output);
         Assert.True(Score(s[0]) < 10000);
         Assert.DoesNotContain("ResultText", s[0]);
         Assert.Contains("ResultText: Objective Complete", s[1]);
@@ -101,20 +90,19 @@ public class EndlessTests
     {
         using var game = Returning(g =>
         {
-            JObject vs = Read(g, "VSData.DRS");
+            JObject vs = g.ReadSave("VSData.DRS");
             vs["items"]["velterel_dr_key"]["_balance"] = 1;
-            using var w = new BsonDataWriter(File.Create(Path.Combine(g.DataDir, "VSData.DRS")));
-            vs.WriteTo(w);
+            g.WriteSave("VSData.DRS", vs);
         });
         string output = game.Play("tap PlayButton", "tap EndlessButton", "screen", "tap FogUnlockButton", "tap UnlockButton", "screen");
         Assert.DoesNotContain("\n! ", output);
-        string[] s = Screens(output);
+        string[] s = GameSession.Screens(output);
         Assert.Contains("[SunnyButton]\n", s[0]);
         Assert.Contains("[FogButton] (off)\n  FogLevelReqText: 8", s[0]);
         Assert.Contains("[FogButton]\n", s[1]);
         Assert.DoesNotContain("FogUnlockButton", s[1]);
         Assert.Contains("[NightButton] (off)", s[1]);
-        Assert.Equal(0, (int)Read(game, "VSData.DRS")["items"]["velterel_dr_key"]["_balance"]);
+        Assert.Equal(0, (int)game.ReadSave("VSData.DRS")["items"]["velterel_dr_key"]["_balance"]);
         // The waiver is saved: the next start shows Fog open.
         Assert.Contains("[FogButton]\n", GameSession.LastScreen(game.Play("tap PlayButton", "tap EndlessButton", "screen")));
     }

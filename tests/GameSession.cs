@@ -1,7 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using Newtonsoft.Json;
+using System.Linq;
+using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 
 /// Runs the player program as a child process on a fresh data folder, as a player would.
@@ -30,6 +31,23 @@ public sealed class GameSession : IDisposable
 
     /// The screen printed after the last command.
     public static string LastScreen(string output) => output.Substring(output.LastIndexOf("\n== ", StringComparison.Ordinal) + 1);
+
+    /// The screens printed by each "screen" command, in order.
+    public static string[] Screens(string output) =>
+        output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+
+    /// A save file the game wrote (BSON), read as JSON; WriteSave puts an edited one back.
+    public JObject ReadSave(string file = "DRData.DRS")
+    {
+        using var reader = new BsonDataReader(File.OpenRead(Path.Combine(DataDir, file)));
+        return JObject.Load(reader);
+    }
+
+    public void WriteSave(string file, JObject data)
+    {
+        using var writer = new BsonDataWriter(File.Create(Path.Combine(DataDir, file)));
+        data.WriteTo(writer);
+    }
 
     public JObject PlayerPrefs() => JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "playerprefs.json")));
 

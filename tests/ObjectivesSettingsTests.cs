@@ -1,17 +1,10 @@
 using System.IO;
-using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class ObjectivesSettingsTests
 {
-    static JObject Save(GameSession game)
-    {
-        using var reader = new BsonDataReader(File.OpenRead(Path.Combine(game.DataDir, "DRData.DRS")));
-        return JObject.Load(reader);
-    }
-
-    static bool Achieved(GameSession game, string id) => (bool)Save(game)["GameAchievements"][id]["IsAchieved"];
+    static bool Achieved(GameSession game, string id) => (bool)game.ReadSave()["GameAchievements"][id]["IsAchieved"];
 
     static void NoErrors(string output) => Assert.DoesNotContain("\n! ", output);
 
@@ -83,7 +76,7 @@ public class ObjectivesSettingsTests
         Assert.Contains("CreditsText: Credits", output);
         Assert.Equal(-20f, (float)game.PlayerPrefs()["MusicVolume"]);
         Assert.Equal(1.5f, (float)game.PlayerPrefs()["ControlSensitivity"]);
-        Assert.Equal(1, (int)Save(game)["userSelectedControlType"]);
+        Assert.Equal(1, (int)game.ReadSave()["userSelectedControlType"]);
 
         string screen = GameSession.LastScreen(game.Play("tap SettingsButton", "screen"));
         Assert.Contains("MusicSlider: -20\nSFXSlider: 0\nSensitivitySlider: 1.5", screen);

@@ -1,14 +1,9 @@
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class RaceRulesTests
 {
-    static string[] Screens(string output) =>
-        output.Split("> screen\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
-
     static string Timer(string screen) => screen.Split('\n').First(l => l.Contains("TimerText:"));
 
     // The career map always offers the latest open level; each race is flown by holding Accelerate after "GO".
@@ -25,15 +20,14 @@ public class RaceRulesTests
             .Concat(NextLevel).Append("wait 20")
             .Concat(NextLevel).Concat(new[] { "tilt 1 0", "wait 25", "screen" }).ToArray());
         Assert.DoesNotContain("\n! ", output);
-        string[] s = Screens(output);
+        string[] s = GameSession.Screens(output);
         Assert.Contains("ObjectiveText: Collect 10 Stars in given time\n  ObjectiveProgressText: 10/10", s[0]);
         Assert.Contains("ResultText: Objective Complete", s[0]);
         Assert.Contains("RewardForText: Objective Complete\n  RewardAmtText: 300", s[0]);
         Assert.Contains("ObjectiveText: Dont crash more than 3 times\n  ObjectiveProgressText: 4/3", s[1]);
         Assert.Contains("ResultText: Objective Failed", s[1]);
         Assert.DoesNotContain("TimeUpText", s[1]);
-        using var r = new BsonDataReader(File.OpenRead(Path.Combine(game.DataDir, "DRData.DRS")));
-        JToken levels = JObject.Load(r)["CareerLevelsDataDict"];
+        JToken levels = game.ReadSave()["CareerLevelsDataDict"];
         Assert.True((bool)levels["2"]["isComplete"]);
         Assert.True((bool)levels["3"]["isComplete"]);
         Assert.False((bool)levels["4"]["isComplete"]);
@@ -49,7 +43,7 @@ public class RaceRulesTests
             "tap RestartButton", "wait 3", "screen", "tap DoneButton", "wait 3", "tap OkButton", "wait 3",
             "background", "foreground", "wait 2", "screen", "tap QuitButton", "wait 3", "screen");
         Assert.DoesNotContain("\n! ", output);
-        string[] s = Screens(output);
+        string[] s = GameSession.Screens(output);
         Assert.Contains("PausedText: Paused", s[0]);
         Assert.Equal(Timer(s[0]), Timer(s[1]));
         Assert.Contains("MusicSlider", s[2]);
@@ -74,7 +68,7 @@ public class RaceRulesTests
             "release FlipButton", "hold FlipButton", "tilt -0.2 0", "tilt 0 0", "wait 0.5", "screen",
             "release FlipButton", "release AccelerateButton", "tap OkButton", "wait 5", "screen");
         Assert.DoesNotContain("\n! ", output);
-        string[] s = Screens(output);
+        string[] s = GameSession.Screens(output);
         Assert.Contains("BonusText: +0.5s", s[0]);
         Assert.DoesNotContain("ComboNumberText", s[0]);
         Assert.Contains("ComboNumberText: 2\n  BonusText: +1.0s", s[1]);
