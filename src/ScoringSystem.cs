@@ -439,10 +439,8 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		if (success)
 		{
 			int cash, gold, xp;
-			string droneID = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetCurrentSelectedDrone();
 			lines = GetRewardLines(lmap, gdm.GetCompletionStatusOfLevel(lmap._levelID), bonusStatus == BonusObjectiveStatus.AvailableAndCompleted,
-				VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneDataFor(droneID)._boostData, lmap._weatherTypes,
-				VirtualStorage.GetItemBalance("velterel_dr_double_cash") > 0, _cashCollected, _goldCollected, out cash, out gold, out xp);
+				SelectedDroneBoost(), lmap._weatherTypes, HasDoubleCash(), _cashCollected, _goldCollected, out cash, out gold, out xp);
 
 			gdm.SetCompletionOfLevel(lmap._levelID, true);
 			if (bonusStatus == BonusObjectiveStatus.AvailableAndCompleted)
@@ -501,27 +499,39 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 			AddLine(lines, VELTEREL_DR_Strings.BONUS, gold, GameManager.goldIconID);
 		}
 		gold += AddIfAny(lines, VELTEREL_DR_Strings.GOLD_COLLECTED, goldCollected, GameManager.goldIconID);
-		if (boost._boostType == DroneBoostType.Cash)
-		{
-			int boostCash = levelCash * boost._boostPercentage / 100;
-			cash += boostCash;
-			AddLine(lines, VELTEREL_DR_Strings.DRONE_BONUS, boostCash, GameManager.cashIconID);
-		}
-		else if (boost._boostType == DroneBoostType.XP)
+		if (boost._boostType == DroneBoostType.XP)
 		{
 			int boostXP = xp * boost._boostPercentage / 100;
 			xp += boostXP;
 			AddLine(lines, VELTEREL_DR_Strings.DRONE_BONUS, boostXP, "XPStarWithText");
 		}
+		cash = AddCashBonuses(lines, levelCash, cash, boost, weathers, hasDoubleCash);
+		AddLine(lines, VELTEREL_DR_Strings.TOTAL_CASH, cash, GameManager.cashIconID)._displayType = ResultRewardComponent.DisplayType.TOTAL;
+		AddLine(lines, VELTEREL_DR_Strings.TOTAL_XP, xp, "XPStarWithText")._displayType = ResultRewardComponent.DisplayType.TOTAL;
+		return lines;
+	}
+
+	/// <summary>
+	/// The drone's cash boost, fog and night add their share of baseCash to cash, and double cash
+	/// doubles the result, each with its line. Amounts are rounded down.
+	/// </summary>
+	static int AddCashBonuses(List<ResultRewardComponent> lines, int baseCash, int cash, DroneBoostData boost, List<WeatherType> weathers, bool hasDoubleCash)
+	{
+		if (boost._boostType == DroneBoostType.Cash)
+		{
+			int boostCash = baseCash * boost._boostPercentage / 100;
+			cash += boostCash;
+			AddLine(lines, VELTEREL_DR_Strings.DRONE_BONUS, boostCash, GameManager.cashIconID);
+		}
 		if (weathers != null && weathers.Contains(WeatherType.Fog))
 		{
-			int fogCash = (int)(levelCash * GameManager.fogModeBonusCashMultiplier);
+			int fogCash = (int)(baseCash * GameManager.fogModeBonusCashMultiplier);
 			cash += fogCash;
 			AddLine(lines, VELTEREL_DR_Strings.FOG_BONUS, fogCash, GameManager.cashIconID);
 		}
 		if (weathers != null && weathers.Contains(WeatherType.Night))
 		{
-			int nightCash = (int)(levelCash * GameManager.nightModeBonusCashMultiplier);
+			int nightCash = (int)(baseCash * GameManager.nightModeBonusCashMultiplier);
 			cash += nightCash;
 			AddLine(lines, VELTEREL_DR_Strings.NIGHT_BONUS, nightCash, GameManager.cashIconID);
 		}
@@ -530,9 +540,18 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 			AddLine(lines, VELTEREL_DR_Strings.DOUBLE_CASH, cash, GameManager.cashIconID);
 			cash *= 2;
 		}
-		AddLine(lines, VELTEREL_DR_Strings.TOTAL_CASH, cash, GameManager.cashIconID)._displayType = ResultRewardComponent.DisplayType.TOTAL;
-		AddLine(lines, VELTEREL_DR_Strings.TOTAL_XP, xp, "XPStarWithText")._displayType = ResultRewardComponent.DisplayType.TOTAL;
-		return lines;
+		return cash;
+	}
+
+	static DroneBoostData SelectedDroneBoost()
+	{
+		DronesDataManager ddm = VELTEREL_DR_Singleton<DronesDataManager>.Instance;
+		return ddm.GetDroneDataFor(ddm.GetCurrentSelectedDrone())._boostData;
+	}
+
+	static bool HasDoubleCash()
+	{
+		return VirtualStorage.GetItemBalance(VirtualAssets.DOUBLE_CASH_ID) > 0;
 	}
 
 	static ResultRewardComponent AddLine(List<ResultRewardComponent> lines, string label, int amount, string iconID)
@@ -597,33 +616,10 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		VELTEREL_DR_Singleton<GameStatistics>.Instance.LogMaxStat(GameStatistics.HIGHSCORE, score);
 
 		List<ResultRewardComponent> lines = new List<ResultRewardComponent>();
-		int cash = _cashCollected;
 		AddLine(lines, VELTEREL_DR_Strings.TOTAL_DISTANCE, (int)_distance, string.Empty);
 		AddLine(lines, VELTEREL_DR_Strings.CASH_COLLECTED, _cashCollected, GameManager.cashIconID);
-		DroneBoostData boost = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneDataFor(VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetCurrentSelectedDrone())._boostData;
-		if (boost._boostType == DroneBoostType.Cash)
-		{
-			int boostCash = _cashCollected * boost._boostPercentage / 100;
-			cash += boostCash;
-			AddLine(lines, VELTEREL_DR_Strings.DRONE_BONUS, boostCash, GameManager.cashIconID);
-		}
-		if (CurrentGame.currEndlessModeWeatherType == WeatherType.Fog)
-		{
-			int fogCash = (int)(_cashCollected * GameManager.fogModeBonusCashMultiplier);
-			cash += fogCash;
-			AddLine(lines, VELTEREL_DR_Strings.FOG_BONUS, fogCash, GameManager.cashIconID);
-		}
-		else if (CurrentGame.currEndlessModeWeatherType == WeatherType.Night)
-		{
-			int nightCash = (int)(_cashCollected * GameManager.nightModeBonusCashMultiplier);
-			cash += nightCash;
-			AddLine(lines, VELTEREL_DR_Strings.NIGHT_BONUS, nightCash, GameManager.cashIconID);
-		}
-		if (VirtualStorage.GetItemBalance("velterel_dr_double_cash") > 0)
-		{
-			AddLine(lines, VELTEREL_DR_Strings.DOUBLE_CASH, cash, GameManager.cashIconID);
-			cash *= 2;
-		}
+		int cash = AddCashBonuses(lines, _cashCollected, _cashCollected, SelectedDroneBoost(),
+			new List<WeatherType> { CurrentGame.currEndlessModeWeatherType }, HasDoubleCash());
 		if (_goldCollected > 0)
 		{
 			AddLine(lines, VELTEREL_DR_Strings.GOLD_COLLECTED, _goldCollected, GameManager.goldIconID);
