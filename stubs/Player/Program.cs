@@ -75,7 +75,7 @@ public static class Program
                 InputField field = Find(nameText[0]).GetComponent<InputField>();
                 string text = nameText.Length > 1 ? nameText[1] : "";
                 field.text = text;
-                field.onEndEdit.Invoke(text);
+                field.onEndEdit.Invoke(field.text);
                 break;
             }
             case "slide":
