@@ -163,6 +163,7 @@ public class VELTEREL_DR_ObjectivesManager : VELTEREL_DR_Singleton<VELTEREL_DR_O
 		t.status = VELTEREL_DR_ObjectiveStatus.Claimed;
 		VELTEREL_DR_Singleton<ResourceManager>.Instance.GiveVirtualItem(t.reward.virtualItemID, t.reward.count);
 		VELTEREL_DR_Singleton<GameDataManager>.Instance.SaveObjectives(GetGameObjectives());
+		VELTEREL_DR_Singleton<GameDataManager>.Instance.Save();
 		if (objectiveStatusUpdated != null)
 		{
 			objectiveStatusUpdated();

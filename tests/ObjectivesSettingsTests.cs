@@ -12,8 +12,9 @@ public class ObjectivesSettingsTests
     public void AnObjectivesRewardIsClaimedOnceItsTargetIsMetAndTheNextTargetIsKept()
     {
         using var game = new GameSession();
-        string output = game.Play("tap CheatMenuButton", "tap DebugRTMWinButton", "tap CloseCheatMenuButton", "screen",
-            "tap ObjectivesButton", "wait 1", "tap RewardButton", "wait 6");
+        // The battery cheat saves the won game, so only the claim's own save can keep it from paying again.
+        string output = game.Play("tap CheatMenuButton", "tap DebugRTMWinButton", "tap DebugBatteryButton", "tap CloseCheatMenuButton",
+            "screen", "tap ObjectivesButton", "wait 1", "tap RewardButton", "wait 1");
         NoErrors(output);
         Assert.Contains("[ObjectivesButton]\n  (ExclamationMark)", output);
         string screen = GameSession.LastScreen(output);
@@ -21,9 +22,9 @@ public class ObjectivesSettingsTests
         Assert.Contains("ObjectiveText: Play 5 games in 1v1\n  ProgressCountText: 1/5\n[RewardButton] (off)", screen);
         Assert.Contains("ObjectiveText: Win 1 games in 1v1\n  ProgressCountText: 1/1\n[RewardButton]\n", screen);
 
-        screen = GameSession.LastScreen(game.Play("tap ObjectivesButton", "wait 1", "screen"));
+        screen = GameSession.LastScreen(game.Play("tap ObjectivesButton", "wait 1", "tap RewardButton", "wait 1"));
         Assert.Contains("CashText: 100", screen);
-        Assert.Contains("ObjectiveText: Play 5 games in 1v1\n  ProgressCountText: 1/5", screen);
+        Assert.Contains("ObjectiveText: Play 5 games in 1v1\n  ProgressCountText: 1/5\n[RewardButton] (off)", screen);
     }
 
     [Fact]
