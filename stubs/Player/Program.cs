@@ -206,6 +206,9 @@ public static class Program
                 screen.Add("  " + t.name + ": " + text.text.Replace("\n", " "));
             else if (button == null && toggle == null && image != null && image.enabled && image.sprite != null)
                 screen.Add("  (" + image.sprite.name + ")");
+            // A plain block (no sprite) shows its colour, as a colour swatch does; white and see-through ones are backdrops.
+            else if (button == null && toggle == null && image != null && image.enabled && image.color.a == 1 && image.color != Color.white)
+                screen.Add("  (" + (Color32)image.color + ")");
         }
         foreach (Transform child in t) Describe(child, underCanvas, screen);
     }
