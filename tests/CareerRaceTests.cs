@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 public class CareerRaceTests
@@ -83,5 +85,22 @@ public class CareerRaceTests
         Assert.Equal(BonusObjectiveStatus.AvailableButNotCompleted, ScoringSystem.GetBonusStatus(Level(), true, 9.9f));
         Assert.Equal(BonusObjectiveStatus.AvailableButNotCompleted, ScoringSystem.GetBonusStatus(Level(), false, 30f));
         Assert.Equal(BonusObjectiveStatus.NotAvailable, ScoringSystem.GetBonusStatus(new LevelMap(), true, 30f));
+    }
+
+    [Fact]
+    public void EveryStarRunAsksForNoMoreStarsThanItsBlocksAlwaysSpawn()
+    {
+        var generator = new GameObject("EnvironmentGenerator").AddComponent<EnvironmentGenerator>();
+        generator.LevelsXML = Resources.Load<TextAsset>("Data/Levels");
+        typeof(EnvironmentGenerator).GetMethod("ReadLevelsXML", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(generator, null);
+        FieldInfo amounts = typeof(PickupGenerator).GetField("pickupAmtValues", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (LevelMap level in generator.LevelsDataDict.Values.Where(l => l._gameType == GameType.StarCollectRun))
+        {
+            // A star run spawns at least minCount pickups from every generator, each worth its size's gold amount.
+            int fewest = level._envBlocksList.SelectMany(b => Resources.Load<GameObject>(EnvironmentGenerator.EnvBlocksPath + "/" + b._ID)
+                .GetComponentsInChildren<PickupGenerator>(true)).Sum(p => p.minCount * ((Dictionary<PickupAmount, int>)amounts.GetValue(p))
+                [p.pickupAmt == PickupAmount.CashBig || p.pickupAmt == PickupAmount.GoldBig ? PickupAmount.GoldBig : PickupAmount.GoldSmall]);
+            Assert.True(level._starsToCollect <= fewest, $"level {level._levelID} asks for {level._starsToCollect} stars, its blocks spawn {fewest}");
+        }
     }
 }
