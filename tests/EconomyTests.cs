@@ -71,6 +71,7 @@ public class EconomyTests
         string[] screens = output.Split("\n> ");
         Assert.Contains("== CareerLevelsMap ==", screens[4]);
         Assert.Contains("LowBatteryText: Out of battery!", screens[4]);
+        Assert.StartsWith("tap WatchAdButton\n~ ad: rewarded video\n==", screens[5]);
         Assert.DoesNotContain("LowBatteryText", screens[5]);
         Assert.Contains("(BatteryCharge) x2", screens[5]);
         Assert.Equal(2, SavedBatteries(game));
@@ -144,6 +145,6 @@ public class EconomyTests
         Assert.Contains("QuitMessageText: Do you want to quit?", screens[1]);
         Assert.DoesNotContain("[QuitGameButton]", screens[2]);
         Assert.Equal(5, screens.Length);
-        Assert.StartsWith("tap QuitGameButton", screens[4]);
+        Assert.StartsWith("tap QuitGameButton\n~ ad: interstitial\n==", screens[4]);
     }
 }

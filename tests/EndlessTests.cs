@@ -57,6 +57,7 @@ public class EndlessTests
             "tilt 0 0", "tap ContinueAdButton", "wait 5", "screen", "tilt 1 0", "wait 3", "tap GiveUpButton", "wait 3", "screen", "tap HomeButton", "wait 2");
         Assert.DoesNotContain("\n! ", output);
         string[] s = GameSession.Screens(output);
+        Assert.Contains("> tap ContinueAdButton\n~ ad: rewarded video\n==", output);
         Assert.DoesNotContain("ContinueAdButton", s[0]);
         Assert.Contains("ResultText: Score: " + Score(s[1]), s[1]);
         Assert.True(Score(s[1]) > Score(s[0]));

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using ChartboostSDK;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -13,7 +15,7 @@ using UnityEngine.UI;
 public static class Program
 {
     const float SettleSeconds = 0.5f;
-    static int shownErrors;
+    static int shownErrors, shownUrls, shownAdMob, shownChartboost, shownGooglePlay;
 
     public static int Main(string[] args)
     {
@@ -172,6 +174,15 @@ public static class Program
         StringBuilder screen = new StringBuilder();
         for (; shownErrors < EngineLoop.Errors.Count; shownErrors++)
             screen.Append("! " + EngineLoop.Errors[shownErrors].Split('\n')[0] + "\n");
+        // What the phone shows outside the game since the last screen: opened links, ads, Google Play's own screens.
+        for (; shownUrls < EngineLoop.OpenedUrls.Count; shownUrls++)
+            screen.Append("~ opened " + EngineLoop.OpenedUrls[shownUrls] + "\n");
+        for (; shownAdMob < InterstitialAd.shownCount; shownAdMob++)
+            screen.Append("~ ad: interstitial\n");
+        for (; shownChartboost < Chartboost.shown.Count; shownChartboost++)
+            screen.Append("~ ad: " + Chartboost.shown[shownChartboost] + "\n");
+        for (List<string> uis = GooglePlayManager.Instance.shownUIs; shownGooglePlay < uis.Count; shownGooglePlay++)
+            screen.Append("~ Google Play: " + uis[shownGooglePlay] + "\n");
         screen.Append("== " + SceneManager.GetActiveScene().name + " ==\n");
         List<string> lines = new List<string>();
         foreach (GameObject root in Roots())
