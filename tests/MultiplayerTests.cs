@@ -59,6 +59,43 @@ public class MultiplayerTests
     }
 
     [Fact]
+    public void AFriendsAcceptedInvitationOpensTheRoomTheFriendHostsAndRacesToTheResult()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
+            "tap MultiplayerButton", "tap OkButton", "wait 1", "friend invites", "tap ConfirmButton", "wait 3", "wait 12",
+            "hold AccelerateButton", "wait 35");
+        Assert.DoesNotContain("\n! ", output);
+        string[] screens = output.Split("\n> ");
+        Assert.Contains("TitleText: Challenge Received\n  InfoText: Friend has challenged you for a game!", screens[8]);
+        // The friend's participant id sorts first, so the friend hosts: the race starts on the track it sends.
+        Assert.Contains("CashText: 600", screens[10]);
+        Assert.Contains("P2Name: Friend", screens[10]);
+        Assert.Contains("(StartingGameIndicator)", screens[10]);
+        string result = GameSession.LastScreen(output);
+        Assert.Matches(@"Heading: You (Win|Lose)!", result);
+        Assert.Contains("P2Name: Friend", result);
+        Assert.Matches(@"P2RaceTimeText: 00:\d\d:\d+", result);
+    }
+
+    [Fact]
+    public void AnOpponentWhoLeavesMidRaceIsAnnouncedAndLosesAsANonFinisher()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
+            "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector",
+            "tap QuickMatchButton", "wait 12", "hold AccelerateButton", "wait 5", "friend leaves", "wait 35");
+        Assert.DoesNotContain("\n! ", output);
+        string left = output.Split("\n> ")[14];
+        Assert.StartsWith("friend leaves\n== MainLevel ==", left);
+        Assert.Contains("InfoText: Opponent left", left);
+        string result = GameSession.LastScreen(output);
+        Assert.Contains("Heading: You Win!", result);
+        Assert.Contains("P2RaceTimeText: DNF", result);
+        Assert.Contains("P1StatsText: 1 W / 0 L [100%]", result);
+    }
+
+    [Fact]
     public void AFinisherBeatsANonFinisherAndTheShorterTimeWins()
     {
         Assert.True(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 40f), new RTMPlayerScoreData(true, 41f)));

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using ChartboostSDK;
 using GoogleMobileAds.Api;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -22,6 +23,9 @@ public static class Program
         System.Reflection.Assembly.Load("Game");
         if (Environment.GetEnvironmentVariable("GAME_LOG") == "2")
             AppDomain.CurrentDomain.FirstChanceException += (s, e) => Console.Error.WriteLine("first chance: " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + Environment.StackTrace);
+        // The other device of a 1v1 race runs this same build: hosting, the loopback peer builds its track with the game's generator.
+        LoopbackPeer.levelMapFor = drone => JsonConvert.SerializeObject(VELTEREL_DR_Singleton<EnvironmentGenerator>.Instance
+            .GetLevelMapForMultiplayerDroneClass(VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneClassForDrone(drone)));
         SceneManager.LoadScene("SplashScreen");
         EngineLoop.Step();
         for (int i = 0; i < 60 * 60 && (SceneManager.GetActiveScene().name == "SplashScreen" || LoadingShown()); i++)
@@ -65,6 +69,12 @@ public static class Program
             case "tilt":
                 string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 InputFeed.SetAcceleration(InputFeed.RestingHold + new Vector3(Number(xy[0]), 0f, Number(xy[1])));
+                break;
+            case "friend" when rest == "invites":
+                if (!LoopbackPeer.Instance.Invite()) return "nobody is signed in to Google Play to be invited";
+                break;
+            case "friend" when rest == "leaves":
+                if (!LoopbackPeer.Instance.Leave()) return "no other player is in a room with you";
                 break;
             case "background": EngineLoop.Broadcast("OnApplicationPause", true); break;
             case "foreground": EngineLoop.Broadcast("OnApplicationPause", false); break;

@@ -1,4 +1,4 @@
-// Stand-in for the real-time multiplayer and invitations part of the Android Native plug-in: rooms with the local player, recorded outgoing data, entry points for a peer to join, send and leave, and the loopback peer (LoopbackPeer.cs) that joins each room.
+// Stand-in for the real-time multiplayer and invitations part of the Android Native plug-in: rooms with the local player, recorded outgoing data, entry points for a peer to join, send and leave, and the loopback peer (LoopbackPeer.cs) that joins each room or plays the inviter's side of an invitation.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -134,7 +134,7 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
         FindMatch(minPlayers, maxPlayers, LoopbackPeer.Instance.playerId);
     }
 
-    // Joins the inviter's room; both are then connected.
+    // Joins the inviter's room, where the loopback peer plays the inviter; both are then connected.
     public void AcceptInvitation(string invitationId)
     {
         var im = GooglePlayInvitationManager.Instance;
@@ -144,6 +144,7 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
         currentRoom = new GP_RTM_Room { id = "room_" + invitationId };
         currentRoom.participants.Add(inv.Participant);
         currentRoom.participants.Add(LocalParticipant());
+        LoopbackPeer.Instance.Enter(currentRoom.id, inv.Participant);
         ActionJoinedRoom?.Invoke(GP_GamesStatusCodes.STATUS_OK);
         ActionPeersConnected?.Invoke(new[] { inv.Participant.id });
     }

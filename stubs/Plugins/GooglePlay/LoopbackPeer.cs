@@ -1,11 +1,13 @@
 // Stand-in for the other player of a real-time room: a loopback peer on this machine. It joins the room the local player opens
-// (quick match or the friend picker) and answers the game's messages ("<RTMDataType number>|<JSON>") as the game's own handler
-// (VELTEREL_DR_MultiplayerManager) does on the other device: its player data in answer to the local player's (same build, drone
-// and standing, its own name and win/loss record), the host id 2 s later (the lowest participant id; the peer's sorts after the
-// local player's, so the local player hosts and builds the track, which the peer has no data to do), ready to load once the track
-// arrives, ready to start and started once the local player is ready, then its transform every 0.3 s flying the lane mirrored
-// from the local player's at a steady pace (seconds per block of the map), and its race time once it has flown the map.
-// It answers a rematch request with its data and a request of its own.
+// (quick match or the friend picker), or, as a friend, invites the signed-in player (Invite) and plays the room once accepted,
+// and answers the game's messages ("<RTMDataType number>|<JSON>") as the game's own handler (VELTEREL_DR_MultiplayerManager)
+// does on the other device: its player data in answer to the local player's (same build, drone and standing, its own name and
+// win/loss record), the host id 2 s later (the lowest participant id: the opponent's sorts after the local player's, the
+// friend's before it), the track when it hosts (built by the game's own generator, which the player program hands it in
+// levelMapFor, as the same build runs on both devices) or ready to load once the host's track arrives, ready to start and
+// started once the local player is ready, then its transform every 0.3 s flying the lane mirrored from the local player's at
+// a steady pace (seconds per block of the map), and its race time once it has flown the map. It answers a rematch request
+// with its data and a request of its own, and leaves the room when told (Leave).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,28 +21,55 @@ public class LoopbackPeer : Singleton<LoopbackPeer>
     const int PlayerData = 0, TransformData = 1, HostDecider = 2, LevelMap = 3, ReadyToStart = 4, ReadyToLoad = 5, RaceTime = 6,
         StartSuccessful = 7, Rematch = 8, DataUpdate = 9;
 
-    public string playerId = "remote_player", playerName = "Opponent";
+    public string playerId = "remote_player", playerName = "Opponent", friendId = "friend_player", friendName = "Friend";
+    public static Func<string, string> levelMapFor;
     public float joinDelay = 1f, latency = 0.1f, hostDelay = 2f, countdown = 2.5f, secondsPerBlock = 3f, blockDepth = 600f;
     public int wins, losses, streak, bestStreak;
 
     string roomId, localData;
     readonly List<KeyValuePair<float, Action>> due = new List<KeyValuePair<float, Action>>();
-    int blocks;
+    GP_Participant self;
+    int blocks, invitations;
     bool hasLane, timeSent;
     Vector3 lane;
     float startAt = -1, finishAt, nextTransform;
     float? localTime;
 
-    string Id => "p_" + playerId;
+    string Id => self?.id;
     static float Now => Time.unscaledTime;
     GooglePlayRTM Rtm => GooglePlayRTM.Instance;
 
     // A new room: the peer joins it after the matchmaking delay.
     public void Join(string room)
     {
+        Enter(room, new GP_Participant("p_" + playerId, playerId, playerName));
+        At(joinDelay, () => Rtm.PeerJoined(self));
+    }
+
+    // The room of an accepted invitation, where the peer plays the inviter.
+    public void Enter(string room, GP_Participant inviter)
+    {
         due.Clear();
         roomId = room;
-        At(joinDelay, () => Rtm.PeerJoined(new GP_Participant(Id, playerId, playerName)));
+        self = inviter;
+    }
+
+    // The friend invites the signed-in player to a real-time game; false when nobody is signed in to be invited.
+    public bool Invite()
+    {
+        if (!GooglePlayConnection.CheckState()) return false;
+        var friend = new GP_Participant("p_" + friendId, friendId, friendName);
+        GooglePlayInvitationManager.Instance.ReceiveInvitation(new GP_Invite("invitation_" + ++invitations, GP_InvitationType.TYPE_REAL_TIME, friend));
+        return true;
+    }
+
+    // The peer leaves the room it plays in; false when it is in none with the local player.
+    public bool Leave()
+    {
+        if (Rtm.currentRoom.GetParticipantById(Id) == null) return false;
+        roomId = null;
+        Rtm.PeerLeft(Id);
+        return true;
     }
 
     // A packet the local player sent to the room; handled after the network's latency.
@@ -66,8 +95,14 @@ public class LoopbackPeer : Singleton<LoopbackPeer>
                 At(hostDelay, () => Send(HostDecider, ids[0]));
                 break;
             case DataUpdate: localData = payload; break;
+            case HostDecider:
+                if (payload != Id) break;
+                string map = levelMapFor((string)JObject.Parse(localData)["_currDroneName"]);
+                blocks = Blocks(map);
+                Send(LevelMap, map);
+                break;
             case LevelMap:
-                blocks = ((JArray)JObject.Parse(payload)["_envBlocksList"])?.Count ?? 0;
+                blocks = Blocks(payload);
                 Send(ReadyToLoad, "true");
                 break;
             case TransformData:
@@ -93,13 +128,15 @@ public class LoopbackPeer : Singleton<LoopbackPeer>
         }
     }
 
+    static int Blocks(string map) => ((JArray)JObject.Parse(map)["_envBlocksList"])?.Count ?? 0;
+
     string MyData()
     {
         JObject d = JObject.Parse(localData);
         d["_pid"] = Id;
-        d["_playerName"] = playerName;
+        d["_playerName"] = self.DisplayName;
         d["_dcd"] = null;
-        d["_rtmProfileData"] = JObject.FromObject(new { userID = playerId, winCount = wins, lossCount = losses,
+        d["_rtmProfileData"] = JObject.FromObject(new { userID = self.playerId, winCount = wins, lossCount = losses,
             totalGamesPlayed = wins + losses, currentWinStreak = streak, maxWinStreak = bestStreak });
         return d.ToString(Newtonsoft.Json.Formatting.None);
     }
