@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using ChartboostSDK;
+using GoogleMobileAds.Api;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -13,13 +16,16 @@ using UnityEngine.UI;
 public static class Program
 {
     const float SettleSeconds = 0.5f;
-    static int shownErrors;
+    static int shownErrors, shownUrls, shownAdMob, shownChartboost, shownGooglePlay;
 
     public static int Main(string[] args)
     {
         System.Reflection.Assembly.Load("Game");
         if (Environment.GetEnvironmentVariable("GAME_LOG") == "2")
             AppDomain.CurrentDomain.FirstChanceException += (s, e) => Console.Error.WriteLine("first chance: " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + Environment.StackTrace);
+        // The other device of a 1v1 race runs this same build: hosting, the loopback peer builds its track with the game's generator.
+        LoopbackPeer.levelMapFor = drone => JsonConvert.SerializeObject(VELTEREL_DR_Singleton<EnvironmentGenerator>.Instance
+            .GetLevelMapForMultiplayerDroneClass(VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneClassForDrone(drone)));
         SceneManager.LoadScene("SplashScreen");
         EngineLoop.Step();
         for (int i = 0; i < 60 * 60 && (SceneManager.GetActiveScene().name == "SplashScreen" || LoadingShown()); i++)
@@ -63,6 +69,12 @@ public static class Program
             case "tilt":
                 string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 InputFeed.SetAcceleration(InputFeed.RestingHold + new Vector3(Number(xy[0]), 0f, Number(xy[1])));
+                break;
+            case "friend" when rest == "invites":
+                if (!LoopbackPeer.Instance.Invite()) return "nobody is signed in to Google Play to be invited";
+                break;
+            case "friend" when rest == "leaves":
+                if (!LoopbackPeer.Instance.Leave()) return "no other player is in a room with you";
                 break;
             case "background": EngineLoop.Broadcast("OnApplicationPause", true); break;
             case "foreground": EngineLoop.Broadcast("OnApplicationPause", false); break;
@@ -172,6 +184,15 @@ public static class Program
         StringBuilder screen = new StringBuilder();
         for (; shownErrors < EngineLoop.Errors.Count; shownErrors++)
             screen.Append("! " + EngineLoop.Errors[shownErrors].Split('\n')[0] + "\n");
+        // What the phone shows outside the game since the last screen: opened links, ads, Google Play's own screens.
+        for (; shownUrls < EngineLoop.OpenedUrls.Count; shownUrls++)
+            screen.Append("~ opened " + EngineLoop.OpenedUrls[shownUrls] + "\n");
+        for (; shownAdMob < InterstitialAd.shownCount; shownAdMob++)
+            screen.Append("~ ad: interstitial\n");
+        for (; shownChartboost < Chartboost.shown.Count; shownChartboost++)
+            screen.Append("~ ad: " + Chartboost.shown[shownChartboost] + "\n");
+        for (List<string> uis = GooglePlayManager.Instance.shownUIs; shownGooglePlay < uis.Count; shownGooglePlay++)
+            screen.Append("~ Google Play: " + uis[shownGooglePlay] + "\n");
         screen.Append("== " + SceneManager.GetActiveScene().name + " ==\n");
         List<string> lines = new List<string>();
         foreach (GameObject root in Roots())
