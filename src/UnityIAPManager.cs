@@ -24,7 +24,6 @@ public class UnityIAPManager : VELTEREL_DR_Singleton<UnityIAPManager>, IStoreLis
     };
 
     IStoreController storeController;
-    IExtensionProvider storeExtensions;
 
     static List<VELTEREL_IAPVirtualItemData> Items(string itemID, int amount)
     {
@@ -73,21 +72,23 @@ public class UnityIAPManager : VELTEREL_DR_Singleton<UnityIAPManager>, IStoreLis
         }
     }
 
+    /// <summary>
+    /// Asks the store again for what this player owns: initializing hands the products bought earlier back through
+    /// ProcessPurchase.
+    /// </summary>
     public void RestorePurchases()
     {
-        if (storeExtensions == null)
+        if (storeController == null)
         {
-            Debug.Log("RestorePurchases FAIL. Not initialized.");
+            Debug.Log("Restore failed: the store is not initialized.");
             return;
         }
-        // Restored products come back through ProcessPurchase.
-        storeExtensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => Debug.Log("RestorePurchases: " + result));
+        InitializePurchasing();
     }
 
     public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
     {
         storeController = controller;
-        storeExtensions = extensions;
     }
 
     public void OnInitializeFailed(InitializationFailureReason error)

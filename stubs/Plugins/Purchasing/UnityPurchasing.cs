@@ -1,20 +1,19 @@
 // Stand-in for Unity IAP's billing (UnityEngine.Purchasing): the store initializes at once with the configured products
-// (Unity's fake-store metadata, "$0.01"), answers every purchase unpaid (PaymentDeclined) and restores nothing. Only a
-// test's own in-process call to FakeBilling.MarkNextPurchasePaid makes the next purchase of that product succeed.
+// (Unity's fake-store metadata, "$0.01"), answers every purchase unpaid (PaymentDeclined) and keeps no purchases, so
+// initializing again (how the game restores) restores nothing. Only a test's own in-process call to
+// FakeBilling.MarkNextPurchasePaid makes the next purchase of that product succeed.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+    public enum InitializationFailureReason { }
 
     public interface IPurchasingModule { }
-    public interface IStoreExtension { }
-    public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
-    public interface IAppleExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
+    public interface IExtensionProvider { }
 
     public interface IStoreController
     {
@@ -41,16 +40,15 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product(new ProductDefinition(id, type)));
+            products.Add(new Product(new ProductDefinition(id)));
             return this;
         }
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id) { this.id = id; }
         public string id { get; }
-        public ProductType type { get; }
     }
 
     public class Product
@@ -58,7 +56,7 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata("$0.01", "Fake title for " + definition.id, "Fake description", "USD", 0.01m);
+            metadata = new ProductMetadata("$0.01", 0.01m);
         }
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
@@ -87,7 +85,7 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    public class FakeBilling : IStoreController, IExtensionProvider, IAppleExtensions
+    public class FakeBilling : IStoreController, IExtensionProvider
     {
         static readonly List<string> paidByTest = new List<string>();
         readonly IStoreListener listener;
@@ -106,9 +104,5 @@ namespace UnityEngine.Purchasing
             if (paid) listener.ProcessPurchase(new PurchaseEventArgs(product));
             else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }
-
-        public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;
-
-        public void RestoreTransactions(Action<bool> callback) => callback(true);
     }
 }
