@@ -7,9 +7,7 @@ namespace UnityEngine
     {
         internal byte[] _bytes = new byte[0];
         public TextAsset() { }
-        public TextAsset(string text) { _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         public string text => System.Text.Encoding.UTF8.GetString(_bytes);
-        public byte[] bytes => _bytes;
         public override string ToString() => text;
     }
 
@@ -29,8 +27,6 @@ namespace UnityEngine
         public override int height { get => _h; set { _h = Math.Max(1, value); Fill(); } }
         int Idx(int x, int y) => Math.Clamp(y, 0, _h - 1) * _w + Math.Clamp(x, 0, _w - 1);
         public Color GetPixel(int x, int y) => px[Idx(x, y)];
-        public void SetPixel(int x, int y, Color c) => px[Idx(x, y)] = c;
-        public Color[] GetPixels() => (Color[])px.Clone();
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             var r = new Color[blockWidth * blockHeight];
@@ -45,26 +41,16 @@ namespace UnityEngine
     {
         internal Texture2D tex;
         internal Rect r;
-        internal Vector2 piv;
-        internal float ppu = 100;
         public Texture2D texture => tex;
         public Rect rect => r;
         public Rect textureRect => r;
-        public Vector2 pivot => piv;
-        public float pixelsPerUnit => ppu;
-        public Bounds bounds => new Bounds(new Vector3(0, 0, 0), new Vector3(r.width / ppu, r.height / ppu, 0));
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-            => new Sprite { tex = texture, r = rect, piv = new Vector2(pivot.x * rect.width, pivot.y * rect.height), ppu = pixelsPerUnit, _name = texture != null ? texture.name : "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { tex = texture, r = rect, _name = texture != null ? texture.name : "" };
     }
 
     public sealed class AudioClip : Object
     {
         internal float _length = 1f;
         public float length => _length;
-        public int frequency => 44100;
-        public int samples => (int)(_length * 44100);
-        public int channels => 2;
     }
 
     public sealed class Mesh : Object

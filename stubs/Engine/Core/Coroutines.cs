@@ -10,21 +10,10 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly double until;
-        public WaitForSecondsRealtime(float time) { until = Time.ut + time; }
-        public override bool keepWaiting => Time.ut < until - 1e-6;
-    }
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
-    public class WaitUntil : CustomYieldInstruction { readonly Func<bool> f; public WaitUntil(Func<bool> predicate) { f = predicate; } public override bool keepWaiting => !f(); }
-    public class WaitWhile : CustomYieldInstruction { readonly Func<bool> f; public WaitWhile(Func<bool> predicate) { f = predicate; } public override bool keepWaiting => f(); }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -38,38 +27,19 @@ namespace UnityEngine
         internal bool ownsChild;
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        internal bool _done;
-        internal Action onLoad;
-        public bool isDone => _done;
-        public float progress => _done ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Finish() { _done = true; completed?.Invoke(this); }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
-    public sealed class WWW : CustomYieldInstruction, IDisposable
+    public sealed class WWW : CustomYieldInstruction
     {
         readonly string _url;
-        byte[] data;
         public WWW(string url)
         {
             _url = url ?? "";
-            var p = _url.StartsWith("file://") ? _url.Substring(7) : null;
-            if (p != null && File.Exists(p)) data = File.ReadAllBytes(p);
-            else error = "No network in the engine stand-in: " + _url;
+            if (!_url.StartsWith("file://") || !File.Exists(_url.Substring(7))) error = "No network in the engine stand-in: " + _url;
         }
-        public string url => _url;
         public string error { get; }
-        public bool isDone => true;
-        public float progress => 1f;
         public override bool keepWaiting => false;
-        public byte[] bytes => data ?? new byte[0];
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture => new Texture2D(64, 64) { name = Path.GetFileNameWithoutExtension(_url) };
-        public void Dispose() { }
     }
 
     // Coroutine scheduler: resumed in the frame phases of EngineLoop.Step.
@@ -113,7 +83,6 @@ namespace UnityEngine
                 case WaitForEndOfFrame _: co.kind = EndOfFrame; break;
                 case WaitForFixedUpdate _: co.kind = Fixed; break;
                 case Coroutine c: co.child = c; c.waiter = co; co.ready = () => c.done; break;
-                case AsyncOperation op: co.ready = () => op.isDone; break;
                 case CustomYieldInstruction cy: co.ready = () => !cy.keepWaiting; break;
                 case IEnumerator e:
                     var c2 = Start(co.owner, e);
@@ -138,7 +107,6 @@ namespace UnityEngine
             co.done = true;
             if (co.ownsChild) Stop(co.child);
         }
-        internal static void Stop(MonoBehaviour mb, IEnumerator routine) { foreach (var co in all) if (co.owner == (object)mb && co.it == routine) Stop(co); }
         internal static void StopAll(MonoBehaviour mb) { foreach (var co in all) if (co.owner == (object)mb) co.done = true; }
         internal static void Compact() => all.RemoveAll(c => c.done);
     }

@@ -21,7 +21,6 @@ namespace UnityEngine
         public static void Step()
         {
             FrameCount++;
-            Time.frameCount = FrameCount;
             Time.unscaledDeltaTime = 1f / 60f;
             Time.dt = Time.unscaledDeltaTime * Time.timeScale;
             Time.t += Time.dt;
@@ -77,17 +76,12 @@ namespace UnityEngine
         internal static float dt, levelLoadTime;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
-        public static float maximumDeltaTime = 1f / 3f;
-        public static int frameCount { get; internal set; }
         public static float time => inFixedPhase ? (float)ft : (float)t;
         public static float deltaTime => inFixedPhase ? fixedDeltaTime : dt;
         public static float unscaledTime => (float)ut;
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedTime => (float)ft;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float realtimeSinceStartup => (float)ut;
         public static float timeSinceLevelLoad => (float)t - levelLoadTime;
-        public static float smoothDeltaTime => dt;
         static bool inFixedPhase => EngineLoop.inFixed;
     }
 
@@ -220,7 +214,7 @@ namespace UnityEngine
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             EngineLoop.Errors.Add(e.ToString());
-            Debug.LogException(e);
+            Debug.logger.Log("Exception", e);
         }
 
         // Methods named `name` declared by the component's own classes (not the engine bases), most derived first.

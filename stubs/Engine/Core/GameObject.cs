@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false) { foreach (var t in components) AddComponent(t); }
         internal GameObject(string name, bool rect)
         {
             _name = name ?? "";
@@ -50,9 +49,6 @@ namespace UnityEngine
             if (dead || type == null) return null;
             if (type == typeof(RectTransform)) UseRect();
             if (typeof(Transform).IsAssignableFrom(type)) return tf;
-            foreach (RequireComponent rq in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { rq.m_Type0, rq.m_Type1, rq.m_Type2 })
-                    if (t != null && !typeof(Transform).IsAssignableFrom(t) && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Loader.New(type);
             Attach(c);
             if (!asset) Life.Track(c);
@@ -64,10 +60,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in comps) if (c is T t && !c.dead) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in comps) if (type.IsInstanceOfType(c) && !c.dead) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in comps) if (c.GetType().Name == type && !c.dead) return c; return null; }
         public T[] GetComponents<T>() => comps.Where(c => !c.dead).OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => comps.Where(c => !c.dead && type.IsInstanceOfType(c)).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         internal IEnumerable<GameObject> Tree(bool inactive)
         {
@@ -78,11 +72,9 @@ namespace UnityEngine
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) { foreach (var g in Tree(includeInactive)) { var c = g.GetComponent<T>(); if (c != null) return c; } return default; }
-        public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type, false).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
         public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>()); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive) => Tree(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
         public T GetComponentInParent<T>()
@@ -90,49 +82,21 @@ namespace UnityEngine
             for (var t = tf; t != null; t = t.parent0) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
             return default;
         }
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = tf; t != null; t = t.parent0) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
-            return null;
-        }
-        public T[] GetComponentsInParent<T>() { var r = new List<T>(); for (var t = tf; t != null; t = t.parent0) r.AddRange(t.gameObject.GetComponents<T>()); return r.ToArray(); }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        // Unity's SendMessage with DontRequireReceiver: every component's method of that name (animation events, physics messages).
+        internal void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
-            bool any = false;
-            foreach (var c in comps.ToArray()) if (!c.dead) any |= Life.Call(c, methodName, value, true);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in Tree(false).ToArray()) g.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
+            foreach (var c in comps.ToArray()) if (!c.dead) Life.Call(c, methodName, value, true);
         }
 
-        public static GameObject Find(string name)
-        {
-            var parts = name.Trim('/').Split('/');
-            foreach (var g in Life.LiveObjects())
-            {
-                if (g.name != parts[^1] || !g.activeInHierarchy) continue;
-                var t = g.tf; bool ok = true;
-                for (int i = parts.Length - 2; i >= 0 && ok; i--) { t = t.parent0; ok = t != null && t.name == parts[i]; }
-                if (ok && (!name.StartsWith("/") || t.parent0 == null)) return g;
-            }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Life.LiveObjects().Where(g => g._tag == tag && g.activeInHierarchy).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var g = new GameObject(type.ToString());
-            foreach (var n in new[] { "MeshFilter", "MeshRenderer", type == PrimitiveType.Sphere ? "SphereCollider" : type == PrimitiveType.Capsule ? "CapsuleCollider" : "BoxCollider" })
-            { var t = Loader.FindType(n, true); if (t != null) g.AddComponent(t); }
+            g.AddComponent<MeshFilter>();
+            g.AddComponent<MeshRenderer>();
+            g.AddComponent<BoxCollider>();
             return g;
         }
     }
@@ -147,31 +111,13 @@ namespace UnityEngine
         public override string name { get => go != null ? go.name : _name; set { if (go != null) go.name = value; else _name = value; } }
         public GameObject gameObject => go;
         public Transform transform => go?.tf;
-        public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string tag) => go.CompareTag(tag);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public Component GetComponent(string type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public Component[] GetComponents(Type type) => go.GetComponents(type);
-        public void GetComponents<T>(List<T> results) => go.GetComponents(results);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type t) => go.GetComponentInChildren(t);
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
         public void GetComponentsInChildren<T>(List<T> results) => go.GetComponentsInChildren(results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => go.GetComponentsInChildren(includeInactive, results);
         public Component[] GetComponentsInChildren(Type t) => go.GetComponentsInChildren(t);
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive) => go.GetComponentsInChildren(t, includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public Component GetComponentInParent(Type t) => go.GetComponentInParent(t);
-        public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, parameter, options);
         internal virtual bool On => true;
     }
 
@@ -184,16 +130,13 @@ namespace UnityEngine
             get => m_Enabled;
             set { if (m_Enabled == value) return; m_Enabled = value; if (go != null && go.activeInHierarchy && awoken) Life.Sync(this); }
         }
-        public bool isActiveAndEnabled => m_Enabled && go != null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public bool useGUILayout { get; set; } = true;
-        public static void print(object message) => Debug.Log(message);
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
         public void StopAllCoroutines() => Coroutines.StopAll(this);
     }
 }

@@ -16,9 +16,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static T Load<T>(string path) where T : Object => Loader.Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Loader.Load(path, typeof(Object));
-        public static Object Load(string path, Type systemTypeInstance) => Loader.Load(path, systemTypeInstance);
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
     }
 
     internal static class Loader
@@ -27,10 +24,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         static Dictionary<string, Type> byName, compByName;
 
-        internal static string Root
-        {
-            get { var e = Environment.GetEnvironmentVariable("GAME_RESOURCES_DIR"); return string.IsNullOrEmpty(e) ? Path.Combine(AppContext.BaseDirectory, "Resources") : e; }
-        }
+        internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         internal static void Problem(string msg) { EngineLoop.Errors.Add("view: " + msg); Debug.LogWarning(msg); }
 
@@ -142,7 +136,6 @@ namespace UnityEngine
             if (j["rot"] != null) g.tf.lr = (Quaternion)Convert(j["rot"], typeof(Quaternion), null);
             if (j["scale"] != null) g.tf.ls = (Vector3)Convert(j["scale"], typeof(Vector3), null);
             if (j["rect"] != null) ((RectTransform)g.tf).size = (Vector2)Convert(j["rect"], typeof(Vector2), null);
-            var claimed = new HashSet<Component>();
             if (j["components"] is JArray cs)
                 foreach (JObject cj in cs)
                 {
@@ -150,9 +143,7 @@ namespace UnityEngine
                     var t = FindType(tn, true);
                     if (t == null) { Problem("unknown component type " + tn + " on " + g.name); continue; }
                     if (t == typeof(RectTransform)) g.UseRect();
-                    // A component already added through [RequireComponent] is reused rather than doubled.
-                    var c = typeof(Transform).IsAssignableFrom(t) ? g.tf : g.comps.FirstOrDefault(x => x.GetType() == t && !claimed.Contains(x)) ?? g.AddComponent(t);
-                    claimed.Add(c);
+                    var c = typeof(Transform).IsAssignableFrom(t) ? g.tf : g.AddComponent(t);
                     if (cj["fields"] is JObject f) fields.Add((c, f, null));
                 }
             if (j["children"] is JArray ch) foreach (JObject k in ch) BuildObj(k, g.tf, fields);

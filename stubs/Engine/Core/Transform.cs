@@ -33,23 +33,14 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parent0 == null ? ls : Mul(parent0.lossyScale, ls);
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
         public Vector3 TransformPoint(Vector3 p) { var v = lp + lr * Mul(ls, p); return parent0 == null ? v : parent0.TransformPoint(v); }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p) { var v = parent0 == null ? p : parent0.InverseTransformPoint(p); return Div(Quaternion.Inverse(lr) * (v - lp), ls); }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo) => position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
@@ -67,15 +58,11 @@ namespace UnityEngine
             rotation = q * rotation;
         }
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) { var d = worldPosition - position; if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp); }
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
         public Transform parent { get => parent0; set => SetParent(value, true); }
         public Transform root { get { var t = this; while (t.parent0 != null) t = t.parent0; return t; } }
-        public int childCount => kids.Count;
-        public Transform GetChild(int index) => kids[index];
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -90,12 +77,8 @@ namespace UnityEngine
             if (p != null && !go.asset) Life.SetScene(go, p.go.scene);
             if (before != go.activeInHierarchy) Life.Refresh(go);
         }
-        public void DetachChildren() { foreach (var k in kids.ToArray()) k.SetParent(null); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parent0) if (t == p) return true; return false; }
-        public int GetSiblingIndex() => parent0 == null ? 0 : parent0.kids.IndexOf(this);
         public void SetSiblingIndex(int index) { if (parent0 == null) return; var k = parent0.kids; k.Remove(this); k.Insert(System.Math.Clamp(index, 0, k.Count), this); }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string n)
         {
@@ -120,22 +103,9 @@ namespace UnityEngine
             base.CopyFrom(t);
             if (t is RectTransform r) { size = r.size; aMin = r.aMin; aMax = r.aMax; piv = r.piv; }
         }
-        public Vector2 sizeDelta { get => size; set => size = value; }
         public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
-        public Vector3 anchoredPosition3D { get => lp; set => lp = value; }
         public Vector2 anchorMin { get => aMin; set => aMin = value; }
         public Vector2 anchorMax { get => aMax; set => aMax = value; }
-        public Vector2 pivot { get => piv; set => piv = value; }
         public Rect rect => new Rect(-piv.x * size.x, -piv.y * size.y, size.x, size.y);
-        public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(size, piv); set { var d = value - offsetMin; size -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - piv); } }
-        public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(size, Vector2.one - piv); set { var d = value - offsetMax; size += d; anchoredPosition += Vector2.Scale(d, piv); } }
-        public enum Axis { Horizontal, Vertical }
-        public void SetSizeWithCurrentAnchors(Axis axis, float s) { if (axis == Axis.Horizontal) size.x = s; else size.y = s; }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = TransformPoint(new Vector3(r.x, r.y, 0)); corners[1] = TransformPoint(new Vector3(r.x, r.y + r.height, 0));
-            corners[2] = TransformPoint(new Vector3(r.x + r.width, r.y + r.height, 0)); corners[3] = TransformPoint(new Vector3(r.x + r.width, r.y, 0));
-        }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public float time, value, inTangent, outTangent;
         public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
     [System.Serializable]
@@ -20,7 +19,6 @@ namespace UnityEngine
             System.Array.Sort(this.keys, (p, q) => p.time.CompareTo(q.time));
         }
         public int length => keys?.Length ?? 0;
-        public Keyframe this[int i] => keys[i];
 
         public float Evaluate(float time)
         {

@@ -10,7 +10,6 @@ namespace UnityEngine
         public float x, y, z, w;
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-        public void Set(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -25,8 +24,6 @@ namespace UnityEngine
             return new Vector3(v.x + q.w * tx + q.y * tz - q.z * ty, v.y + q.w * ty + q.z * tx - q.x * tz, v.z + q.w * tz + q.x * ty - q.y * tx);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -79,7 +76,6 @@ namespace UnityEngine
         }
 
         public Quaternion normalized { get { float m = S.Sqrt(Dot(this, this)); return m < 1e-12f ? identity : new Quaternion(x / m, y / m, z / m, w / m); } }
-        public void Normalize() => this = normalized;
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -89,28 +85,6 @@ namespace UnityEngine
             return new Quaternion(a.x * u + b.x * t, a.y * u + b.y * t, a.z * u + b.z * t, a.w * u + b.w * t).normalized;
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            a = a.normalized; b = b.normalized;
-            float d = Dot(a, b);
-            if (d < 0) { d = -d; b = new Quaternion(-b.x, -b.y, -b.z, -b.w); }
-            if (d > 0.9995f) return LerpUnclamped(a, b, t);
-            float th = S.Acos(d), sn = S.Sin(th), ka = S.Sin((1 - t) * th) / sn, kb = S.Sin(t * th) / sn;
-            return new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb);
-        }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = S.Min(S.Abs(Dot(a.normalized, b.normalized)), 1f);
-            return d > 0.999999f ? 0f : S.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
-        {
-            float a = Angle(from, to);
-            return a == 0 ? to : SlerpUnclamped(from, to, S.Min(1f, maxDegrees / a));
-        }
 
         public static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
@@ -125,7 +99,6 @@ namespace UnityEngine
             return AngleAxis(Vector3.Angle(a, b), c);
         }
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
         {
             Vector3 f = forward.normalized;

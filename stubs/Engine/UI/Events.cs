@@ -48,7 +48,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => m_Calls?.Clear();
         protected void AddCall(Delegate d) { if (d != null) (m_Calls ??= new List<Delegate>()).Add(d); }
-        protected void RemoveCall(Delegate d) => m_Calls?.Remove(d);
 
         // Persistent calls first, then runtime listeners (a snapshot, so listeners may change the lists).
         protected void InvokeAll(object[] args, Action<Delegate> run)
@@ -99,15 +98,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() => InvokeAll(Array.Empty<object>(), d => ((UnityAction)d)());
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0));
     }
 }

@@ -119,7 +119,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum ContentType { Standard, IntegerNumber, DecimalNumber }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
@@ -136,11 +136,11 @@ namespace UnityEngine.UI
             set
             {
                 string v = value ?? "";
-                if (contentType == ContentType.IntegerNumber || contentType == ContentType.DecimalNumber || contentType == ContentType.Pin)
+                if (contentType == ContentType.IntegerNumber || contentType == ContentType.DecimalNumber)
                 {
                     string r = "";
                     foreach (char c in v)
-                        if (char.IsDigit(c) || (c == '-' && r.Length == 0 && contentType != ContentType.Pin)
+                        if (char.IsDigit(c) || (c == '-' && r.Length == 0)
                             || (c == '.' && contentType == ContentType.DecimalNumber && r.IndexOf('.') < 0)) r += c;
                     v = r;
                 }

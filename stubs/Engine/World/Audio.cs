@@ -9,7 +9,6 @@ namespace UnityEngine.Audio
     {
         [NonSerialized] readonly Dictionary<string, float> values = new Dictionary<string, float>();
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
     }
 
     public class AudioMixerGroup : Object { }
@@ -17,7 +16,7 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     public static class Analytics
     {
@@ -38,7 +37,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, playOnAwake = true;
         public AudioMixerGroup outputAudioMixerGroup;
         [NonSerialized] bool playing, paused;
         [NonSerialized] float left;
@@ -62,13 +61,12 @@ namespace UnityEngine
         }
     }
 
-    // One animation event of a view: after SetTrigger(trigger), wait delay seconds of game time, then SendMessage(function[, parameter]).
+    // One animation event of a view: after SetTrigger(trigger), wait delay seconds of game time, then SendMessage(function).
     [Serializable]
     public class AnimatorEventSpec
     {
-        public string trigger, function, stringParameter;
-        public float delay, floatParameter;
-        public int intParameter;
+        public string trigger, function;
+        public float delay;
     }
 
     public class Animator : Behaviour
@@ -95,8 +93,7 @@ namespace UnityEngine
                 t -= Time.deltaTime;
                 if (t > 0) { pending[i] = (e, t); continue; }
                 pending.RemoveAt(i--);
-                object arg = !string.IsNullOrEmpty(e.stringParameter) ? e.stringParameter : e.floatParameter != 0 ? e.floatParameter : e.intParameter != 0 ? (object)e.intParameter : null;
-                gameObject.SendMessage(e.function, arg, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(e.function, null);
                 if (!initialized) return;
             }
         }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force, Acceleration }
 
     public sealed class Rigidbody : Component
     {
@@ -16,9 +16,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (mode == ForceMode.Force) accel += force * (1f / mass);
-            else if (mode == ForceMode.Acceleration) accel += force;
-            else velocity += mode == ForceMode.Impulse ? force * (1f / mass) : force;
+            accel += mode == ForceMode.Force ? force * (1f / mass) : force;
         }
         void OnEnable() => Physics.Track(Physics.bodies, this, true);
         void OnDisable() => Physics.Track(Physics.bodies, this, false);
@@ -111,7 +109,6 @@ namespace UnityEngine
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
     }
 
     public struct RaycastHit
@@ -207,8 +204,8 @@ namespace UnityEngine
         {
             if (self == null) return;
             GameObject go = self.gameObject;
-            go.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
-            if (r != null && r.gameObject != go) r.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage(msg, arg);
+            if (r != null && r.gameObject != go) r.gameObject.SendMessage(msg, arg);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = ~4)

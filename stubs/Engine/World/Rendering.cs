@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine
@@ -44,7 +44,6 @@ namespace UnityEngine
         public Material() { }
         public Material(Material source) { name = source.name; color = source.color; floats = new Dictionary<string, float>(source.floats); }
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
     }
 
     public class Renderer : Component
@@ -82,7 +81,7 @@ namespace UnityEngine
         public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
-    public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+    public enum FogMode { ExponentialSquared }
 
     public static class RenderSettings
     {

@@ -16,47 +16,38 @@ namespace UnityStandardAssets.CrossPlatformInput
         internal static void RemoveAxis(string name) => axes.Remove(name);
     }
 
-    // Dragging moves the knob up to MovementRange pixels from its start and sets the axes to offset / range.
+    // Dragging moves the knob up to MovementRange pixels from its start and sets the Horizontal and Vertical axes to offset / range.
     public class Joystick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
     {
-        public enum AxisOption { Both, OnlyHorizontal, OnlyVertical }
-
-        public int MovementRange = 100;
-        public AxisOption axesToUse = AxisOption.Both;
-        public string horizontalAxisName = "Horizontal";
-        public string verticalAxisName = "Vertical";
-        [SerializeField] Vector3 m_StartPos;
-
-        bool UseX => axesToUse != AxisOption.OnlyVertical;
-        bool UseY => axesToUse != AxisOption.OnlyHorizontal;
+        const int MovementRange = 100;
+        Vector3 startPos;
 
         void OnEnable()
         {
-            m_StartPos = transform.position;
+            startPos = transform.position;
             SetAxes(0f, 0f);
         }
 
         void OnDisable()
         {
-            if (UseX) CrossPlatformInputManager.RemoveAxis(horizontalAxisName);
-            if (UseY) CrossPlatformInputManager.RemoveAxis(verticalAxisName);
+            CrossPlatformInputManager.RemoveAxis("Horizontal");
+            CrossPlatformInputManager.RemoveAxis("Vertical");
         }
 
-        public void RefreshStartPos() => m_StartPos = transform.position;
+        public void RefreshStartPos() => startPos = transform.position;
 
         void SetAxes(float x, float y)
         {
-            if (UseX) CrossPlatformInputManager.SetAxis(horizontalAxisName, x);
-            if (UseY) CrossPlatformInputManager.SetAxis(verticalAxisName, y);
+            CrossPlatformInputManager.SetAxis("Horizontal", x);
+            CrossPlatformInputManager.SetAxis("Vertical", y);
         }
 
         public void OnDrag(PointerEventData data)
         {
-            float dx = UseX ? data.position.x - m_StartPos.x : 0f;
-            float dy = UseY ? data.position.y - m_StartPos.y : 0f;
+            float dx = data.position.x - startPos.x, dy = data.position.y - startPos.y;
             float len = (float)System.Math.Sqrt(dx * dx + dy * dy);
             if (len > MovementRange) { dx *= MovementRange / len; dy *= MovementRange / len; }
-            transform.position = new Vector3(m_StartPos.x + dx, m_StartPos.y + dy, m_StartPos.z);
+            transform.position = new Vector3(startPos.x + dx, startPos.y + dy, startPos.z);
             SetAxes(dx / MovementRange, dy / MovementRange);
         }
 
@@ -65,7 +56,7 @@ namespace UnityStandardAssets.CrossPlatformInput
 
         public void OnPointerUp(PointerEventData data)
         {
-            transform.position = m_StartPos;
+            transform.position = startPos;
             SetAxes(0f, 0f);
         }
     }

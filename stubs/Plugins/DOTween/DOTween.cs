@@ -5,16 +5,13 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
-    public interface IDOTweenInit { }
 
     public class DOTween
     {
-        sealed class Settings : IDOTweenInit { }
         internal static readonly List<Tween> active = new List<Tween>();
         static DOTweenRunner runner;
 
-        public static IDOTweenInit Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
+        public static void Init()
         {
             if (runner == null)
             {
@@ -22,7 +19,6 @@ namespace DG.Tweening
                 runner = go.AddComponent<DOTweenRunner>();
                 Object.DontDestroyOnLoad(go);
             }
-            return new Settings();
         }
 
         internal static void Add(Tween t) { Init(); active.Add(t); }

@@ -1,7 +1,7 @@
 // Stand-in for the InControl input plug-in: no controller is attached, so the active device is a null device whose controls read zero.
 namespace InControl
 {
-    public enum InputDeviceClass { Unknown, Controller, Keyboard }
+    public enum InputDeviceClass { Unknown, Keyboard }
 
     public class InputControl
     {

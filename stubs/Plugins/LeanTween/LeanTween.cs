@@ -3,13 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType
-{
-    linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInQuart, easeOutQuart, easeInOutQuart,
-    easeInQuint, easeOutQuint, easeInOutQuint, easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-    easeInCirc, easeOutCirc, easeInOutCirc, easeInBack, easeOutBack, easeInOutBack, easeInBounce, easeOutBounce, easeInOutBounce,
-    easeInElastic, easeOutElastic, easeInOutElastic
-}
+public enum LeanTweenType { linear, easeInQuad, easeOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeOutSine, easeInOutSine, easeOutExpo }
 
 // One running tween; the factory methods of LeanTween fill begin/step.
 public class LTDescr
@@ -22,8 +16,6 @@ public class LTDescr
     internal Action begin, onStart, onComplete;
     internal Action<float> step, onUpdateFloat;
     internal Action<Color> onUpdateColor;
-    internal Action<object> onCompleteObj;
-    internal object onCompleteParam;
     public int uniqueId { get; internal set; }
 
     public LTDescr setEase(LeanTweenType easeType) { ease = easeType; curve = null; return this; }
@@ -34,7 +26,6 @@ public class LTDescr
     public LTDescr setOnUpdate(Action<float> onUpdate) { onUpdateFloat = onUpdate; return this; }
     public LTDescr setOnUpdate(Action<Color> onUpdate) { onUpdateColor = onUpdate; return this; }
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
-    public LTDescr setOnComplete(Action<object> onComplete, object onCompleteParam) { onCompleteObj = onComplete; this.onCompleteParam = onCompleteParam; return this; }
 
     internal void Tick(float dt)
     {
@@ -46,45 +37,28 @@ public class LTDescr
         if (r < 1f) return;
         dead = true;
         onComplete?.Invoke();
-        onCompleteObj?.Invoke(onCompleteParam);
     }
 
-    // Ease families are laid out in threes (in, out, in-out) after linear.
+    // Each ease is an "in" curve f, mirrored for "out" (1 - f(1 - t)) or run over both halves for "in-out".
     static float Ease(LeanTweenType type, float t)
     {
-        int n = (int)type;
-        if (n == 0) return t;
-        int fam = (n - 1) / 3, kind = (n - 1) % 3;
-        if (kind == 0) return In(fam, t);
-        if (kind == 1) return 1f - In(fam, 1f - t);
-        return t < 0.5f ? In(fam, 2f * t) / 2f : 1f - In(fam, 2f - 2f * t) / 2f;
-    }
-
-    static float In(int fam, float t)
-    {
-        switch (fam)
+        switch (type)
         {
-            case 0: return t * t;
-            case 1: return t * t * t;
-            case 2: return t * t * t * t;
-            case 3: return t * t * t * t * t;
-            case 4: return 1f - (float)Math.Cos(t * Math.PI / 2);
-            case 5: return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
-            case 6: return 1f - (float)Math.Sqrt(Math.Max(0f, 1f - t * t));
-            case 7: return t * t * (2.70158f * t - 1.70158f);
-            case 8: return 1f - BounceOut(1f - t);
-            default: return t <= 0f || t >= 1f ? t : -(float)(Math.Pow(2, 10 * (t - 1)) * Math.Sin((t - 1.075) * 2 * Math.PI / 0.3));
+            case LeanTweenType.easeInQuad: return t * t;
+            case LeanTweenType.easeOutQuad: return Out(x => x * x, t);
+            case LeanTweenType.easeInCubic: return t * t * t;
+            case LeanTweenType.easeOutCubic: return Out(x => x * x * x, t);
+            case LeanTweenType.easeInOutCubic: return InOut(x => x * x * x, t);
+            case LeanTweenType.easeOutSine: return Out(Sine, t);
+            case LeanTweenType.easeInOutSine: return InOut(Sine, t);
+            case LeanTweenType.easeOutExpo: return Out(x => x <= 0f ? 0f : (float)Math.Pow(2, 10 * (x - 1)), t);
+            default: return t;
         }
     }
 
-    static float BounceOut(float t)
-    {
-        const float k = 7.5625f;
-        if (t < 1 / 2.75f) return k * t * t;
-        if (t < 2 / 2.75f) { t -= 1.5f / 2.75f; return k * t * t + 0.75f; }
-        if (t < 2.5 / 2.75f) { t -= 2.25f / 2.75f; return k * t * t + 0.9375f; }
-        t -= 2.625f / 2.75f; return k * t * t + 0.984375f;
-    }
+    static float Sine(float t) => 1f - (float)Math.Cos(t * Math.PI / 2);
+    static float Out(Func<float, float> f, float t) => 1f - f(1f - t);
+    static float InOut(Func<float, float> f, float t) => t < 0.5f ? f(2f * t) / 2f : 1f - f(2f - 2f * t) / 2f;
 }
 
 public class LeanTween : MonoBehaviour

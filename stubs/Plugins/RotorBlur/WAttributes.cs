@@ -1,15 +1,12 @@
-// Stand-in for the rotor-blur asset's inspector attributes (W_ prefix): plain attributes holding their text.
-using UnityEngine;
+// Stand-in for the rotor-blur asset's inspector attributes (W_ prefix): plain attributes that nothing reads.
+using System;
 
-public class W_HeaderAttribute : PropertyAttribute
+public class W_HeaderAttribute : Attribute
 {
-    public readonly string header, tooltip;
-    public readonly int size;
-    public W_HeaderAttribute(string header, string tooltip, int size) { this.header = header; this.tooltip = tooltip; this.size = size; }
+    public W_HeaderAttribute(string header, string tooltip, int size) { }
 }
 
-public class W_ToolTip : PropertyAttribute
+public class W_ToolTip : Attribute
 {
-    public readonly string tooltip;
-    public W_ToolTip(string tooltip) { this.tooltip = tooltip; }
+    public W_ToolTip(string tooltip) { }
 }
