@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads (AdMob) plug-in's interstitials: an ad is loaded as soon as it is requested; showing it opens and closes at once.
+// Stand-in for the Google Mobile Ads (AdMob) plug-in's interstitials: an ad is loaded as soon as it is requested; showing it counts it, done at once.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -13,12 +13,11 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLoaded;
         public static int shownCount;
-        public readonly string adUnitId;
         bool loaded;
 
-        public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+        public InterstitialAd(string adUnitId) { }
 
         public void LoadAd(AdRequest request)
         {
@@ -34,8 +33,6 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             shownCount++;
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -1,14 +1,14 @@
-// Stand-in for the real-time multiplayer and invitations part of the Android Native plug-in: rooms with the local player, recorded outgoing data, entry points for a peer to join, send and leave, and the loopback peer (LoopbackPeer.cs) that joins each room or plays the inviter's side of an invitation.
+// Stand-in for the real-time multiplayer and invitations part of the Android Native plug-in: rooms with the local player, outgoing data handed to the peer, entry points for a peer to join, send and leave, and the loopback peer (LoopbackPeer.cs) that joins each room or plays the inviter's side of an invitation.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SA.Common.Models;
 using SA.Common.Pattern;
 
-public enum GP_GamesStatusCodes { STATUS_OK = 0, STATUS_INTERNAL_ERROR = 1, STATUS_CLIENT_RECONNECT_REQUIRED = 2, STATUS_INVALID_REAL_TIME_ROOM_ID = 7002 }
+public enum GP_GamesStatusCodes { STATUS_OK, STATUS_CLIENT_RECONNECT_REQUIRED, STATUS_INVALID_REAL_TIME_ROOM_ID }
 public enum GP_RTM_PackageType { RELIABLE, UNRELIABLE }
-public enum GP_InvitationType { TYPE_REAL_TIME = 0, TYPE_TURN_BASED = 1 }
-public enum AN_ActivityResultCode { RESULT_OK = -1, RESULT_CANCELED = 0 }
+public enum GP_InvitationType { TYPE_REAL_TIME }
+public enum AN_ActivityResultCode { RESULT_OK }
 
 public class AndroidActivityResult : Result
 {
@@ -63,15 +63,6 @@ public class GP_Invite
     public GP_Participant Participant { get; }
 }
 
-// One packet the local player sent: to whom, how, and the bytes.
-public class GP_RTM_SentPackage
-{
-    public string roomId;
-    public string[] recipients;
-    public GP_RTM_PackageType type;
-    public byte[] data;
-}
-
 public class GooglePlayInvitationManager : Singleton<GooglePlayInvitationManager>
 {
     public static event Action<GP_Invite> ActionInvitationReceived;
@@ -103,8 +94,6 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
 
     // Empty (no participants) while not in a room.
     public GP_RTM_Room currentRoom = new GP_RTM_Room();
-    public int variant;
-    public List<GP_RTM_SentPackage> sent = new List<GP_RTM_SentPackage>();
     int roomCount;
 
     GP_Participant LocalParticipant()
@@ -115,7 +104,8 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
 
     bool InRoom => currentRoom.participants.Count > 0;
 
-    public void SetVariant(int val) => variant = val;
+    // The loopback peer is the only opponent, so the match variant picks nothing.
+    public void SetVariant(int val) { }
 
     // Auto-match: the room is created with the local player and waits for an opponent to join (PeerJoined).
     public void FindMatch(int minPlayers, int maxPlayers, params string[] playersToInvite)
@@ -159,15 +149,10 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
         ActionLeftRoom?.Invoke(new GP_RTM_Result(GP_GamesStatusCodes.STATUS_OK, id));
     }
 
-    // Records the packet (the last 1000 are kept) for every other participant in the room.
+    // The other participant in the room is the loopback peer: it gets the packet.
     public void SendDataToAll(byte[] data, GP_RTM_PackageType sendType)
     {
-        if (!InRoom) return;
-        string me = "p_" + GooglePlayManager.Instance.player?.playerId;
-        var to = currentRoom.participants.FindAll(p => p.id != me).ConvertAll(p => p.id).ToArray();
-        if (sent.Count >= 1000) sent.RemoveAt(0);
-        sent.Add(new GP_RTM_SentPackage { roomId = currentRoom.id, recipients = to, type = sendType, data = (byte[])data.Clone() });
-        LoopbackPeer.Instance.Receive(data);
+        if (InRoom) LoopbackPeer.Instance.Receive(data);
     }
 
     // Entry points for the remote side of a room (a peer or a test).
