@@ -73,8 +73,12 @@ public class EndlessTests
                 l.Value["isComplete"] = true;
             g.WriteSave("DRData.DRS", d);
         });
-        string output = game.Play("tap PlayButton", "tap CareerButton", "wait 2", "tap PlayButton", "wait 4", "hold AccelerateButton",
-            "wait 30", "screen", "wait 10", "screen", "tap HomeButton", "wait 2", "tap PlayButton", "screen");
+        // The track is drawn at random, and its wind blocks can blow a drone that only flies straight into a wall: then
+        // the player continues for an ad and presses Accelerate again. Each round is 2.5 s of flight.
+        string[] fly = { "wait 2", "tap ContinueAdButton", "hold AccelerateButton" };
+        string output = game.Play(new[] { "tap PlayButton", "tap CareerButton", "wait 2", "tap PlayButton", "wait 4", "hold AccelerateButton" }
+            .Concat(Enumerable.Repeat(fly, 12).SelectMany(step => step)).Append("screen")
+            .Concat(Enumerable.Repeat(fly, 6).SelectMany(step => step)).Concat(new[] { "screen", "tap HomeButton", "wait 2", "tap PlayButton", "screen" }).ToArray());
         Assert.DoesNotContain("\n! ", output);
         string[] s = GameSession.Screens(output);
         Assert.True(Score(s[0]) < 10000);

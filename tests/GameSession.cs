@@ -5,7 +5,8 @@ using System.Linq;
 using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 
-/// Runs the player program as a child process on a fresh data folder, as a player would.
+/// Runs the player program as a child process on a fresh data folder, as a player would, with a fixed random
+/// seed so that every run draws the same numbers.
 public sealed class GameSession : IDisposable
 {
     public readonly string DataDir = Directory.CreateTempSubdirectory("game-test-").FullName;
@@ -19,6 +20,7 @@ public sealed class GameSession : IDisposable
             WorkingDirectory = AppContext.BaseDirectory,
         };
         start.Environment["GAME_DATA_DIR"] = DataDir;
+        start.Environment["GAME_SEED"] = "17";
         using Process player = Process.Start(start);
         var error = player.StandardError.ReadToEndAsync();
         var output = player.StandardOutput.ReadToEndAsync();

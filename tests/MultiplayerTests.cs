@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -5,14 +6,18 @@ using Xunit;
 
 public class MultiplayerTests
 {
+    // The race track is drawn at random, and its wind blocks can blow a drone that only flies straight into a wall: the
+    // drone comes back standing, and the player presses Accelerate again. 48 s of flight.
+    static readonly string[] Race = Enumerable.Repeat(new[] { "wait 3.5", "hold AccelerateButton" }, 12).SelectMany(step => step).ToArray();
+
     [Fact]
     public void SignedInPlayerRacesTheLoopbackPeerInClassCToTheResultAndTheProfileKeepsIt()
     {
         using var game = new GameSession();
-        string output = game.Play("tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
+        string output = game.Play(new[] { "tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
             "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector",
             "tap QuickMatchButton", "wait 4", "wait 8", "hold AccelerateButton", "hold FlipButton", "tilt 0.2 0", "tilt 0 0",
-            "release FlipButton", "wait 38");
+            "release FlipButton" }.Concat(Race).ToArray());
         string[] screens = output.Split("\n> ");
         Assert.Contains("InfoText: Sign into Google Play", screens[5]);
         Assert.Contains("(ClassCIcon)\n  FeeAmtText: 400\n  RewardAmtText: 800", screens[8]);
@@ -42,10 +47,10 @@ public class MultiplayerTests
     public void ARematchRacesAgainForAnotherFeeAndBatteryThenHomeReturnsToTheMenu()
     {
         using var game = new GameSession();
-        string output = game.Play("tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
+        string output = game.Play(new[] { "tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
             "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector", "tap QuickMatchButton",
-            "wait 12", "hold AccelerateButton", "wait 34", "tap RematchButton", "wait 12", "release AccelerateButton", "hold AccelerateButton",
-            "wait 34", "screen", "tap HomeButton", "wait 3", "tap ProfileButton");
+            "wait 12", "hold AccelerateButton" }.Concat(Race).Concat(new[] { "tap RematchButton", "wait 12", "release AccelerateButton", "hold AccelerateButton" })
+            .Concat(Race).Concat(new[] { "screen", "tap HomeButton", "wait 3", "tap ProfileButton" }).ToArray());
         Assert.DoesNotContain("\n! ", output);
         Assert.Contains("InfoText: Rematch request sent", output);
         string[] screens = output.Split("\n> ");

@@ -20,6 +20,8 @@ public static class Program
         System.Reflection.Assembly.Load("Game");
         if (Environment.GetEnvironmentVariable("GAME_LOG") == "2")
             AppDomain.CurrentDomain.FirstChanceException += (s, e) => Console.Error.WriteLine("first chance: " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + Environment.StackTrace);
+        if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out int seed))
+            UnityEngine.Random.InitState(seed);
         SceneManager.LoadScene("SplashScreen");
         EngineLoop.Step();
         for (int i = 0; i < 60 * 60 && (SceneManager.GetActiveScene().name == "SplashScreen" || LoadingShown()); i++)

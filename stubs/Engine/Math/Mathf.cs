@@ -66,47 +66,15 @@ namespace UnityEngine
         }
     }
 
-    // Xorshift128 generator; deterministic from a fixed default seed, reseeded with InitState.
+    // Draws from System.Random, seeded differently at each start; InitState gives a fixed sequence.
     public static class Random
     {
-        static uint s0, s1, s2, s3;
-        static Random() { InitState(0); }
+        static System.Random generator = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            lastSeed = seed;
-            uint v = (uint)seed;
-            s0 = v; s1 = v = 1812433253u * (v ^ (v >> 30)) + 1; s2 = v = 1812433253u * (v ^ (v >> 30)) + 2; s3 = 1812433253u * (v ^ (v >> 30)) + 3;
-        }
-
-        static uint Next()
-        {
-            uint t = s0 ^ (s0 << 11);
-            s0 = s1; s1 = s2; s2 = s3;
-            return s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
-        }
-
-        static int lastSeed;
-        public static int seed { get => lastSeed; set => InitState(value); }
-        // Uniform in [0, 1], both ends inclusive.
-        public static float value => (Next() & 0x7FFFFFu) / 8388607f;
-        public static float Range(float min, float max) => min + (max - min) * value;
-        public static int Range(int min, int max)
-        {
-            if (min == max) return min;
-            if (min < max) return (int)(min + (long)(Next() % (ulong)((long)max - min)));
-            return (int)(min - (long)(Next() % (ulong)((long)min - max)));
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = value * 2f - 1f, a = value * 2f * Mathf.PI, r = M.Sqrt(M.Max(0f, 1f - z * z));
-                return new Vector3(r * M.Cos(a), r * M.Sin(a), z);
-            }
-        }
-        public static Vector3 insideUnitSphere => onUnitSphere * M.Cbrt(value);
-        public static Vector2 insideUnitCircle { get { float a = value * 2f * Mathf.PI, r = M.Sqrt(value); return new Vector2(r * M.Cos(a), r * M.Sin(a)); } }
+        public static void InitState(int seed) => generator = new System.Random(seed);
+        // Both ends inclusive.
+        public static float Range(float min, float max) => min + (max - min) * (generator.Next(16777217) / 16777216f);
+        // The upper end excluded; min when both are equal.
+        public static int Range(int min, int max) => min <= max ? generator.Next(min, max) : generator.Next(max + 1, min + 1);
     }
 }
