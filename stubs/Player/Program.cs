@@ -26,6 +26,8 @@ public static class Program
         // The other device of a 1v1 race runs this same build: hosting, the loopback peer builds its track with the game's generator.
         LoopbackPeer.levelMapFor = drone => JsonConvert.SerializeObject(VELTEREL_DR_Singleton<EnvironmentGenerator>.Instance
             .GetLevelMapForMultiplayerDroneClass(VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneClassForDrone(drone)));
+        if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out int seed))
+            UnityEngine.Random.InitState(seed);
         SceneManager.LoadScene("SplashScreen");
         EngineLoop.Step();
         for (int i = 0; i < 60 * 60 && (SceneManager.GetActiveScene().name == "SplashScreen" || LoadingShown()); i++)
