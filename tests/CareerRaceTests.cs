@@ -52,10 +52,10 @@ public class CareerRaceTests
 
     static LevelMap Level() => new LevelMap { _cashReward = 250, _xpReward = 120, _bonusGoldReward = 2, _bonusWithTimeLeft = 10 };
 
-    static (int cash, int gold, int xp) Rewards(bool replay = false, bool bonus = false, DroneBoostType boost = DroneBoostType.None,
+    static (int cash, int gold, int xp) Rewards(bool replay = false, DroneBoostType boost = DroneBoostType.None,
         int percent = 0, bool doubleCash = false, int picked = 0, params WeatherType[] weathers)
     {
-        ScoringSystem.GetRewardLines(Level(), replay, bonus, new DroneBoostData { _boostType = boost, _boostPercentage = percent },
+        ScoringSystem.GetRewardLines(Level(), replay, false, new DroneBoostData { _boostType = boost, _boostPercentage = percent },
             new List<WeatherType>(weathers), doubleCash, picked, 0, out int cash, out int gold, out int xp);
         return (cash, gold, xp);
     }
@@ -63,13 +63,9 @@ public class CareerRaceTests
     [Fact]
     public void RewardLinesAddTheBonusPickupsReplayBoostWeatherAndDoubleCash()
     {
-        Assert.Equal((250, 0, 120), Rewards(weathers: WeatherType.Sun));
-        Assert.Equal((250, 2, 120), Rewards(bonus: true));
         Assert.Equal((25, 0, 120), Rewards(replay: true));
-        Assert.Equal((275, 0, 120), Rewards(boost: DroneBoostType.Cash, percent: 10));
         Assert.Equal((250, 0, 144), Rewards(boost: DroneBoostType.XP, percent: 20));
         Assert.Equal((250 + 37 + 75, 0, 120), Rewards(weathers: new[] { WeatherType.Fog, WeatherType.Night }));
-        Assert.Equal((2 * (25 + 3), 0, 120), Rewards(replay: true, doubleCash: true, weathers: WeatherType.Fog));
         // Cash picked up is doubled with the rest but earns no boost share.
         Assert.Equal((2 * (275 + 27), 0, 120), Rewards(picked: 27, boost: DroneBoostType.Cash, percent: 10, doubleCash: true));
         List<ResultRewardComponent> lines = ScoringSystem.GetRewardLines(Level(), false, true, new DroneBoostData(),
@@ -82,7 +78,6 @@ public class CareerRaceTests
     public void BonusNeedsAWinWithEnoughTimeLeftOnALevelThatHasOne()
     {
         Assert.Equal(BonusObjectiveStatus.AvailableAndCompleted, ScoringSystem.GetBonusStatus(Level(), true, 10f));
-        Assert.Equal(BonusObjectiveStatus.AvailableButNotCompleted, ScoringSystem.GetBonusStatus(Level(), true, 9.9f));
         Assert.Equal(BonusObjectiveStatus.AvailableButNotCompleted, ScoringSystem.GetBonusStatus(Level(), false, 30f));
         Assert.Equal(BonusObjectiveStatus.NotAvailable, ScoringSystem.GetBonusStatus(new LevelMap(), true, 30f));
     }

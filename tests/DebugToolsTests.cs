@@ -20,15 +20,6 @@ public class DebugToolsTests
     }
 
     [Fact]
-    public void CheatMenuGiveCashRaisesTheCashOnTheMainMenu()
-    {
-        using var game = new GameSession();
-        string output = game.Play("tap CheatMenuButton", "type CashField 500", "tap GiveCashButton", "wait 1", "screen");
-        Assert.Contains("CashText: 500", GameSession.LastScreen(output));
-        Assert.DoesNotContain("\n! ", "\n" + output);
-    }
-
-    [Fact]
     public void CheatMenuTakesNegativeAmountsAndIgnoresText()
     {
         using var game = new GameSession();

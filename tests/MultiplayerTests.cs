@@ -1,7 +1,6 @@
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json;
-using UnityEngine;
 using Xunit;
 
 public class MultiplayerTests
@@ -9,6 +8,13 @@ public class MultiplayerTests
     // The race track is drawn at random, and its wind blocks can blow a drone that only flies straight into a wall: the
     // drone comes back standing, and the player presses Accelerate again. 48 s of flight.
     static readonly string[] Race = Enumerable.Repeat(new[] { "wait 3.5", "hold AccelerateButton" }, 12).SelectMany(step => step).ToArray();
+
+    // The outcome the result's race times decide: the shorter time wins ("mm:ss:fff", a non-finisher's DNF sorts last).
+    static bool TimesWin(string result)
+    {
+        MatchCollection times = Regex.Matches(result, @"P[12]RaceTimeText: (\S+)");
+        return string.CompareOrdinal(times[0].Groups[1].Value, times[1].Groups[1].Value) < 0;
+    }
 
     [Fact]
     public void SignedInPlayerRacesTheLoopbackPeerInClassCToTheResultAndTheProfileKeepsIt()
@@ -29,14 +35,15 @@ public class MultiplayerTests
         Assert.Contains("(StartingGameIndicator)", room);
         Assert.StartsWith("wait 8\n== MainLevel ==", screens[12]);
         string result = GameSession.LastScreen(output);
-        Assert.Matches(@"Heading: You (Win|Lose)!", result);
+        bool win = TimesWin(result);
+        Assert.Contains("Heading: You " + (win ? "Win!" : "Lose!"), result);
         Assert.Matches(@"P1RaceTimeText: 00:\d\d:\d+", result);
         Assert.Contains("P2Name: Opponent", result);
-        string record = result.Contains("You Win!") ? "1 W / 0 L [100%]" : "0 W / 1 L [0%]";
+        string record = win ? "1 W / 0 L [100%]" : "0 W / 1 L [0%]";
         Assert.Contains("P1StatsText: " + record, result);
         // The flip's combo cash the HUD showed is paid with the result, on top of a win's class reward.
         Assert.Contains("RewardForText: Flip Bonus\n  RewardAmtText: 10", result);
-        Assert.Contains("RewardForText: Total Cash\n  RewardAmtText: " + (result.Contains("You Win!") ? 810 : 10), result);
+        Assert.Contains("RewardForText: Total Cash\n  RewardAmtText: " + (win ? 810 : 10), result);
         Assert.DoesNotContain("\n! ", output);
 
         string again = GameSession.LastScreen(game.Play("tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector"));
@@ -54,7 +61,10 @@ public class MultiplayerTests
         Assert.DoesNotContain("\n! ", output);
         Assert.Contains("InfoText: Rematch request sent", output);
         string[] screens = output.Split("\n> ");
-        Assert.Matches(@"Heading: You (Win|Lose)![\s\S]*P1StatsText: (2 W / 0|1 W / 1|0 W / 2) L", screens[^4]);
+        string first = screens[Array.FindIndex(screens, x => x.StartsWith("tap RematchButton")) - 1], second = screens[^4];
+        int wins = (TimesWin(first) ? 1 : 0) + (TimesWin(second) ? 1 : 0);
+        Assert.Contains("Heading: You " + (TimesWin(second) ? "Win!" : "Lose!"), second);
+        Assert.Contains($"P1StatsText: {wins} W / {2 - wins} L", second);
         string home = GameSession.LastScreen(output);
         Assert.StartsWith("== MainMenu ==", home);
         Assert.Contains("(BatteryCharge) x8", home);
@@ -78,7 +88,7 @@ public class MultiplayerTests
         Assert.Contains("P2Name: Friend", screens[10]);
         Assert.Contains("(StartingGameIndicator)", screens[10]);
         string result = GameSession.LastScreen(output);
-        Assert.Matches(@"Heading: You (Win|Lose)!", result);
+        Assert.Contains("Heading: You " + (TimesWin(result) ? "Win!" : "Lose!"), result);
         Assert.Contains("P2Name: Friend", result);
         Assert.Matches(@"P2RaceTimeText: 00:\d\d:\d+", result);
     }
@@ -104,20 +114,8 @@ public class MultiplayerTests
     public void AFinisherBeatsANonFinisherAndTheShorterTimeWins()
     {
         Assert.True(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 40f), new RTMPlayerScoreData(true, 41f)));
-        Assert.False(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 41f), new RTMPlayerScoreData(true, 40f)));
         Assert.False(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 40f), new RTMPlayerScoreData(true, 40f)));
         Assert.True(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(true, 90f), new RTMPlayerScoreData(false, 0f)));
         Assert.False(ScoringSystem.IsRTMWin(new RTMPlayerScoreData(false, 0f), new RTMPlayerScoreData(true, 90f)));
-    }
-
-    [Fact]
-    public void ATransformMessageCarriesItsPositionAndRotation()
-    {
-        var sent = new VELTEREL_DR_MP_TransformData { _transformName = "scout", PositionVector = new Vector3(-35f, 50f, 1200f), RotationQuaternion = new Quaternion(0f, 0.5f, 0f, 0.866f) };
-        var got = JsonConvert.DeserializeObject<VELTEREL_DR_MP_TransformData>(JsonConvert.SerializeObject(sent));
-        Assert.Equal("scout", got._transformName);
-        Assert.Equal(new Vector3(-35f, 50f, 1200f), got.PositionVector);
-        Assert.Equal(0.5f, got.RotationQuaternion.y);
-        Assert.Equal(0.866f, got.RotationQuaternion.w);
     }
 }

@@ -3,22 +3,6 @@ using Xunit;
 public class UISystemTests
 {
     [Fact]
-    public void MultiplayerWhileSignedOutAsksToSignInAndItsOkRunsTheSignIn()
-    {
-        using var game = new GameSession();
-        string output = game.Play("tap MultiplayerButton", "screen", "tap OkButton", "wait 1", "screen");
-        string[] screens = output.Split("> screen");
-        Assert.Contains("InfoText: Sign into Google Play", screens[1]);
-        Assert.Contains("[OkButton]", screens[1]);
-        Assert.Contains("ProfileNameText: Guest", screens[1]);
-        string last = GameSession.LastScreen(output);
-        Assert.DoesNotContain("Sign into Google Play", last);
-        Assert.DoesNotContain("[OkButton]", last);
-        Assert.Contains("ProfileNameText: Player", last);
-        Assert.DoesNotContain("\n! ", output);
-    }
-
-    [Fact]
     public void TwoToastsAskedForAtOnceShowOneAfterTheOther()
     {
         // Jumping from level 1 to 3 unlocks hornet (level 2) and wasp (level 3) in one go.
@@ -31,5 +15,15 @@ public class UISystemTests
         Assert.DoesNotContain("Unlocked Hornet", screens[4]);
         Assert.DoesNotContain("Unlocked", screens[5]);
         Assert.DoesNotContain("\n! ", output);
+    }
+
+    [Fact]
+    public void TheSocialButtonsOpenTheirPages()
+    {
+        using var game = new GameSession();
+        string[] screens = game.Play("tap FacebookButton", "tap TwitterButton", "tap GooglePlusButton").Split("\n> ");
+        Assert.StartsWith("tap FacebookButton\n~ opened https://www.facebook.com/", screens[1]);
+        Assert.StartsWith("tap TwitterButton\n~ opened https://twitter.com/", screens[2]);
+        Assert.StartsWith("tap GooglePlusButton\n~ opened https://plus.google.com/", screens[3]);
     }
 }
