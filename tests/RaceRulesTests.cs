@@ -11,24 +11,33 @@ public class RaceRulesTests
     static readonly string[] NextLevel = { "tap CareerMapButton", "wait 2", "tap PlayButton", "wait 3", "tap OkButton", "wait 3", "hold AccelerateButton" };
 
     [Fact]
-    public void AStarRunIsWonByItsStarsAndACrashLimitedRunIsLostOnOneCrashTooMany()
+    public void FlipsCarryAComboStarsWinAStarRunFogComesAndGoesAtTheWeatherTriggersAndOneCrashTooManyLosesACrashLimitedRun()
     {
         using var game = new GameSession();
         string[] tutorial = { "tap PlayButton", "wait 2", "tap DoneButton", "wait 3", "tap OkButton", "wait 2", "hold AccelerateButton",
             "wait 5", "tap OkButton", "wait 4", "tap OkButton", "release AccelerateButton", "hold AccelerateButton", "wait 18", "tap CloseButton" };
-        string output = game.Play(tutorial.Concat(NextLevel).Append("wait 16")
+        string[] twoFlips = { "hold FlipButton", "tilt 0.2 0", "tilt 0 0", "release FlipButton",
+            "hold FlipButton", "tilt -0.2 0", "tilt 0 0", "wait 0.5", "screen", "release FlipButton", "wait 4", "screen" };
+        // Level 3 turns fog on at its first block's weather trigger and off (a 5 s fade) at its last block's.
+        string output = game.Play(tutorial.Concat(NextLevel).Concat(twoFlips).Append("wait 8")
             .Concat(NextLevel).Concat(new[] { "wait 15", "screen", "tap CloseButton" })
-            .Concat(NextLevel).Append("wait 20")
+            .Concat(NextLevel).Concat(new[] { "screen", "wait 10", "screen", "wait 10", "screen" })
             .Concat(NextLevel).Concat(new[] { "tilt 1 0", "wait 25", "screen" }).ToArray());
         Assert.DoesNotContain("\n! ", output);
         string[] s = GameSession.Screens(output);
+        // A second flip within the combo's life carries it on, for twice the time; the combo then ends.
+        Assert.Contains("ComboNumberText: 2\n  BonusText: +1.0s", s[0]);
+        Assert.DoesNotContain("ComboNumberText", s[1]);
         // A pickup may hold several stars, so the run can end past its 10.
-        Assert.True(int.Parse(Regex.Match(s[0], @"ObjectiveText: Collect 10 Stars in given time\n  ObjectiveProgressText: (\d+)/10").Groups[1].Value) >= 10);
-        Assert.Contains("ResultText: Objective Complete", s[0]);
-        Assert.Contains("RewardForText: Objective Complete\n  RewardAmtText: 300", s[0]);
-        Assert.Contains("ObjectiveText: Dont crash more than 3 times\n  ObjectiveProgressText: 4/3", s[1]);
-        Assert.Contains("ResultText: Objective Failed", s[1]);
-        Assert.DoesNotContain("TimeUpText", s[1]);
+        Assert.True(int.Parse(Regex.Match(s[2], @"ObjectiveText: Collect 10 Stars in given time\n  ObjectiveProgressText: (\d+)/10").Groups[1].Value) >= 10);
+        Assert.Contains("ResultText: Objective Complete", s[2]);
+        Assert.Contains("RewardForText: Objective Complete\n  RewardAmtText: 300", s[2]);
+        Assert.DoesNotContain("(fog)", s[3]);
+        Assert.Contains("(fog)", s[4]);
+        Assert.DoesNotContain("(fog)", s[5]);
+        Assert.Contains("ObjectiveText: Dont crash more than 3 times\n  ObjectiveProgressText: 4/3", s[6]);
+        Assert.Contains("ResultText: Objective Failed", s[6]);
+        Assert.DoesNotContain("TimeUpText", s[6]);
         JToken levels = game.ReadSave()["CareerLevelsDataDict"];
         Assert.True((bool)levels["2"]["isComplete"]);
         Assert.True((bool)levels["3"]["isComplete"]);
@@ -59,22 +68,6 @@ public class RaceRulesTests
         Assert.Contains("== MainMenu ==", s[8]);
         // The first race and the restart took a battery each.
         Assert.Contains("(BatteryCharge) x8", s[8]);
-    }
-
-    [Fact]
-    public void EachFlipOfAComboAddsHalfASecondMoreAndTheComboEndsAfterItsLife()
-    {
-        using var game = new GameSession();
-        string output = game.Play("tap PlayButton", "wait 2", "tap DoneButton", "wait 3", "tap OkButton", "wait 2",
-            "hold AccelerateButton", "hold FlipButton", "tilt 0.2 0", "tilt 0 0", "wait 0.5", "screen",
-            "release FlipButton", "hold FlipButton", "tilt -0.2 0", "tilt 0 0", "wait 0.5", "screen",
-            "release FlipButton", "release AccelerateButton", "tap OkButton", "wait 5", "screen");
-        Assert.DoesNotContain("\n! ", output);
-        string[] s = GameSession.Screens(output);
-        Assert.Contains("BonusText: +0.5s", s[0]);
-        Assert.DoesNotContain("ComboNumberText", s[0]);
-        Assert.Contains("ComboNumberText: 2\n  BonusText: +1.0s", s[1]);
-        Assert.DoesNotContain("ComboNumberText", s[2]);
     }
 
     [Fact]

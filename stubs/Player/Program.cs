@@ -196,6 +196,8 @@ public static class Program
         for (List<string> uis = GooglePlayManager.Instance.shownUIs; shownGooglePlay < uis.Count; shownGooglePlay++)
             screen.Append("~ Google Play: " + uis[shownGooglePlay] + "\n");
         screen.Append("== " + SceneManager.GetActiveScene().name + " ==\n");
+        // Fog over the scene, as the phone draws it: on, and not faded out to nothing.
+        if (RenderSettings.fog && RenderSettings.fogDensity > 0) screen.Append("  (fog)\n");
         List<string> lines = new List<string>();
         foreach (GameObject root in Roots())
             Describe(root.transform, false, lines);
