@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Linq;
 using RalraTo;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using VELTEREL.Store;
 using Xunit;
 
@@ -20,6 +22,11 @@ public class EconomyTests
         edit(data);
         using (var writer = new BsonWriter(File.Create(path))) serializer.Serialize(writer, data);
     }
+
+    // A player past the first boot: Play offers the career map, whose Back returns to the main menu.
+    internal static void SkipFirstBoot(GameSession game) => File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"FirstTimeBoot\":1}");
+
+    internal static readonly string[] ToTheCareerMapAndBack = { "tap PlayButton", "tap CareerButton", "wait 2", "tap BackButton", "wait 2" };
 
     static int SavedBatteries(GameSession game)
     {
@@ -64,7 +71,7 @@ public class EconomyTests
         using var game = new GameSession();
         game.Play();
         EditSave(game, data => { data.batteryData.currBatteryCount = 0; data.batteryData.batteryTimerStamp = DateTime.UtcNow; });
-        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"FirstTimeBoot\":1}");
+        SkipFirstBoot(game);
 
         string output = game.Play("tap PlayButton", "tap CareerButton", "wait 2", "tap PlayButton", "tap WatchAdButton");
         Assert.DoesNotContain("\n! ", output);
@@ -89,31 +96,58 @@ public class EconomyTests
         Assert.Contains("[RemoveAdsBuy]", screen);
     }
 
-    // In-process: only the test's own call to the billing stand-in pays; the game's store path grants.
     [Fact]
-    public void APurchaseTheTestMarksPaidGivesItsItemsAndAnOwnedNonConsumableIsNotBoughtAgain()
+    public void TheStarterPackOpensAfter30MinutesOfPlayAndOnceAtAPointOfItsWindowAndBuyingItAnswersUnpaid()
     {
-        string dir = Directory.CreateTempSubdirectory("game-test-").FullName;
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        new GameObject("Store").AddComponent<Store>().Init(() => { });
-        var pack = new GameObject("PackBuy").AddComponent<StoreBuyHelper>();
-        pack.prod_id = "velterel_dr_starter_pack";
-        var key = new GameObject("KeyBuy").AddComponent<StoreBuyHelper>();
-        key.prod_id = "velterel_dr_key";
-        int cash = VirtualStorage.GetItemBalance("Cash"), keys = VirtualStorage.GetItemBalance("velterel_dr_key");
+        using var game = new GameSession();
+        game.Play();
+        EditSave(game, data => { data.GameStats["STAT_PLAY_TIME"].SetCount(1800); data.starterPackData.StarterPackTimerStamp = DateTime.UtcNow.AddHours(-7); });
+        SkipFirstBoot(game);
 
-        FakeBilling.MarkNextPurchasePaid("velterel_dr_starter_pack");
-        pack.BuyMarketItem();
-        pack.BuyMarketItem();
-        FakeBilling.MarkNextPurchasePaid("velterel_dr_key");
-        FakeBilling.MarkNextPurchasePaid("velterel_dr_key");
-        key.BuyMarketItem();
-        key.BuyMarketItem();
+        string output = game.Play("tap StarterPackBuy", "tap StarterPackCloseButton", "tap PlayButton", "tap CareerButton", "wait 2",
+            "tap StarterPackCloseButton", "tap BackButton", "wait 2");
+        Assert.DoesNotContain("\n! ", output);
+        string[] screens = output.Split("\n> ");
+        Assert.Contains("[StarterPackBuy]", screens[0]);
+        Assert.Contains("InfoText: Purchase Failed", screens[1]);
+        Assert.DoesNotContain("[StarterPackBuy]", screens[2]);
+        Assert.StartsWith("wait 2\n== CareerLevelsMap ==", screens[5]);
+        Assert.Contains("[StarterPackBuy]", screens[5]);
+        Assert.Contains("== MainMenu ==", screens[8]);
+        Assert.DoesNotContain("[StarterPackBuy]", screens[8]);
+        Assert.Contains("CashText: 0\n", screens[8]);
+    }
 
-        Assert.Equal(1, VirtualStorage.GetItemBalance("velterel_dr_starter_pack"));
-        Assert.Equal(cash + 10000, VirtualStorage.GetItemBalance("Cash"));
-        Assert.Equal(keys + 2, VirtualStorage.GetItemBalance("velterel_dr_key"));
-        Directory.Delete(dir, true);
+    [Fact]
+    public void RateOurGameAsksAfter1200SecondsOfPlayLaterAsksAgainAfterAnother1200NoStopsItAndYesOpensTheStorePage()
+    {
+        using var game = new GameSession();
+        SkipFirstBoot(game);
+        string output = game.Play(["wait 1200", .. ToTheCareerMapAndBack, "tap LaterButton", .. ToTheCareerMapAndBack, "wait 1200",
+            .. ToTheCareerMapAndBack, "tap NoButton", "wait 1200", .. ToTheCareerMapAndBack]);
+        Assert.DoesNotContain("\n! ", output);
+        string[] trips = output.Split("> tap PlayButton");
+        Assert.DoesNotContain("RateText", trips[0]);
+        Assert.Contains("RateText", trips[1]);
+        Assert.DoesNotContain("RateText", trips[2]);
+        Assert.Contains("RateText", trips[3]);
+        Assert.DoesNotContain("RateText", trips[4]);
+
+        JObject prefs = game.PlayerPrefs();
+        prefs["RateOurGameResult"] = 0;
+        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), prefs.ToString());
+        Assert.Contains("> tap YesButton\n~ opened https://play.google.com/store/apps/", game.Play("tap YesButton"));
+    }
+
+    [Fact]
+    public void TheInterstitialShowsOnTheFirstReturnToTheMainMenuNotAgainWithin150SecondsAndAgainAfter()
+    {
+        using var game = new GameSession();
+        SkipFirstBoot(game);
+        string[] trips = game.Play([.. ToTheCareerMapAndBack, .. ToTheCareerMapAndBack, "wait 150", .. ToTheCareerMapAndBack]).Split("> tap PlayButton");
+        Assert.Contains("~ ad: interstitial", trips[1]);
+        Assert.DoesNotContain("~ ad: interstitial", trips[2]);
+        Assert.Contains("~ ad: interstitial", trips[3]);
     }
 
     [Fact]
@@ -146,5 +180,43 @@ public class EconomyTests
         Assert.DoesNotContain("[QuitGameButton]", screens[2]);
         Assert.Equal(5, screens.Length);
         Assert.StartsWith("tap QuitGameButton\n~ ad: interstitial\n==", screens[4]);
+    }
+}
+
+// In-process: only the test's own call to the billing stand-in pays; the store view's buttons buy through the game's store
+// into a save folder that the game then starts on. The engine stand-in's state is shared, so no other test runs alongside.
+[CollectionDefinition(nameof(EconomyInProcessTests), DisableParallelization = true)]
+[Collection(nameof(EconomyInProcessTests))]
+public class EconomyInProcessTests
+{
+    [Fact]
+    public void APurchaseTheTestMarksPaidGivesItsItemsAndOwnedRemoveAdsStopsTheInterstitial()
+    {
+        using var game = new GameSession();
+        string previousDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", game.DataDir);
+        try
+        {
+            new GameObject("Store").AddComponent<Store>().Init(() => { });
+            Transform view = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/_UI/UI_Store")).transform;
+            void Tap(string button) => view.Find(button).GetComponent<Button>().onClick.Invoke();
+
+            FakeBilling.MarkNextPurchasePaid("velterel_dr_remove_ads");
+            FakeBilling.MarkNextPurchasePaid("velterel_dr_key");
+            FakeBilling.MarkNextPurchasePaid("velterel_dr_key");
+            Tap("RemoveAds/RemoveAdsBuy");
+            Tap("RemoveAds/RemoveAdsBuy");
+            Tap("Key/KeyBuy");
+            Tap("Key/KeyBuy");
+
+            Assert.Equal(1, VirtualStorage.GetItemBalance("velterel_dr_remove_ads"));
+            Assert.Equal(2, VirtualStorage.GetItemBalance("velterel_dr_key"));
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_DATA_DIR", previousDataDir); }
+
+        EconomyTests.SkipFirstBoot(game);
+        string output = game.Play(EconomyTests.ToTheCareerMapAndBack);
+        Assert.StartsWith("== MainMenu ==", GameSession.LastScreen(output));
+        Assert.DoesNotContain("~ ad:", output);
     }
 }
