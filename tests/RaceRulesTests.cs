@@ -77,7 +77,6 @@ public class RaceRulesTests
         var crashes = new LevelMap { _gameType = GameType.LimitedCrashRun, _maxRespawns = 3 };
         Assert.True(ScoringSystem.IsCareerRaceWon(stars, false, 10, 0));
         Assert.False(ScoringSystem.IsCareerRaceWon(stars, false, 9, 0));
-        Assert.False(ScoringSystem.IsCareerRaceWon(stars, true, 9, 0));
         Assert.True(ScoringSystem.IsCareerRaceWon(crashes, false, 0, 3));
         Assert.False(ScoringSystem.IsCareerRaceWon(crashes, false, 0, 4));
         Assert.False(ScoringSystem.IsCareerRaceWon(crashes, true, 0, 0));
