@@ -5,6 +5,10 @@ using Xunit;
 
 public class MultiplayerTests
 {
+    // 1000 cash from the cheat menu, then Multiplayer's prompt signs the player in to Google Play.
+    static readonly string[] SignedInWithCash = { "tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
+        "tap MultiplayerButton", "tap OkButton", "wait 1" };
+
     // The race track is drawn at random, and its wind blocks can blow a drone that only flies straight into a wall: the
     // drone comes back standing, and the player presses Accelerate again. 48 s of flight.
     static readonly string[] Race = Enumerable.Repeat(new[] { "wait 3.5", "hold AccelerateButton" }, 12).SelectMany(step => step).ToArray();
@@ -20,10 +24,9 @@ public class MultiplayerTests
     public void SignedInPlayerRacesTheLoopbackPeerInClassCToTheResultAndTheProfileKeepsIt()
     {
         using var game = new GameSession();
-        string output = game.Play(new[] { "tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
-            "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector",
+        string output = game.Play([.. SignedInWithCash, "tap MultiplayerButton", "tap UI_MPClassSelector",
             "tap QuickMatchButton", "wait 4", "wait 8", "hold AccelerateButton", "hold FlipButton", "tilt 0.2 0", "tilt 0 0",
-            "release FlipButton" }.Concat(Race).ToArray());
+            "release FlipButton", .. Race]);
         string[] screens = output.Split("\n> ");
         Assert.Contains("InfoText: Sign into Google Play", screens[5]);
         Assert.Contains("(ClassCIcon)\n  FeeAmtText: 400\n  RewardAmtText: 800", screens[8]);
@@ -54,10 +57,9 @@ public class MultiplayerTests
     public void ARematchRacesAgainForAnotherFeeAndBatteryThenHomeReturnsToTheMenu()
     {
         using var game = new GameSession();
-        string output = game.Play(new[] { "tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
-            "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector", "tap QuickMatchButton",
-            "wait 12", "hold AccelerateButton" }.Concat(Race).Concat(new[] { "tap RematchButton", "wait 12", "release AccelerateButton", "hold AccelerateButton" })
-            .Concat(Race).Concat(new[] { "screen", "tap HomeButton", "wait 3", "tap ProfileButton" }).ToArray());
+        string output = game.Play([.. SignedInWithCash, "tap MultiplayerButton", "tap UI_MPClassSelector", "tap QuickMatchButton",
+            "wait 12", "hold AccelerateButton", .. Race,
+            "tap RematchButton", "wait 12", "release AccelerateButton", "hold AccelerateButton", .. Race, "screen", "tap HomeButton", "wait 3", "tap ProfileButton"]);
         Assert.DoesNotContain("\n! ", output);
         Assert.Contains("InfoText: Rematch request sent", output);
         string[] screens = output.Split("\n> ");
@@ -77,9 +79,8 @@ public class MultiplayerTests
     public void AFriendsAcceptedInvitationOpensTheRoomTheFriendHostsAndRacesToTheResult()
     {
         using var game = new GameSession();
-        string output = game.Play(new[] { "tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
-            "tap MultiplayerButton", "tap OkButton", "wait 1", "friend invites", "tap ConfirmButton", "wait 3", "wait 12",
-            "hold AccelerateButton" }.Concat(Race).ToArray());
+        string output = game.Play([.. SignedInWithCash, "friend invites", "tap ConfirmButton", "wait 3", "wait 12",
+            "hold AccelerateButton", .. Race]);
         Assert.DoesNotContain("\n! ", output);
         string[] screens = output.Split("\n> ");
         Assert.Contains("TitleText: Challenge Received\n  InfoText: Friend has challenged you for a game!", screens[8]);
@@ -97,9 +98,8 @@ public class MultiplayerTests
     public void AnOpponentWhoLeavesMidRaceIsAnnouncedAndLosesAsANonFinisher()
     {
         using var game = new GameSession();
-        string output = game.Play(new[] { "tap CheatMenuButton", "type CashField 1000", "tap GiveCashButton", "tap CloseCheatMenuButton",
-            "tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector",
-            "tap QuickMatchButton", "wait 12", "hold AccelerateButton", "wait 5", "friend leaves" }.Concat(Race).ToArray());
+        string output = game.Play([.. SignedInWithCash, "tap MultiplayerButton", "tap UI_MPClassSelector",
+            "tap QuickMatchButton", "wait 12", "hold AccelerateButton", "wait 5", "friend leaves", .. Race]);
         Assert.DoesNotContain("\n! ", output);
         string left = output.Split("\n> ")[14];
         Assert.StartsWith("friend leaves\n== MainLevel ==", left);
