@@ -148,14 +148,19 @@ public class ObjectPool : VELTEREL_DR_Singleton<ObjectPool>, IInitCallBack
 	}
 
 	/// <summary>
-	/// Returns every copy still handed out, e.g. before a scene load.
+	/// Returns every copy still handed out, e.g. before a scene load, but those held inside a copy parked in the pool.
 	/// </summary>
 	public void DisablePoolItems()
 	{
-		foreach (GameObject go in new List<GameObject>(outItems.Keys))
+		foreach (GameObject go in new List<GameObject>(outItems.Keys).FindAll(g => g == null || !IsInsideParkedCopy(g.transform.parent)))
 		{
 			if (go == null) outItems.Remove(go);
 			else if (outItems.ContainsKey(go)) ReturnItemToPool(go);
 		}
+	}
+
+	bool IsInsideParkedCopy(Transform t)
+	{
+		return t != null && (t.parent == transform && !outItems.ContainsKey(t.gameObject) || IsInsideParkedCopy(t.parent));
 	}
 }

@@ -20,8 +20,13 @@ public class DroneTests
     public void BuyingACashDroneWithEnoughCashSelectsItAndTheMainMenuShowsLessCash()
     {
         using var game = new GameSession(); // 144 XP is level 2, hornet's level, and pays 200 cash
-        string screen = Screen(game.Play(Give(2000, 144, "tap DronesButton", "tap NextButton", "tap BuyButton", "tap DoneButton", "wait 1", "screen")));
-        Assert.Contains("CashText: 700", screen);
+        EconomyTests.SkipFirstBoot(game);
+        string output = game.Play(Give(2000, 144, ["tap DronesButton", "tap NextButton", "tap BuyButton", "tap DoneButton", "wait 1", "screen",
+            .. EconomyTests.ToTheCareerMapAndBack, "tap DronesButton", "screen"]));
+        string[] screens = GameSession.Screens(output);
+        Assert.Contains("CashText: 700", screens[0]);
+        // the scene loads of the trip leave the quick-select strip its slots
+        Assert.Equal(9, Screen(output).Split("[UI_DroneQuickSelectSlot]").Length - 1);
         JObject save = game.ReadSave();
         Assert.Equal("hornet", (string)save["CurrentSelectedDroneID"]);
         Assert.True((bool)save["DronesDataDict"]["hornet"]["isBought"]);
