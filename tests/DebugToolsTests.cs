@@ -3,19 +3,19 @@ using Xunit;
 public class DebugToolsTests
 {
     [Fact]
-    public void InspectorEditsAnIntFieldOfAListedObjectAndAManagersColour()
+    public void InspectorEditsAnIntFieldOfAListedObjectAndTheTestScriptsColour()
     {
         using var game = new GameSession();
         string output = game.Play("tap ET_MaximizeButton", "tap ET_ListItem(Clone)", "wait 1", "tap UIBatteryBar", "wait 1",
             "tap lowBatteryCount", "tap ET_EditSaveButton", "type ET_ValueInput 7", "tap ET_EditSaveButton",
-            "tap ET_CloseButton", "tap lowBatteryCount", "screen", "tap ET_CloseButton", "tap ET_HomeButton", "tap Managers",
-            "tap GameManager", "tap mainLevelSkyColor", "tap ET_EditSaveButton", "type ET_HexInput FF8000", "tap ET_EditSaveButton",
-            "tap ET_CloseButton", "tap mainLevelSkyColor", "screen");
-        // The reopened windows read the fields back from the main menu's battery bar and the persistent GameManager.
+            "tap ET_CloseButton", "tap lowBatteryCount", "screen", "tap ET_CloseButton", "tap ET_HomeButton", "tap TestObject",
+            "tap TestScript", "tap testColor", "tap ET_EditSaveButton", "type ET_HexInput FF8000", "tap ET_EditSaveButton",
+            "tap ET_CloseButton", "tap testColor", "screen");
+        // The reopened windows read the fields back from the main menu's battery bar and TestScript.
         string[] screens = GameSession.Screens(output);
         Assert.Contains("PathText: UI_MainMenu > UIBatteryBar", screens[0]);
         Assert.Contains("ET_ValueInput: \"7\"", screens[0]);
-        Assert.Contains("PathText: Managers > GameManager\n  NameText: mainLevelSkyColor\n  TypeText: Color\n  (RGBA(255, 128, 0, 255))", screens[1]);
+        Assert.Contains("PathText: TestObject > TestScript\n  NameText: testColor\n  TypeText: Color\n  (RGBA(255, 128, 0, 255))", screens[1]);
         Assert.DoesNotContain("\n! ", "\n" + output);
     }
 
