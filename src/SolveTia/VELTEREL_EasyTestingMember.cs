@@ -7,15 +7,10 @@ namespace SolveTia{
 		public static event Action<GameObject> registerTestObject;
 		// Use this for initialization
 		void Start () {
-			// Objects that start before any handler subscribes are registered at the next scene load.
+			// Objects that start before any handler subscribes are never registered.
 			if (registerTestObject != null) {
 				registerTestObject(this.gameObject);
 			}
-		}
-
-		// A persistent object, started in an earlier scene, registers with each loaded scene's inspector.
-		void OnLevelWasLoaded(int level) {
-			Start();
 		}
 	}
 }
