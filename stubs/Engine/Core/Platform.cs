@@ -75,13 +75,13 @@ namespace UnityEngine
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; }
     }
 
     public static class SleepTimeout
     {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
+        public const int NeverSleep = 1;
+        public const int SystemSetting = 0;
     }
 
     public struct Touch
