@@ -47,6 +47,7 @@ namespace UnityEngine.SceneManagement
             active = sc;
             Life.ActiveSceneHandle = sc.h;
             Time.levelLoadTime = (float)Time.t;
+            RenderSettings.fog = false; // fog is a setting of the scene, off in every scene view
             Loader.LoadScene(name, sc.h);
             if (!boot)
                 foreach (var c in Life.ActiveComponents().ToArray()) if (!c.dead) Life.Call(c, "OnLevelWasLoaded", sc.bi, false);
