@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = 3.14159274f;
+        public const float PI = M.PI;
         public const float Infinity = float.PositiveInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;

@@ -208,7 +208,7 @@ namespace UnityEngine
             if (r != null && r.gameObject != go) r.gameObject.SendMessage(msg, arg);
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = ~4)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
             bool found = false;

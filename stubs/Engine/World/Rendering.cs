@@ -13,8 +13,8 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView = 60, depth;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public float fieldOfView, depth;
+        public Color backgroundColor;
         static readonly List<Camera> all = new List<Camera>();
         void OnEnable() => Physics.Track(all, this, true);
         void OnDisable() => Physics.Track(all, this, false);
@@ -87,7 +87,7 @@ namespace UnityEngine
     {
         public static bool fog;
         public static Color fogColor = Color.gray;
-        public static float fogDensity = 0.01f;
+        public static float fogDensity;
         public static FogMode fogMode = FogMode.ExponentialSquared;
         public static Material skybox;
     }
@@ -101,16 +101,16 @@ namespace UnityEngine
 
     public class ParticleSystemRenderer : Renderer
     {
-        public float lengthScale = 2, velocityScale;
+        public float lengthScale, velocityScale;
     }
 
     // Particles are not simulated: the system keeps its settings and reports playing until its duration plus lifetime ends (never when looping).
     public sealed class ParticleSystem : Component
     {
         public bool playOnAwake = true, loop = true;
-        public float duration = 5, startSpeed = 5, startSize = 1, startLifetime = 5;
+        public float duration, startSpeed, startSize, startLifetime;
         public Color startColor = Color.white;
-        public MinMaxCurve emissionRate = new MinMaxCurve { constantMin = 10, constantMax = 10 };
+        public MinMaxCurve emissionRate;
         public bool colorOverLifetimeEnabled, sizeOverLifetimeEnabled;
         [NonSerialized] bool playing;
         [NonSerialized] float age;

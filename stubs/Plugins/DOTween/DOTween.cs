@@ -93,7 +93,7 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true)
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength, int vibrato, float randomness, bool snapping, bool fadeOut)
         {
             var t = new ShakeTweener(target, duration, strength, vibrato, randomness, snapping, fadeOut);
             DOTween.Add(t);
