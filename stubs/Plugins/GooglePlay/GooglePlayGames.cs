@@ -5,7 +5,7 @@ using UnityEngine;
 using SA.Common.Models;
 using SA.Common.Pattern;
 
-public enum GPConnectionState { STATE_UNCONFIGURED, STATE_DISCONNECTED, STATE_CONNECTING, STATE_CONNECTED }
+public enum GPConnectionState { STATE_DISCONNECTED, STATE_CONNECTING, STATE_CONNECTED }
 
 public class GooglePlayConnection : Singleton<GooglePlayConnection>
 {
@@ -20,7 +20,7 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
     // Sign-in: CONNECTING now, CONNECTED (as the local player) on the next frame.
     public void Connect()
     {
-        if (state == GPConnectionState.STATE_DISCONNECTED || state == GPConnectionState.STATE_UNCONFIGURED) SetState(GPConnectionState.STATE_CONNECTING);
+        if (state == GPConnectionState.STATE_DISCONNECTED) SetState(GPConnectionState.STATE_CONNECTING);
     }
 
     public void Disconnect()

@@ -5,7 +5,7 @@ using UnityEngine;
 using SA.Common.Models;
 using SA.Common.Pattern;
 
-public enum GP_GamesStatusCodes { STATUS_OK, STATUS_CLIENT_RECONNECT_REQUIRED, STATUS_INVALID_REAL_TIME_ROOM_ID }
+public enum GP_GamesStatusCodes { STATUS_OK, STATUS_FAILED }
 public enum GP_RTM_PackageType { RELIABLE, UNRELIABLE }
 public enum GP_InvitationType { TYPE_REAL_TIME }
 public enum AN_ActivityResultCode { RESULT_OK }
@@ -110,7 +110,7 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
     // Auto-match: the room is created with the local player and waits for an opponent to join (PeerJoined).
     public void FindMatch(int minPlayers, int maxPlayers, params string[] playersToInvite)
     {
-        if (!GooglePlayConnection.CheckState()) { ActionRoomCreated?.Invoke(GP_GamesStatusCodes.STATUS_CLIENT_RECONNECT_REQUIRED); return; }
+        if (!GooglePlayConnection.CheckState()) { ActionRoomCreated?.Invoke(GP_GamesStatusCodes.STATUS_FAILED); return; }
         currentRoom = new GP_RTM_Room { id = "room_" + ++roomCount };
         currentRoom.participants.Add(LocalParticipant());
         ActionRoomCreated?.Invoke(GP_GamesStatusCodes.STATUS_OK);
@@ -129,7 +129,7 @@ public class GooglePlayRTM : Singleton<GooglePlayRTM>
     {
         var im = GooglePlayInvitationManager.Instance;
         var inv = im.invitations.Find(i => i.Id == invitationId);
-        if (inv == null || !GooglePlayConnection.CheckState()) { ActionJoinedRoom?.Invoke(GP_GamesStatusCodes.STATUS_INVALID_REAL_TIME_ROOM_ID); return; }
+        if (inv == null || !GooglePlayConnection.CheckState()) { ActionJoinedRoom?.Invoke(GP_GamesStatusCodes.STATUS_FAILED); return; }
         im.invitations.Remove(inv);
         currentRoom = new GP_RTM_Room { id = "room_" + invitationId };
         currentRoom.participants.Add(inv.Participant);
