@@ -13,11 +13,10 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        [NonSerialized] public GameObject pointerOverGameObject; // set by the player program while a touch is over UI
 
         void OnEnable() => current = this;
         void OnDisable() { if (current == this) current = null; }
-        public bool IsPointerOverGameObject(int pointerId) => pointerOverGameObject != null;
+        public bool IsPointerOverGameObject(int pointerId) => false; // the player program taps handlers directly, so no Input touch is over UI
     }
 
     public class BaseEventData
