@@ -33,7 +33,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => activeSelf0;
         public bool activeInHierarchy => !dead && !asset && activeSelf0 && (tf.parent0 == null || tf.parent0.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {

@@ -363,7 +363,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            var g = new GameObject(src.name, src.tf is RectTransform) { tag = src.tag, layer = src.layer, isStatic = src.isStatic };
+            var g = new GameObject(src.name, src.tf is RectTransform) { tag = src.tag, layer = src.layer };
             g.activeSelf0 = src.activeSelf0;
             g.tf.CopyFrom(src.tf);
             map[src] = g; map[src.tf] = g.tf;

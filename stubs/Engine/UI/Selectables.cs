@@ -17,7 +17,7 @@ namespace UnityEngine.UI
             set => targetGraphic = value;
         }
 
-        // interactable, and no enabled CanvasGroup above (up to one ignoring its parents) forbids it.
+        // interactable, and no enabled CanvasGroup above forbids it.
         public virtual bool IsInteractable()
         {
             if (!interactable) return false;
@@ -26,7 +26,6 @@ namespace UnityEngine.UI
                 var g = t.GetComponent<CanvasGroup>();
                 if (g == null || !g.enabled) continue;
                 if (!g.interactable) return false;
-                if (g.ignoreParentGroups) break;
             }
             return true;
         }
@@ -51,7 +50,7 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_IsOn;
 
         // Raises onValueChanged when the value changes; in an active group, turning on switches the others off
-        // and the last one on stays on unless the group allows switching off.
+        // and the last one on stays on.
         public bool isOn
         {
             get => m_IsOn;
@@ -59,7 +58,7 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (group != null && IsActive() && (m_IsOn || (!group.allowSwitchOff && !group.AnyTogglesOn())))
+                if (group != null && IsActive() && (m_IsOn || !group.AnyTogglesOn()))
                 {
                     m_IsOn = true;
                     group.NotifyToggleOn(this);
@@ -76,8 +75,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
-
         List<Toggle> Members()
         {
             var list = new List<Toggle>();

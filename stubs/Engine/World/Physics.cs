@@ -106,7 +106,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Rigidbody rigidbody;
-        public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
     }
@@ -187,9 +186,8 @@ namespace UnityEngine
                 if (n.trigger) { Send(n.a, n.ra, was ? "OnTriggerStay" : "OnTriggerEnter", n.b); Send(n.b, n.rb, was ? "OnTriggerStay" : "OnTriggerEnter", n.a); }
                 else if (!was)
                 {
-                    Vector3 va = n.ra != null ? n.ra.velocity : Vector3.zero, vb = n.rb != null ? n.rb.velocity : Vector3.zero;
-                    Send(n.a, n.ra, "OnCollisionEnter", Hit(n.b, n.rb, n.p, vb - va));
-                    if (n.a != null && n.b != null) Send(n.b, n.rb, "OnCollisionEnter", Hit(n.a, n.ra, n.p, va - vb));
+                    Send(n.a, n.ra, "OnCollisionEnter", Hit(n.b, n.rb, n.p));
+                    if (n.a != null && n.b != null) Send(n.b, n.rb, "OnCollisionEnter", Hit(n.a, n.ra, n.p));
                 }
             }
             // Like Unity, no exit message when a collider was disabled, deactivated or destroyed.
@@ -198,8 +196,8 @@ namespace UnityEngine
                 { Send(o.a, o.ra, "OnTriggerExit", o.b); Send(o.b, o.rb, "OnTriggerExit", o.a); }
         }
         static bool Same(Pair x, Pair y) => (ReferenceEquals(x.a, y.a) && ReferenceEquals(x.b, y.b)) || (ReferenceEquals(x.a, y.b) && ReferenceEquals(x.b, y.a));
-        static Collision Hit(Collider other, Rigidbody r, Vector3 p, Vector3 rel) =>
-            new Collision { collider = other, rigidbody = r, relativeVelocity = rel, contacts = new[] { new ContactPoint { point = p } } };
+        static Collision Hit(Collider other, Rigidbody r, Vector3 p) =>
+            new Collision { collider = other, rigidbody = r, contacts = new[] { new ContactPoint { point = p } } };
         static void Send(Collider self, Rigidbody r, string msg, object arg)
         {
             if (self == null) return;

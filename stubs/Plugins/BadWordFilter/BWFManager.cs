@@ -1,5 +1,4 @@
 // Stand-in for the crosstales Bad Word Filter: a small built-in English list, matched case-insensitively as whole words (plus common endings such as -s, -ing, -ty) and masked with '*'.
-using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -16,11 +15,9 @@ namespace Crosstales.BWF
         static readonly Regex pattern = new Regex(@"\b(?:" + string.Join("|", english) + @")(?:\w?(?:s|es|er|ers|ing|ed|y))?\b",
             RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
-        // `sources` names the word lists to use; only "english" exists here (none given = all).
-        public static string ReplaceAll(string text, params string[] sources)
+        public static string ReplaceAll(string text)
         {
             if (string.IsNullOrEmpty(text)) return text;
-            if (sources != null && sources.Length > 0 && Array.FindIndex(sources, s => string.Equals(s, "english", StringComparison.OrdinalIgnoreCase)) < 0) return text;
             return pattern.Replace(text, m => new string('*', m.Length));
         }
     }

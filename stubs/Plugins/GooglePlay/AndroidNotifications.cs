@@ -1,6 +1,5 @@
 // Stand-in for the Android Native plug-in's local notifications: scheduled notifications are recorded; cancelling removes them.
 // The system keeps them past the app, so the list is also written to notifications.json under the data folder.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -12,7 +11,6 @@ public class AndroidNotificationBuilder
     public int Id;
     public string Title, Message;
     public int Time;                 // seconds from scheduling
-    public DateTime FireTimeUtc;     // set when scheduled
 }
 
 public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
@@ -22,7 +20,6 @@ public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
     public int ScheduleLocalNotification(AndroidNotificationBuilder builder)
     {
         scheduled.RemoveAll(n => n.Id == builder.Id);
-        builder.FireTimeUtc = DateTime.UtcNow.AddSeconds(builder.Time);
         scheduled.Add(builder);
         Record();
         return builder.Id;
