@@ -148,19 +148,20 @@ public class ObjectPool : VELTEREL_DR_Singleton<ObjectPool>, IInitCallBack
 	}
 
 	/// <summary>
-	/// Returns every copy still handed out, e.g. before a scene load, but those held inside a copy parked in the pool.
+	/// Returns every copy still handed out, e.g. before a scene load. A copy held inside another copy stays in it,
+	/// as that copy is parked in the pool already or is parked here.
 	/// </summary>
 	public void DisablePoolItems()
 	{
-		foreach (GameObject go in new List<GameObject>(outItems.Keys).FindAll(g => g == null || !IsInsideParkedCopy(g.transform.parent)))
+		foreach (GameObject go in new List<GameObject>(outItems.Keys).FindAll(g => g == null || !IsInsideCopy(g.transform.parent)))
 		{
 			if (go == null) outItems.Remove(go);
 			else if (outItems.ContainsKey(go)) ReturnItemToPool(go);
 		}
 	}
 
-	bool IsInsideParkedCopy(Transform t)
+	bool IsInsideCopy(Transform t)
 	{
-		return t != null && (t.parent == transform && !outItems.ContainsKey(t.gameObject) || IsInsideParkedCopy(t.parent));
+		return t != null && (t.parent == transform || outItems.ContainsKey(t.gameObject) || IsInsideCopy(t.parent));
 	}
 }
