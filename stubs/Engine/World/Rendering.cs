@@ -34,7 +34,7 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1, shadowStrength = 1;
+        public float intensity, shadowStrength;
     }
 
     public class Material : Object
@@ -48,8 +48,8 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true, receiveShadows = true;
-        public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
+        public bool enabled = true, receiveShadows;
+        public ShadowCastingMode shadowCastingMode;
         public Material[] sharedMaterials = new Material[0];
         [NonSerialized] bool instanced;
         public Material sharedMaterial
@@ -86,9 +86,9 @@ namespace UnityEngine
     public static class RenderSettings
     {
         public static bool fog;
-        public static Color fogColor = Color.gray;
+        public static Color fogColor;
         public static float fogDensity;
-        public static FogMode fogMode = FogMode.ExponentialSquared;
+        public static FogMode fogMode;
         public static Material skybox;
     }
 
