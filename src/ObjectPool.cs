@@ -148,8 +148,8 @@ public class ObjectPool : VELTEREL_DR_Singleton<ObjectPool>, IInitCallBack
 	}
 
 	/// <summary>
-	/// Returns every copy still handed out, e.g. before a scene load. A copy held inside another copy stays in it,
-	/// as that copy is parked in the pool already or is parked here.
+	/// Returns every copy still handed out, e.g. before a scene load. A copy held inside another copy stays in it:
+	/// that copy is parked in the pool already, or goes back here and takes it along.
 	/// </summary>
 	public void DisablePoolItems()
 	{
