@@ -112,21 +112,23 @@ public static class Program
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    /// The active object with that name, preferring one under a canvas.
+    /// The active object with that name, preferring those under a canvas; "NAME #N" takes the N-th of them, in the order
+    /// the screen lists them.
     static GameObject Find(string name)
     {
-        GameObject found = null;
-        foreach (Transform t in AllTransforms())
-        {
-            if (t.name != name || !t.gameObject.activeInHierarchy) continue;
-            if (t.GetComponentInParent<Canvas>() != null) { found = t.gameObject; break; }
-            found = found ?? t.gameObject;
-        }
-        // Else (or when that one takes no touch) the first active button whose label reads NAME: items cloned from one
+        int hash = name.LastIndexOf(" #", StringComparison.Ordinal), number = 0;
+        bool numbered = hash > 0 && int.TryParse(name.Substring(hash + 2), NumberStyles.None, CultureInfo.InvariantCulture, out number)
+            && number > 0;
+        string wanted = numbered ? name.Substring(0, hash) : name;
+        int skip = numbered ? number - 1 : 0;
+        List<GameObject> named = AllTransforms().Select(t => t.gameObject).Where(g => g.name == wanted && g.activeInHierarchy).ToList();
+        List<GameObject> onCanvas = named.Where(g => g.GetComponentInParent<Canvas>() != null).ToList();
+        GameObject found = (onCanvas.Count > 0 ? onCanvas : named).ElementAtOrDefault(skip);
+        // Else (or when that one takes no touch) the N-th active button whose label reads NAME: items cloned from one
         // prefab share a name, and a list may label them by other objects' names (the field inspector).
         if (found == null || found.GetComponent<Selectable>() == null && found.GetComponent<IEventSystemHandler>() == null)
-            found = AllTransforms().Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<Button>() != null
-                && g.GetComponentsInChildren<Text>().Any(x => x.text == name)) ?? found;
+            found = AllTransforms().Select(t => t.gameObject).Where(g => g.activeInHierarchy && g.GetComponent<Button>() != null
+                && g.GetComponentsInChildren<Text>().Any(x => x.text == wanted)).ElementAtOrDefault(skip) ?? found;
         if (found == null) throw new Exception("nothing active is named " + name);
         return found;
     }
