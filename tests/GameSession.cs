@@ -11,6 +11,9 @@ public sealed class GameSession : IDisposable
 {
     public readonly string DataDir = Directory.CreateTempSubdirectory("game-test-").FullName;
 
+    /// The phone's time zone (TZ), e.g. "America/New_York"; null keeps this machine's.
+    public string TimeZone;
+
     /// Starts the game, types the commands and returns everything the screen showed.
     public string Play(params string[] commands)
     {
@@ -21,6 +24,7 @@ public sealed class GameSession : IDisposable
         };
         start.Environment["GAME_DATA_DIR"] = DataDir;
         start.Environment["GAME_SEED"] = "17";
+        if (TimeZone != null) start.Environment["TZ"] = TimeZone;
         using Process player = Process.Start(start);
         var error = player.StandardError.ReadToEndAsync();
         var output = player.StandardOutput.ReadToEndAsync();
