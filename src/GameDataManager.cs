@@ -396,22 +396,18 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
             InitDroneDataDict();
         }
 
-        // The entry at position i is matched by ID, not by position. However, positions at or
-        // beyond the saved list's length are skipped, so with 3 defaults and 2 saved entries the
-        // third currency stays at its default even if it is saved.
+        // The entry at position i is matched by ID, not by position, so a saved list that is
+        // shorter or in another order still restores every saved currency.
         if (sdata.currencyDataList != null && sdata.currencyDataList.Count > 0)
         {
             for (int i = 0; i < currencyDataList.Count; i++)
             {
-                if (i < sdata.currencyDataList.Count)
-                {
-                    CurrencyData cd = currencyDataList[i];
-                    CurrencyData savedCurrencyData = sdata.currencyDataList.FirstOrDefault(p => p.virtualCurrencyID.Equals(cd.virtualCurrencyID));
+                CurrencyData cd = currencyDataList[i];
+                CurrencyData savedCurrencyData = sdata.currencyDataList.FirstOrDefault(p => p.virtualCurrencyID.Equals(cd.virtualCurrencyID));
 
-                    if (savedCurrencyData != null)
-                    {
-                        currencyDataList[i] = savedCurrencyData;
-                    }
+                if (savedCurrencyData != null)
+                {
+                    currencyDataList[i] = savedCurrencyData;
                 }
             }
         }
@@ -424,15 +420,12 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
         {
             for (int i = 0; i < virtualItemsDataList.Count; i++)
             {
-                if (i < sdata.virtualItemsData.Count)
-                {
-                    VirtualItemsData vid = virtualItemsDataList[i];
-                    VirtualItemsData savedVirtualItemsData = sdata.virtualItemsData.FirstOrDefault(p => p.virtualItemID.Equals(vid.virtualItemID));
+                VirtualItemsData vid = virtualItemsDataList[i];
+                VirtualItemsData savedVirtualItemsData = sdata.virtualItemsData.FirstOrDefault(p => p.virtualItemID.Equals(vid.virtualItemID));
 
-                    if (savedVirtualItemsData != null)
-                    {
-                        virtualItemsDataList[i] = savedVirtualItemsData;
-                    }
+                if (savedVirtualItemsData != null)
+                {
+                    virtualItemsDataList[i] = savedVirtualItemsData;
                 }
             }
         }
@@ -531,8 +524,8 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
             dcdata.lightsData.Add(DroneLightsData.LightType.None, new DroneLightsData(DroneLightsData.LightType.None, dd._defLightColorType, dd._defLightColor, true, true));
             // A default light colour of "#FF0000" is replaced by the paint colour for the Normal
             // and Strobes entries. The flags are true only for the drone's default light type.
-            dcdata.lightsData.Add(DroneLightsData.LightType.Normal, new DroneLightsData(DroneLightsData.LightType.None, dd._defLightColorType, (dd._defLightColor.Equals("#FF0000")) ? dd._defaultPaintColor : dd._defLightColor, dd._defLightType == DroneLightsData.LightType.Normal ? true : false, dd._defLightType == DroneLightsData.LightType.Normal ? true : false));
-            dcdata.lightsData.Add(DroneLightsData.LightType.Strobes, new DroneLightsData(DroneLightsData.LightType.None, dd._defLightColorType, (dd._defLightColor.Equals("#FF0000")) ? dd._defaultPaintColor : dd._defLightColor, dd._defLightType == DroneLightsData.LightType.Strobes ? true : false, dd._defLightType == DroneLightsData.LightType.Strobes ? true : false));
+            dcdata.lightsData.Add(DroneLightsData.LightType.Normal, new DroneLightsData(DroneLightsData.LightType.Normal, dd._defLightColorType, (dd._defLightColor.Equals("#FF0000")) ? dd._defaultPaintColor : dd._defLightColor, dd._defLightType == DroneLightsData.LightType.Normal ? true : false, dd._defLightType == DroneLightsData.LightType.Normal ? true : false));
+            dcdata.lightsData.Add(DroneLightsData.LightType.Strobes, new DroneLightsData(DroneLightsData.LightType.Strobes, dd._defLightColorType, (dd._defLightColor.Equals("#FF0000")) ? dd._defaultPaintColor : dd._defLightColor, dd._defLightType == DroneLightsData.LightType.Strobes ? true : false, dd._defLightType == DroneLightsData.LightType.Strobes ? true : false));
 
             dcdata.activeLightType = dd._defLightType;
 
@@ -594,8 +587,7 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
     }
 
     /// <summary>
-    /// Starts empty and nothing here adds entries, so UpdateVirtualItemDetails only updates items
-    /// already loaded from a save.
+    /// One entry per non-consumable item, the ones UpdateVirtualItemDetails is given.
     /// </summary>
     private void InitVirtualItemsDetails()
     {
@@ -605,6 +597,13 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
         }
 
         virtualItemsDataList.Clear();
+
+        AddNewVirtualItemEntry(VirtualAssets.KEY_PRODUCT_ID, 0);
+        AddNewVirtualItemEntry(VirtualAssets.DOUBLE_CASH_ID, 0);
+        AddNewVirtualItemEntry(VirtualAssets.REMOVE_ADS_PRODUCT_ID, 0);
+        AddNewVirtualItemEntry(VirtualAssets.FALCONX_ID, 0);
+        AddNewVirtualItemEntry(VirtualAssets.STARTER_PACK_ID, 0);
+        AddNewVirtualItemEntry(VirtualAssets.INFINITE_BATTERY_ID, 0);
     }
 
     private void AddNewVirtualItemEntry(string id, int balance)
@@ -992,6 +991,8 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
             GameAchievements = this.gameAchievements,
             currencyDataList = this.currencyDataList,
             virtualItemsData = this.virtualItemsDataList,
+            RewardNotificationIDList = this._rewardNotificationIDList,
+            userSelectedControlType = this._userControlType,
             batteryData = this._batteryData,
             rtmProfileData = this.rtmProfileData,
             starterPackData = this._starterPackData,

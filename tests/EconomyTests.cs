@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
@@ -63,6 +64,28 @@ public class EconomyTests
         Assert.Contains("(BatteryCharge) x9", screens[1]);
         Assert.Contains("(BatteryCharge) x10", screens[2]);
         Assert.Equal(10, SavedBatteries(game));
+    }
+
+    [Fact]
+    public void ANewSaveWestOfUtcStartsTheBatteryTimerAtTheFirstStart()
+    {
+        using var game = new GameSession { TimeZone = "America/New_York" };
+        game.Play();
+        DateTime stamp = default;
+        EditSave(game, data => stamp = data.batteryData.batteryTimerStamp);
+        Assert.InRange((DateTime.UtcNow - stamp.ToUniversalTime()).TotalMinutes, 0, 10);
+    }
+
+    [Fact]
+    public void AnItemsBalanceInTheSaveIsKeptWhenTheGameSavesAgain()
+    {
+        using var game = new GameSession();
+        game.Play();
+        EditSave(game, data => data.virtualItemsData = new List<VirtualItemsData> { new VirtualItemsData("velterel_dr_key", 2) });
+        game.Play("wait 1");
+        List<VirtualItemsData> items = null;
+        EditSave(game, data => items = data.virtualItemsData);
+        Assert.Equal(2, items.Find(item => item.virtualItemID == "velterel_dr_key")?.balance);
     }
 
     [Fact]
