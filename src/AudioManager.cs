@@ -5,8 +5,9 @@ using System;
 using UnityEngine.Audio;
 
 /// <summary>
-/// Pools AudioSource components on this object. SFX sources taken from the pool sit in
-/// playingSources or loopingSources until returned. Music sources are kept in neither list.
+/// Pools AudioSource components on this object. SFX sources handed out, from the pool or added
+/// when it is empty, sit in playingSources or loopingSources until returned. Music sources are
+/// kept in neither list.
 /// </summary>
 public class AudioManager : VELTEREL_DR_Singleton<AudioManager>, IInitCallBack
 {
@@ -249,7 +250,8 @@ public class AudioManager : VELTEREL_DR_Singleton<AudioManager>, IInitCallBack
     public void SetMusicVolume(float percent)
     {
         // Scales the current volume, so calls compound. From 0.75, two calls with 0.5 give 0.1875.
-        playListSource.volume =  (percent * playListSource.volume);
+        if (playListSource != null)
+            playListSource.volume =  (percent * playListSource.volume);
     }
 
 	// this stops an audio source by a fade away
@@ -324,12 +326,14 @@ public class AudioManager : VELTEREL_DR_Singleton<AudioManager>, IInitCallBack
 		{
 			playingSources[i].Pause();
 			// Listing the source keeps PlayClipAndReturn from pooling it while it is paused.
-			pausedStateList.Add(playingSources[i]);
+			if(!pausedStateList.Contains(playingSources[i]))
+				pausedStateList.Add(playingSources[i]);
 		}
 		for(int i = 0; i < loopingSources.Count; i++)
 		{
 			loopingSources[i].Pause();
-			pausedStateList.Add(loopingSources[i]);
+			if(!pausedStateList.Contains(loopingSources[i]))
+				pausedStateList.Add(loopingSources[i]);
 		}
 
         // The playlist source is listed only if it was actually playing, so a finished clip is not
@@ -433,7 +437,8 @@ public class AudioManager : VELTEREL_DR_Singleton<AudioManager>, IInitCallBack
         {
             RandomizePlaylist(clips);
         }
-        while (loop)
+        // The list plays at least once; an empty list is not repeated.
+        do
         {
             for (int i = 0; i < clips.Count; i++)
             {
@@ -445,7 +450,7 @@ public class AudioManager : VELTEREL_DR_Singleton<AudioManager>, IInitCallBack
                     yield return new WaitForSeconds(1f);
                 }
             }
-        }
+        } while (loop && clips.Count > 0);
     }
 
 	// this method is coroutine to be able to wait and return once all sources are stopped
@@ -481,18 +486,16 @@ public class AudioManager : VELTEREL_DR_Singleton<AudioManager>, IInitCallBack
 		if (audioSourcePool.Count > 0) {
 			s = audioSourcePool [audioSourcePool.Count - 1];
 			audioSourcePool.RemoveAt (audioSourcePool.Count - 1);
-			if (type == SourceType.SFX) {
-				if (isLoop) {
-					loopingSources.Add (s);
-				} else {
-					playingSources.Add (s);
-				}
-			}
-            
         } else {
-			// An empty pool grows by one component. Such a source is not added to the playing or
-			// looping lists.
+			// An empty pool grows by one component.
 			s = gameObject.AddComponent<AudioSource> ();
+		}
+		if (type == SourceType.SFX) {
+			if (isLoop) {
+				loopingSources.Add (s);
+			} else {
+				playingSources.Add (s);
+			}
 		}
         ConnectSourceToGroup(s, type);
         return s;
