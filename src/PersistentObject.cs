@@ -6,18 +6,24 @@ using UnityEngine;
 /// </summary>
 public class PersistentObject : MonoBehaviour {
 
+	// The first copy, which persists with its runtime state.
+	static GameObject keptObject;
+
 	// Use this for initialization
 	void Awake () {
         DontDestroyOnLoad(this.gameObject);
+        if (keptObject == null)
+            keptObject = this.gameObject;
 	}
     // Called when a scene is loaded. 
     void OnLevelWasLoaded(int level)
     {
         GameObject[] goArr = GameObject.FindGameObjectsWithTag(Tags.TagValues[(int) Tags.GameTags.PersistenObject]);
         if (goArr.Length > 1) {
-            // Index 0 is kept. Which copy sits first depends on FindGameObjectsWithTag order.
-            for (int i = 1; i < goArr.Length; i++) {
-                Destroy(goArr[i]);
+            // The first copy is kept, wherever FindGameObjectsWithTag lists it.
+            for (int i = 0; i < goArr.Length; i++) {
+                if (goArr[i] != keptObject)
+                    Destroy(goArr[i]);
             }
         }
     }
