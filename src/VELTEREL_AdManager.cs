@@ -149,9 +149,10 @@ public class VELTEREL_AdManager : VELTEREL_DR_Singleton<VELTEREL_AdManager>,IIni
 
 	void Interstitial_OnAdLoaded (object sender, EventArgs e)
 	{
-		interstitial.OnAdLoaded-= Interstitial_OnAdLoaded;
-		interstitial.Show ();
-		interstitial = null;
+		// The ad waited on; CacheAds has since put a fresh one in interstitial.
+		InterstitialAd loadedAd = (InterstitialAd)sender;
+		loadedAd.OnAdLoaded-= Interstitial_OnAdLoaded;
+		loadedAd.Show ();
 		lastAdShownTimeStamp = UnbiasedTime.Instance.UtcNow ();
 	}
 	
