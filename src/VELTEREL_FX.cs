@@ -22,7 +22,8 @@ public class VELTEREL_FX : MonoBehaviour {
     IEnumerator AutoResturn()
     {
         // A looping system never stops playing, so it would never be returned.
-        while (_ps.isPlaying)
+        // The children are checked too, as they can run longer than the root system.
+        while (System.Array.Exists(GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying))
         {
             yield return null;
         }

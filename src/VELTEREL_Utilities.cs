@@ -82,16 +82,12 @@ public class VELTEREL_Utilities {
         obj.transform.eulerAngles = rotation;
     }
  
-    /// <summary>
-    /// Unlike the GameObject overload, this one sets local angles, so a rotated parent adds its own
-    /// rotation.
-    /// </summary>
     public static void LookAt2DImmediate (GameObject obj, Vector3 target) {
         Vector2 direction = (target - obj.transform.position).normalized;
         float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
         angle -= 90f;
         Vector3 rotation = new Vector3(0,0,angle);
-        obj.transform.localEulerAngles = rotation;
+        obj.transform.eulerAngles = rotation;
     }
 
     public static List<VELTEREL_Point> GetPointsOnACircle (int numberOfPoints, float radius) {
@@ -116,9 +112,9 @@ public class VELTEREL_Utilities {
     /// Returns a boolean representing if a chance of rolling is within the range of the provided chance value (0 - 100).
     /// </summary>
     public static bool GetChance(int chance) {
-        // The upper bound is exclusive, so 101 values (0 to 100) are possible. A chance of 0 still
-        // passes one time in 101, and 100 always passes.
-        int roll = UnityEngine.Random.Range(0,101); //<-- Value between 0 - 100
+        // The upper bound is exclusive, so 100 values (1 to 100) are possible. A chance of 0 never
+        // passes, and 100 always passes.
+        int roll = UnityEngine.Random.Range(1,101); //<-- Value between 1 - 100
         if ((roll <= chance))
             return true;
         return false;

@@ -23,8 +23,11 @@ public class XPLevelHelper  {
 	/// <returns>The level for XP.</returns>
 	/// <param name="XP">XP.</param>
 	public static int GetLevelForXP(int XP) {
-		// Integer division happens before the float cast, so XP below 25 counts as 0 and the
-		// remainder is dropped.
+		// XP below 25 is level 0; there the cubic has three real roots and the formula below
+		// would take the square root of a negative value.
+		if (XP < XPLevelHelper.xpConst)
+			return 0;
+		// Integer division happens before the float cast, so the remainder is dropped.
 		d = -(XP / XPLevelHelper.xpConst);
 		
 		CalcG();
