@@ -30,8 +30,6 @@ public class DroneCustomizationData
 		droneID = dcd.droneID;
 		paintData = new DronePaintData(dcd.paintData);
 		activeLightType = dcd.activeLightType;
-		// The copy needs all three light types (None, Normal, Strobes) as keys in the source, or
-		// the lookup throws KeyNotFoundException.
 		CopyLightsData(dcd.lightsData);
 		namePlateData = new DroneNamePlateData(dcd.namePlateData);
 	}
@@ -42,8 +40,7 @@ public class DroneCustomizationData
 		// Each entry is copied anew, so later edits to the copy's light settings leave the source
 		// untouched.
 		lightsData = new Dictionary<DroneLightsData.LightType, DroneLightsData>();
-		lightsData.Add(DroneLightsData.LightType.None, new DroneLightsData(lightsdata[DroneLightsData.LightType.None]));
-		lightsData.Add(DroneLightsData.LightType.Normal, new DroneLightsData(lightsdata[DroneLightsData.LightType.Normal]));
-		lightsData.Add(DroneLightsData.LightType.Strobes, new DroneLightsData(lightsdata[DroneLightsData.LightType.Strobes]));
+		foreach (KeyValuePair<DroneLightsData.LightType, DroneLightsData> light in lightsdata)
+			lightsData.Add(light.Key, new DroneLightsData(light.Value));
 	}
 }

@@ -37,8 +37,8 @@ namespace RalraTo {
 			if(onVirtualStorageInit != null)
 				onVirtualStorageInit();
 
-			// Subscribing again on each Initialize adds another handler, so a re-initialized
-			// storage saves more than once per change.
+			// Removed first, so a re-initialized storage still saves once per change.
+			VirtualItem.onItemBalanceUpdated -= VirtualItem_onItemBalanceUpdated;
 			VirtualItem.onItemBalanceUpdated += VirtualItem_onItemBalanceUpdated;
         }
 
