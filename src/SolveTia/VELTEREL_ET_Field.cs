@@ -123,10 +123,12 @@ namespace SolveTia {
          //if script was destroyed or is null
          if (_scriptInstance == null) {
             CloseWithMessage();
+            return;
          }
          //since _fieldInfo is null, which shouldnt be anyways
          if (_fieldInfo == null) {
             CloseWithMessage();
+            return;
          }
 
          //if value is null
