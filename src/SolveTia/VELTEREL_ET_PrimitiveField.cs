@@ -77,9 +77,8 @@ namespace SolveTia {
                break;
             case VELTEREL_EasyTesting.FieldType.SByte:
                ValueFields[0].contentType = InputField.ContentType.IntegerNumber;
-               // A minus sign counts toward the three-character limit, so values below -99 cannot
-               // be typed.
-               ValueFields[0].characterLimit = 3;
+               // Four characters leave room for the minus sign of -128.
+               ValueFields[0].characterLimit = 4;
                break;
             default:
                ValueFields[0].contentType = InputField.ContentType.Standard;
@@ -107,11 +106,11 @@ namespace SolveTia {
          //game object needs special care
          if (_fieldType == VELTEREL_EasyTesting.FieldType.GameObject) {
             GameObject go = (GameObject)_fieldInfo.GetValue(_scriptInstance);
-            // A null GameObject throws here, which ends the update coroutine.
-            buffer = go.name;
+            // A missing or destroyed GameObject shows as "null", as Unity prints one.
+            buffer = go != null ? go.name : "null";
          }
          else
-            buffer = _fieldInfo.GetValue(_scriptInstance).ToString();
+            buffer = _fieldInfo.GetValue(_scriptInstance)?.ToString() ?? string.Empty;
 
          ValueFields[0].text = buffer;
          MiniValue.text = buffer;
