@@ -145,8 +145,9 @@ namespace SolveTia
 		public void RefreshValues()
 		{
 			// Stops the running fill first, so it cannot keep indexing keys and values while they
-			// are cleared and reloaded.
+			// are cleared and reloaded. The existence check it stops too starts again.
 			StopAllCoroutines();
+			StartFieldExistenceCheck();
 			// Rows go back to the pool before the rebuild, so the rebuild can reuse them.
 			ReturnValObjsToPool();
 			CheckTypeAndCreate();

@@ -160,8 +160,9 @@ namespace SolveTia {
 
       //refresh in the scene if the values are not updating
       public void RefreshDictionary() {
-         //stop all the coroutines running currently
+         //stop all the coroutines running currently, and start the existence check again
          StopAllCoroutines();
+         StartFieldExistenceCheck();
 
          //return all the items to pool
          ReturnValObjsToPool();

@@ -72,9 +72,9 @@ namespace SolveTia {
       //generate list's elements ui
       private IEnumerator CreateValues(IList list) {
          int i = 0;
-         // Enumerates the live list, so changing it while rows are being built throws on the next
-         // step.
-         foreach (var listVal in list) {
+         // Enumerates a copy taken now, so the game may change the list while rows are being
+         // built.
+         foreach (var listVal in new ArrayList(list)) {
             //call to method to create ui for the element
             CreateValue(i, listVal);
             i++;
@@ -113,8 +113,9 @@ namespace SolveTia {
 
       //refresh in the scene if the values are not updating
       public void RefreshList() {
-         //stop all the coroutines running currently
+         //stop all the coroutines running currently, and start the existence check again
          StopAllCoroutines();
+         StartFieldExistenceCheck();
 
          //return all the items to pool
          ReturnValObjsToPool();
