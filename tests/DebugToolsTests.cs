@@ -20,6 +20,17 @@ public class DebugToolsTests
     }
 
     [Fact]
+    public void InspectorOpensANestedListOfItsOwnScriptAfterBrowsingToAnotherScript()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap ET_MaximizeButton", "tap TestObject", "tap TestScript", "wait 1", "tap nestedStrList",
+            "tap ET_HomeButton", "tap UI_MainMenu", "tap UIBatteryBar", "tap Open", "wait 1", "screen");
+        // The nested window watches TestScript's field, not the script the inspector shows now.
+        Assert.Contains("NameText: nestedStrList[0]\n  TypeText: List\n  CountText: 4", GameSession.LastScreen(output));
+        Assert.DoesNotContain("\n! ", "\n" + output);
+    }
+
+    [Fact]
     public void CheatMenuTakesNegativeAmountsAndIgnoresText()
     {
         using var game = new GameSession();

@@ -12,6 +12,7 @@ namespace SolveTia {
    /// </summary>
    public class VELTEREL_ET_ListValue : MonoBehaviour, IReset {
       private FieldInfo _fieldInfo;
+      private UnityEngine.Object _dataObj;
       public Text SN;
       public Image ValueImage;
       public Text ValueText;
@@ -38,6 +39,7 @@ namespace SolveTia {
          _path = path;
          _listName = listName;
          _fieldInfo = finfo;
+         _dataObj = dataObj;
 
          // The colour is read again on every Initialize, so a recycled row keeps whatever colour
          // it had unless ResetToDefaults ran first.
@@ -62,35 +64,36 @@ namespace SolveTia {
             case VELTEREL_EasyTesting.FieldType.Array:
                MakeNestedField(delegate {
                   VELTEREL_EasyTesting.Instance.OpenNestedFieldWindow(
-                     _fieldInfo, val, _listName + "[" + _index + "]", _path, _fieldType);
+                     _fieldInfo, val, _listName + "[" + _index + "]", _path, _dataObj, _fieldType);
                });
                break;
             case VELTEREL_EasyTesting.FieldType.List:
                MakeNestedField(delegate {
                   VELTEREL_EasyTesting.Instance.OpenNestedFieldWindow(
-                     _fieldInfo, val, _listName + "[" + _index + "]", _path, _fieldType);
+                     _fieldInfo, val, _listName + "[" + _index + "]", _path, _dataObj, _fieldType);
                });
                break;
             case VELTEREL_EasyTesting.FieldType.Dictionary:
                MakeNestedField(delegate {
                   VELTEREL_EasyTesting.Instance.OpenNestedFieldWindow(
-                     _fieldInfo, val, _listName + "[" + _index + "]", _path, _fieldType);
+                     _fieldInfo, val, _listName + "[" + _index + "]", _path, _dataObj, _fieldType);
                });
                break;
             case VELTEREL_EasyTesting.FieldType.CustomClass:
                MakeNestedField(delegate {
                   VELTEREL_EasyTesting.Instance.OpenNestedFieldWindow(
-                     _fieldInfo, val, _listName + "[" + _index + "]", _path, _fieldType);
+                     _fieldInfo, val, _listName + "[" + _index + "]", _path, _dataObj, _fieldType);
                });
                break;
             case VELTEREL_EasyTesting.FieldType.Color:
-               // Colour values change the swatch only; the value text is left as it was.
+               // Colour values show the swatch only; the text a recycled row showed is cleared.
                ValueImage.color = (Color)val;
+               ValueText.text = string.Empty;
                break;
             case VELTEREL_EasyTesting.FieldType.GameObject:
                GameObject go = (GameObject)val;
-               // A null GameObject element throws here.
-               ValueText.text = go.name;
+               // A destroyed GameObject element shows as "null", as Unity prints one.
+               ValueText.text = go != null ? go.name : "null";
                break;
             case VELTEREL_EasyTesting.FieldType.Unsupported:
                ValueText.text = "Unsupported Type";

@@ -591,21 +591,21 @@ namespace SolveTia
             return FieldType.Unsupported;
         }
 
-        public void OpenNestedFieldWindow(FieldInfo finfo, object val, string fieldName, string path, FieldType ftype)
+        public void OpenNestedFieldWindow(FieldInfo finfo, object val, string fieldName, string path, UnityEngine.Object dataObj, FieldType ftype)
         {
             switch (ftype)
             {
                 case FieldType.List:
-                    CreateListFieldWindow(finfo, val, fieldName, path, ftype);
+                    CreateListFieldWindow(finfo, val, fieldName, path, dataObj, ftype);
                     break;
                 case FieldType.Array:
-                    CreateListFieldWindow(finfo, val, fieldName, path, ftype);
+                    CreateListFieldWindow(finfo, val, fieldName, path, dataObj, ftype);
                     break;
                 case FieldType.Dictionary:
-                    CreateDictFieldWindow(finfo, val, fieldName, path, ftype);
+                    CreateDictFieldWindow(finfo, val, fieldName, path, dataObj, ftype);
                     break;
                 case FieldType.CustomClass:
-                    CreateCustomClassFieldWindow(finfo, val, fieldName, path, ftype);
+                    CreateCustomClassFieldWindow(finfo, val, fieldName, path, dataObj, ftype);
                     break;
                 case FieldType.Unsupported:
                     DisplayMessage("Unsupported Type", VELTEREL_ET_Message.MessageType.Error, CurrentShowingText.transform as RectTransform, 1);
@@ -623,16 +623,16 @@ namespace SolveTia
                 case FieldType.List:
                     // The path is the object name and script type joined by pathSep. For example,
                     // "Player" and "Health" give "Player > Health".
-                    CreateListFieldWindow(finfo, finfo.GetValue(currScript), mInfo.Name, currObject.name + pathSep + currScript.GetType().Name, ftype);
+                    CreateListFieldWindow(finfo, finfo.GetValue(currScript), mInfo.Name, currObject.name + pathSep + currScript.GetType().Name, currScript, ftype);
                     break;
                 case FieldType.Array:
-                    CreateListFieldWindow(finfo, finfo.GetValue(currScript), mInfo.Name, currObject.name + pathSep + currScript.GetType().Name, ftype);
+                    CreateListFieldWindow(finfo, finfo.GetValue(currScript), mInfo.Name, currObject.name + pathSep + currScript.GetType().Name, currScript, ftype);
                     break;
                 case FieldType.Dictionary:
-                    CreateDictFieldWindow(finfo, finfo.GetValue(currScript), mInfo.Name, currObject.name + pathSep + currScript.GetType().Name, ftype);
+                    CreateDictFieldWindow(finfo, finfo.GetValue(currScript), mInfo.Name, currObject.name + pathSep + currScript.GetType().Name, currScript, ftype);
                     break;
                 case FieldType.CustomClass:
-                    CreateCustomClassFieldWindow(finfo, finfo.GetValue(currScript), mInfo.Name, currObject.name + pathSep + currScript.GetType().Name, ftype);
+                    CreateCustomClassFieldWindow(finfo, finfo.GetValue(currScript), mInfo.Name, currObject.name + pathSep + currScript.GetType().Name, currScript, ftype);
                     break;
                 // Vector3 and Vector2 share one editor; the field type tells it which one to show.
                 case FieldType.Vector3:
@@ -703,28 +703,28 @@ namespace SolveTia
             CF.GetComponent<VELTEREL_ET_ColorField>().Initialize(finfo, currObject.name + pathSep + currScript.GetType().Name, fType, currScript,isEditable);
         }
 
-        private void CreateListFieldWindow(FieldInfo finfo, System.Object listObj, string fieldName, string path, FieldType ftype)
+        private void CreateListFieldWindow(FieldInfo finfo, System.Object listObj, string fieldName, string path, UnityEngine.Object dataObj, FieldType ftype)
         {
             GameObject LF = Instantiate(ET_ListFieldPrefab);
             LF.transform.SetParent(this.gameObject.transform);
             LF.transform.localScale = Vector3.one;
-            LF.GetComponent<VELTEREL_ET_ListField>().Initialize(finfo, listObj, fieldName, path, currScript, ftype);
+            LF.GetComponent<VELTEREL_ET_ListField>().Initialize(finfo, listObj, fieldName, path, dataObj, ftype);
         }
 
-        private void CreateDictFieldWindow(FieldInfo finfo, System.Object dictObj, string fieldName, string path, FieldType ftype)
+        private void CreateDictFieldWindow(FieldInfo finfo, System.Object dictObj, string fieldName, string path, UnityEngine.Object dataObj, FieldType ftype)
         {
             GameObject DF = Instantiate(ET_DictFieldPrefab);
             DF.transform.SetParent(this.gameObject.transform);
             DF.transform.localScale = Vector3.one;
-            DF.GetComponent<VELTEREL_ET_DictField>().Initialize(finfo, dictObj, fieldName, path, currScript, ftype);
+            DF.GetComponent<VELTEREL_ET_DictField>().Initialize(finfo, dictObj, fieldName, path, dataObj, ftype);
         }
 
-        private void CreateCustomClassFieldWindow(FieldInfo finfo, System.Object classObj, string fieldName, string path, FieldType ftype)
+        private void CreateCustomClassFieldWindow(FieldInfo finfo, System.Object classObj, string fieldName, string path, UnityEngine.Object dataObj, FieldType ftype)
         {
             GameObject CF = Instantiate(ET_CustClassFieldPrefab);
             CF.transform.SetParent(this.gameObject.transform);
             CF.transform.localScale = Vector3.one;
-            CF.GetComponent<VELTEREL_ET_CustClassField>().Initialize(finfo, classObj, fieldName, path, currScript, ftype);
+            CF.GetComponent<VELTEREL_ET_CustClassField>().Initialize(finfo, classObj, fieldName, path, dataObj, ftype);
         }
         #endregion
 
