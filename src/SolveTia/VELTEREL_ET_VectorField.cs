@@ -88,10 +88,14 @@ namespace SolveTia
 
             } else { //save button was clicked
                 DisableEditMode();
-                // Parses before writing; if a box holds text float.Parse rejects, it throws after
-                // edit mode was already turned off and the field keeps its old value.
-                CastValue();
-                _fieldInfo.SetValue(_scriptInstance, _customValue);
+                // Parses before writing; if a box holds text float.Parse rejects, the field keeps
+                // its old value and an error is shown, as in the primitive field.
+                try {
+                    CastValue();
+                    _fieldInfo.SetValue(_scriptInstance, _customValue);
+                } catch (Exception) {
+                    VELTEREL_EasyTesting.Instance.DisplayMessage("Invalid Input!", VELTEREL_ET_Message.MessageType.Error, (RectTransform)ValueFields[0].transform, 3);
+                }
             }
         }
 
