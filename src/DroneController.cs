@@ -407,6 +407,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 					accelerationInput = activeInput.Action1;
 				}
 
+				float triggerInput = accelerationInput;
 				// If accelerationInput went up the trigger button was pressed.
 				if (accelerationInputPrev < accelerationInput)
 				{
@@ -417,6 +418,8 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 				{
 					StopAccelerate();
 				}
+				// Start and stop set the input to 1 and 0 for the buttons; the trigger keeps its reading.
+				accelerationInput = triggerInput;
 
 				// Check for error values on axis input.
 				if (accelerationInput < 0)
@@ -507,7 +510,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 
 	void StartAccelerate()
 	{
-		if (canControl && !isAccelerating)
+		if (canControl && (!isAccelerating || isFlipping))
 		{
 			CancelAutoBrake();
 
@@ -593,6 +596,8 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
                 {
                     accelerationFactor = val;
                 }).uniqueId;	
+
+				StartBrakeDrain();
 
 				if (droneStopping != null)
 					droneStopping();

@@ -45,6 +45,21 @@ public class RaceRulesTests
     }
 
     [Fact]
+    public void AccelerateHeldAgainMidFlipKeepsTheDroneGoingAndBrakingDrainsTheCharge()
+    {
+        using var game = new GameSession();
+        // In the tutorial race: Accelerate is let go and held again while the first flip turns.
+        string output = game.Play("tap PlayButton", "wait 2", "tap DoneButton", "wait 3", "tap OkButton", "wait 2",
+            "hold AccelerateButton", "wait 1", "hold FlipButton", "tilt 0.2 0", "release AccelerateButton", "hold AccelerateButton",
+            "tilt 0 0", "release FlipButton", "screen", "hold BrakeButton", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string[] s = GameSession.Screens(output);
+        // The brake charge bar (green while over a third full) shows only while the charge is below full.
+        Assert.DoesNotContain("(RGBA(0, 255, 0, 255))", s[0]);
+        Assert.Contains("(RGBA(0, 255, 0, 255))", s[1]);
+    }
+
+    [Fact]
     public void PauseHoldsTheRaceResumesWithACountdownRestartsForABatteryAndQuitsHome()
     {
         using var game = new GameSession();
