@@ -92,6 +92,7 @@ public class ChamberElement : MonoBehaviour
 
 	private Vector3 _defPos;
 	private Quaternion _defRot;
+	private float _defRotAngle;
 	private Vector3 _currPos;
 	private LeanTweenType _easeTypeFirstHalf, _easeTypeSecondHalf;
 	private float zOffsetFromPlayer;
@@ -107,6 +108,7 @@ public class ChamberElement : MonoBehaviour
 	{
 		_defPos = transform.localPosition;
 		_defRot = transform.localRotation;
+		_defRotAngle = _rotAngle;
 		_TriggerCollider = GetComponent<SphereCollider> ();
 		rb = GetComponent<Rigidbody> ();
         if (rb != null)
@@ -132,6 +134,7 @@ public class ChamberElement : MonoBehaviour
 		}
 		transform.localPosition = _defPos;
         transform.localRotation = _defRot;
+		_rotAngle = _defRotAngle;
 		if (_TriggerCollider != null) {
 			_TriggerCollider.enabled = true;
 		}

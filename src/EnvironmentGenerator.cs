@@ -938,7 +938,9 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
                 onComplete();
         });
         // Intensity always tweens from the night value up to the day value over 15 seconds,
-        // whatever the light is at now.
+        // whatever the light is at now. A level that started at night lit only its night light.
+        DayTimeLight.enabled = true;
+        NightTimeLight.enabled = false;
         LeanTween.value(this.gameObject, lightIntensityNightTime, lightIntensityDayTime, timeChangeDuration).setOnUpdate((float val) =>
         {
             DayTimeLight.intensity = val;

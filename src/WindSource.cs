@@ -44,6 +44,9 @@ public class WindSource : MonoBehaviour {
     }
 
     void OnDisable(){
+        if(isPlayerEntered && windZoneExited != null){
+            windZoneExited();
+        }
         isPlayerEntered = false;
     }
 
@@ -110,7 +113,7 @@ public class WindSource : MonoBehaviour {
     }
     void OnTriggerEnter(Collider col){
 		// Entry and exit are paired by isPlayerEntered, so each entry raises at most one exit;
-		// OnDisable clears the flag without raising windZoneExited.
+		// OnDisable raises it too when the player is still inside.
 		if(col.CompareTag(Tags.TagValues[0])){//player
 			if(!isPlayerEntered){
 				isPlayerEntered = true;
