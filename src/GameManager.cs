@@ -179,6 +179,8 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 				InitMysteryBoxData ();
 			}
 		}
+		// Leaving the level ends its race, so a respawn still waiting spawns no drone.
+		gameEnded = true;
 	}
 
 	void VirtualItem_onItemBalanceUpdated (RalraTo.VirtualItem item, int balance, int amtAdded)
@@ -482,9 +484,12 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 	IEnumerator RespawnPlayer(){
 		if (!gameEnded) {
 			ShowRespawningUI ();
+			Scene scene = SceneManager.GetActiveScene ();
 			// The one-second wait gives the respawn panel time to show before the new drone
-			// appears.
+			// appears, unless the race ended or another scene (or the same one again) was loaded.
 			yield return new WaitForSeconds (1.0f);
+			if (gameEnded || !scene.Equals (SceneManager.GetActiveScene ()))
+				yield break;
 			GameObject playerObj = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool (GameTags.Player, VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetCurrentSelectedDrone ());
 			_localPlayerDroneScript = playerObj.GetComponent<Drone> ();
 			// The respawn height is clamped to 30..180. A death at y = 210 respawns at 180, and a
