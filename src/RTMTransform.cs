@@ -178,7 +178,7 @@ public class RTMTransform : MonoBehaviour,IResetToDefaults {
         // Progress reaches 1 at 0.5 s and keeps growing afterwards. With the unclamped lerp, the
         // position goes past the target until the next packet arrives.
         rtmProgVal = currTime / 0.5f;
-        if (isReadTransformValuesFromRTM)
+        if (isReadTransformValuesFromRTM && _updatedRTMTransformData != null)
         {
             switch (updateType)
             {
@@ -230,5 +230,6 @@ public class RTMTransform : MonoBehaviour,IResetToDefaults {
     {
         isSendTransformValuesOverRTM = false;
         isReadTransformValuesFromRTM = false;
+        _updatedRTMTransformData = null;
     }
 }

@@ -307,12 +307,11 @@ public class VELTEREL_DR_MultiplayerManager : VELTEREL_DR_Singleton<VELTEREL_DR_
 
     /// <summary>
     /// Restarting instead of stacking keeps a second peers-connected event from broadcasting the
-    /// host twice.
+    /// host twice or running the ready waits twice: every coroutine here belongs to that sequence.
     /// </summary>
     private void ProcessPeerConnected()
     {
-        if (_peersConCR != null)
-            StopCoroutine(_peersConCR);
+        StopAllCoroutines();
 
         _peersConCR = StartCoroutine(OnPeersConnectedProcess());
     }
@@ -409,12 +408,12 @@ public class VELTEREL_DR_MultiplayerManager : VELTEREL_DR_Singleton<VELTEREL_DR_
                 CurrentGame.currentLevelData = new LevelMap(generatedData);
 
                 // An empty or missing block list means the map did not arrive whole, so the room
-                // is left; the ready reply below is still sent afterwards, but RTM_SendDataToAll
-                // drops it once the room has fewer than two participants.
+                // is left and no ready state is kept for the next session.
                 if (CurrentGame.currentLevelData._envBlocksList == null || CurrentGame.currentLevelData._envBlocksList.Count == 0)
                 {
                     LeaveMPRoom();
                     VELTEREL_DR_Singleton<UISystem>.Instance.OpenInfoPopUp(VELTEREL_DR_Strings.CONNECTION_LOST, string.Empty);
+                    break;
                 }
 
                 string readyToLoadLevelData = string.Format("{0}{1}{2}", (int)RTMDataType.PlayerReadyToLoadLevel, DATA_SEP, JsonConvert.SerializeObject(true));
