@@ -284,7 +284,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
                     FlipPressed();
                     break;
                 case UIMainGame.ButtonType.Brake:
-                    StopAccelerate();
+                    StopAccelerate(true);
                     break;
             }
         }
@@ -546,7 +546,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 		}
 	}
 
-	void StopAccelerate()
+	void StopAccelerate(bool isBrake = false)
 	{
 		// A brake is ignored during the cooldown after the charge empties. During a flip the stop
 		// is deferred into flipCompleteAction, which runs in FlipComplete.
@@ -597,7 +597,9 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
                     accelerationFactor = val;
                 }).uniqueId;	
 
-				StartBrakeDrain();
+				// The brake button drains the charge; letting go of accelerate does not.
+				if (isBrake)
+					StartBrakeDrain();
 
 				if (droneStopping != null)
 					droneStopping();
@@ -1004,6 +1006,12 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 		minSpeedSession = minSpeedConst;
 		isAccelerating = false;
 
+		// A drain or fill still running would change the restored charge.
+		if (brakeDrainCR != null)
+			StopCoroutine(brakeDrainCR);
+		if (brakeFillCR != null)
+			StopCoroutine(brakeFillCR);
+		brakeDrainCR = brakeFillCR = null;
 		currBrakeChargeVal = maxBrakeChargeVal;
 		isBrakeChargeCoolDown = false;
 
