@@ -284,7 +284,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
                     FlipPressed();
                     break;
                 case UIMainGame.ButtonType.Brake:
-                    StopAccelerate();
+                    StopAccelerate(true);
                     break;
             }
         }
@@ -407,6 +407,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 					accelerationInput = activeInput.Action1;
 				}
 
+				float triggerInput = accelerationInput;
 				// If accelerationInput went up the trigger button was pressed.
 				if (accelerationInputPrev < accelerationInput)
 				{
@@ -417,6 +418,8 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 				{
 					StopAccelerate();
 				}
+				// Start and stop set the input to 1 and 0 for the buttons; the trigger keeps its reading.
+				accelerationInput = triggerInput;
 
 				// Check for error values on axis input.
 				if (accelerationInput < 0)
@@ -507,7 +510,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 
 	void StartAccelerate()
 	{
-		if (canControl && !isAccelerating)
+		if (canControl && (!isAccelerating || isFlipping))
 		{
 			CancelAutoBrake();
 
@@ -543,7 +546,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 		}
 	}
 
-	void StopAccelerate()
+	void StopAccelerate(bool isBrake = false)
 	{
 		// A brake is ignored during the cooldown after the charge empties. During a flip the stop
 		// is deferred into flipCompleteAction, which runs in FlipComplete.
@@ -593,6 +596,10 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
                 {
                     accelerationFactor = val;
                 }).uniqueId;	
+
+				// The brake button drains the charge; letting go of accelerate does not.
+				if (isBrake)
+					StartBrakeDrain();
 
 				if (droneStopping != null)
 					droneStopping();
@@ -999,6 +1006,12 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 		minSpeedSession = minSpeedConst;
 		isAccelerating = false;
 
+		// A drain or fill still running would change the restored charge.
+		if (brakeDrainCR != null)
+			StopCoroutine(brakeDrainCR);
+		if (brakeFillCR != null)
+			StopCoroutine(brakeFillCR);
+		brakeDrainCR = brakeFillCR = null;
 		currBrakeChargeVal = maxBrakeChargeVal;
 		isBrakeChargeCoolDown = false;
 
