@@ -587,7 +587,7 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
     }
 
     /// <summary>
-    /// One entry per non-consumable item, the ones UpdateVirtualItemDetails is given.
+    /// One entry per non-consumable item of the catalogue, the ones UpdateVirtualItemDetails is given.
     /// </summary>
     private void InitVirtualItemsDetails()
     {
@@ -598,12 +598,11 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
 
         virtualItemsDataList.Clear();
 
-        AddNewVirtualItemEntry(VirtualAssets.KEY_PRODUCT_ID, 0);
-        AddNewVirtualItemEntry(VirtualAssets.DOUBLE_CASH_ID, 0);
-        AddNewVirtualItemEntry(VirtualAssets.REMOVE_ADS_PRODUCT_ID, 0);
-        AddNewVirtualItemEntry(VirtualAssets.FALCONX_ID, 0);
-        AddNewVirtualItemEntry(VirtualAssets.STARTER_PACK_ID, 0);
-        AddNewVirtualItemEntry(VirtualAssets.INFINITE_BATTERY_ID, 0);
+        foreach (VirtualItem item in new VirtualAssets().GetVirtualItems())
+        {
+            if (item.ItemType == VirtualItem.VirtualItemType.NonConsumable)
+                AddNewVirtualItemEntry(item.ItemID, 0);
+        }
     }
 
     private void AddNewVirtualItemEntry(string id, int balance)
