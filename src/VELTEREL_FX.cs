@@ -23,7 +23,8 @@ public class VELTEREL_FX : MonoBehaviour {
     {
         // A looping system never stops playing, so it would never be returned.
         // The children are checked too, as they can run longer than the root system.
-        while (System.Array.Exists(GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying))
+        ParticleSystem[] systems = GetComponentsInChildren<ParticleSystem>();
+        while (System.Array.Exists(systems, p => p.isPlaying))
         {
             yield return null;
         }
