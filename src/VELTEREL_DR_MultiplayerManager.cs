@@ -112,8 +112,6 @@ public class VELTEREL_DR_MultiplayerManager : VELTEREL_DR_Singleton<VELTEREL_DR_
 
     string _yourPlayerID;
 
-    Coroutine _peersConCR;
-
     int _currentWinStreak = 0;
 
     [HideInInspector]
@@ -313,7 +311,7 @@ public class VELTEREL_DR_MultiplayerManager : VELTEREL_DR_Singleton<VELTEREL_DR_
     {
         StopAllCoroutines();
 
-        _peersConCR = StartCoroutine(OnPeersConnectedProcess());
+        StartCoroutine(OnPeersConnectedProcess());
     }
 
     IEnumerator OnPeersConnectedProcess()
@@ -341,8 +339,6 @@ public class VELTEREL_DR_MultiplayerManager : VELTEREL_DR_Singleton<VELTEREL_DR_
         string hostDeciderData = string.Format("{0}{1}{2}", (int)RTMDataType.HostDeciderData, DATA_SEP, hostID);
         byte[] hostDataBytes = VELTEREL_Utilities.ConvertToBytesUTF8(hostDeciderData);
         RTM_SendDataToAll(hostDataBytes, RTMDataSendType.RELIABLE); // send host to everyone
-
-        _peersConCR = null;
     }
 
     void ProcessRecievedData(string[] splitData, object otherData)
