@@ -77,6 +77,8 @@ public class UIMysteryBoxMenu : MonoBehaviour
                 GetAndShowReward();
                 SetOpenedTimer();
 
+                // The box is no longer ready; the next tick reads the new timer.
+                isReadyToOpen = false;
                 didClick = false;
 
                 if (onMysteryBoxOpen != null)

@@ -193,6 +193,22 @@ public class EconomyTests
     }
 
     [Fact]
+    public void TheMysteryBoxTappedAgainRightAfterItsRewardPaysNoSecondReward()
+    {
+        using var game = new GameSession();
+        game.Play();
+        EditSave(game, data => data.mysteryBoxData.LastOpenedTimerStamp = DateTime.UtcNow.AddHours(-5));
+
+        // the shake ends between two of the box's one-second ticks, and the box is tapped before the next tick
+        string output = game.Play("tap MysteryBoxButton", "wait 0.7", "tap ClosedBox", "wait 1.55", "tap CollectButton", "tap ClosedBox", "wait 3", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string reward = output.Substring(output.IndexOf("RewardAmountText: ") + 18).Split('\n')[0];
+        string screen = GameSession.LastScreen(output);
+        Assert.True(screen.Contains("CashText: " + reward + "\n") && screen.Contains("GoldText: 0\n")
+            || screen.Contains("GoldText: " + reward + "\n") && screen.Contains("CashText: 0\n"));
+    }
+
+    [Fact]
     public void EscapeOpensTheQuitMenuCancelClosesItAndQuitEndsTheProgram()
     {
         using var game = new GameSession();
