@@ -105,9 +105,6 @@ public class UIDroneQuickSelectSlot : MonoBehaviour {
 		droneSlotSelected -= UIDroneQuickSelectSlot_droneSlotSelected;
 		UIDroneQuickSelectScroller.slotsLoadComplete -= UIDroneQuickSelectScroller_slotsLoadComplete;
 		GameDataManager.gameSaved -= GameDataManager_gameSaved;
-		// Cleared so that a re-enabled slot does not query bought state with a stale or missing
-		// DroneID before Initialize is called again.
-		this.isInitialized = false;
 	}
 
 	/// <summary>

@@ -21,12 +21,14 @@ public class DroneTests
     {
         using var game = new GameSession(); // 144 XP is level 2, hornet's level, and pays 200 cash
         EconomyTests.SkipFirstBoot(game);
-        string output = game.Play(Give(2000, 144, ["tap DronesButton", "tap NextButton", "tap BuyButton", "tap DoneButton", "wait 1", "screen",
+        // the menu is closed and opened again first, so its slots are re-enabled
+        string output = game.Play(Give(2000, 144, ["tap DronesButton", "tap BackButton", "tap DronesButton", "tap NextButton", "tap BuyButton", "tap DoneButton", "wait 1", "screen",
             .. EconomyTests.ToTheCareerMapAndBack, "tap DronesButton", "screen"]));
         string[] screens = GameSession.Screens(output);
         Assert.Contains("CashText: 700", screens[0]);
         // the scene loads of the trip leave the quick-select strip its slots
         Assert.Equal(9, Screen(output).Split("[UI_DroneQuickSelectSlot]").Length - 1);
+        Assert.Contains("(hornet)\n  DroneNameText: Hornet\n  (ClassCIcon)\n  (TickMarkIcon)", Screen(output));
         JObject save = game.ReadSave();
         Assert.Equal("hornet", (string)save["CurrentSelectedDroneID"]);
         Assert.True((bool)save["DronesDataDict"]["hornet"]["isBought"]);
