@@ -71,8 +71,8 @@ public class UIColorPicker : MonoBehaviour, IPointerDownHandler, IDragHandler
     {    
         // Maps the local position into texture pixels: on a 200-wide rect centred at the pivot
         // with a 256-pixel texture, local x 0 gives (0 + 100) * 256 / 200 = 128.
-        int x = Mathf.Clamp(0, (int)(((localPoint.x - r.x) * tex.width) / r.width), tex.width);
-        int y = Mathf.Clamp(0, (int)(((localPoint.y - r.y) * tex.height) / r.height), tex.height);
+        int x = Mathf.Clamp((int)(((localPoint.x - r.x) * tex.width) / r.width), 0, tex.width - 1);
+        int y = Mathf.Clamp((int)(((localPoint.y - r.y) * tex.height) / r.height), 0, tex.height - 1);
         colorRead = tex.GetPixel(x, y);
 
         if(colorPicked != null) colorPicked(colorRead);
