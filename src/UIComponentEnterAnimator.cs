@@ -20,7 +20,7 @@ public class UIComponentEnterAnimator : MonoBehaviour
     /// <summary>
     /// The speed of the anim.
     /// </summary>
-    public AnimSpeed animSpeed;
+    public AnimSpeed animSpeed = AnimSpeed.Normal;
 
     /// <summary>
     /// The anim delay.
