@@ -202,8 +202,7 @@ public class UIBatteryBar : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only batteryPipsList is cleared here; LoadPips clears the filled and unfilled lists before
-    /// they are reused.
+    /// The filled and unfilled lists are cleared too, so no list keeps a pip returned to the pool.
     /// </summary>
     void ResetBar () {
         for (int i = 0; i < batteryPipsList.Count; i++) {
@@ -211,5 +210,7 @@ public class UIBatteryBar : MonoBehaviour {
         }
 
         batteryPipsList.Clear();
+        filledPips.Clear();
+        unfilledPips.Clear();
     }
 }

@@ -128,6 +128,7 @@ public class UIBatteryDetailsMenu : MonoBehaviour {
             VELTEREL_DR_Singleton<VELTEREL_AdManager>.Instance.ShowRewardedVideo();
         } else {
             VELTEREL_DR_Singleton<UISystem>.Instance.OpenInfoPopUp(VELTEREL_DR_Strings.FULL, "BatteryIcon");
+            return;
         }
 
         // analytics -- ad watched for battery

@@ -459,6 +459,8 @@ public class UIChamberSelectMenu : MonoBehaviour
     public void QuickMoveAhead()
     {
         LeanTween.cancel(this.gameObject);
+        // The cancel may stop a swipe's slow-down, so the glide ends here.
+        moveNow = false;
         // Jumps 200 units ahead; Update clamps the result to endX.
         LeanTween.value(this.gameObject, (float val) => 
             { 
@@ -471,6 +473,7 @@ public class UIChamberSelectMenu : MonoBehaviour
     public void QuickMoveBehind()
     {
         LeanTween.cancel(this.gameObject);
+        moveNow = false;
         // Jumps 200 units back; Update clamps the result to startX.
         LeanTween.value(this.gameObject, (float val) => 
             { 

@@ -12,6 +12,8 @@ public class UILevelLoading : MonoBehaviour
 	/// </summary>
 	public void ShowLoading(Action callBack)
 	{
+		// A fade-out still running would hide the overlay at its end.
+		LeanTween.cancel (gameObject);
 		cg.alpha = 0.0f;
 
 		gameObject.SetActive (true);

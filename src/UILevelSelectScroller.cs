@@ -50,6 +50,10 @@ public class UILevelSelectScroller : MonoBehaviour, IPointerDownHandler, IPointe
 
 	public void OnPointerUp (PointerEventData data)
 	{
+		// Pointer down cancelled any lock tween; without a drag to end, the lock starts again.
+		if (!Dragged && lastLockedSlot != null) {
+			LockToSlot (lastLockedSlot);
+		}
 	}
 
 	public void OnPointerDown (PointerEventData data)
@@ -77,6 +81,8 @@ public class UILevelSelectScroller : MonoBehaviour, IPointerDownHandler, IPointe
 	void HandlescrollContentPointerDown (PointerEventData data)
 	{
 		LeanTween.cancel (gameObject);
+		// The cancelled lock would have cleared this at its end; a drag sets it again.
+		Dragged = false;
 
 	}
 
@@ -188,7 +194,8 @@ public class UILevelSelectScroller : MonoBehaviour, IPointerDownHandler, IPointe
 	public void MoveToPreviousSlot ()
 	{
 		int pressedSlotIndex = slotsList.IndexOf (lastLockedSlot);
-		if (pressedSlotIndex != 0) {
+		// -1 when nothing is locked yet: there is no previous slot.
+		if (pressedSlotIndex > 0) {
 			LockToSlot (slotsList [pressedSlotIndex - 1]);
 		}
 	}
