@@ -81,9 +81,8 @@ public class UIMPRoom : MonoBehaviour, IResetToDefaults
 		// Only starts if the last consistency check passed; on a failure the popup's leave path
 		// handles closing.
 		if (isConsistentPlayerData) {
-			// Fee and battery are taken before the three-second countdown, so leaving in that
-			// window does not refund them from this code.
-			VELTEREL_DR_Singleton<ScoringSystem>.Instance.TakeCashAndBattery ();
+			// Fee and battery are taken when the three-second countdown ends, so a countdown
+			// stopped by a player leaving takes nothing.
 			StartingGameIndicatorObj.SetActive (true);
 			ShowCashStackPooling ();
 			StartCoroutine (LoadLevelAfterFewSeconds ());
@@ -275,6 +274,7 @@ public class UIMPRoom : MonoBehaviour, IResetToDefaults
 	IEnumerator LoadLevelAfterFewSeconds ()
 	{
 		yield return new WaitForSeconds (3f);
+		VELTEREL_DR_Singleton<ScoringSystem>.Instance.TakeCashAndBattery ();
 		VELTEREL_DR_Singleton<LevelLoader>.Instance.LoadLevel (GameLevels.MainLevel, true);
 	}
 

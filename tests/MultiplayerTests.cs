@@ -32,8 +32,9 @@ public class MultiplayerTests
         Assert.Contains("(ClassCIcon)\n  FeeAmtText: 400\n  RewardAmtText: 800", screens[8]);
         Assert.Contains("StatusText: Searching...", screens[10]);
         string room = screens[11];
-        Assert.Contains("CashText: 600", room);
-        Assert.Contains("(BatteryCharge) x9", room);
+        // the fee and a battery are taken when the countdown ends
+        Assert.Contains("CashText: 1000", room);
+        Assert.Contains("(BatteryCharge) x10", room);
         Assert.Contains("P2Name: Opponent", room);
         Assert.Contains("(StartingGameIndicator)", room);
         Assert.StartsWith("wait 8\n== MainLevel ==", screens[12]);
@@ -51,6 +52,21 @@ public class MultiplayerTests
 
         string again = GameSession.LastScreen(game.Play("tap MultiplayerButton", "tap OkButton", "wait 1", "tap MultiplayerButton", "tap UI_MPClassSelector"));
         Assert.Contains("P1StatsText: " + record, again);
+        Assert.Contains("(BatteryCharge) x9", again);
+    }
+
+    [Fact]
+    public void AnOpponentWhoLeavesDuringTheCountdownCostsNoFeeAndNoBattery()
+    {
+        using var game = new GameSession();
+        string output = game.Play([.. SignedInWithCash, "tap MultiplayerButton", "tap UI_MPClassSelector",
+            "tap QuickMatchButton", "wait 4", "friend leaves", "wait 4", "screen"]);
+        Assert.DoesNotContain("\n! ", output);
+        Assert.Contains("(StartingGameIndicator)", output.Split("\n> ")[11]);
+        string screen = GameSession.LastScreen(output);
+        Assert.StartsWith("== MainMenu ==", screen);
+        Assert.Contains("CashText: 1000", screen);
+        Assert.Contains("(BatteryCharge) x10", screen);
     }
 
     [Fact]
@@ -85,7 +101,7 @@ public class MultiplayerTests
         string[] screens = output.Split("\n> ");
         Assert.Contains("TitleText: Challenge Received\n  InfoText: Friend has challenged you for a game!", screens[8]);
         // The friend's participant id sorts first, so the friend hosts: the race starts on the track it sends.
-        Assert.Contains("CashText: 600", screens[10]);
+        Assert.Contains("CashText: 1000", screens[10]);
         Assert.Contains("P2Name: Friend", screens[10]);
         Assert.Contains("(StartingGameIndicator)", screens[10]);
         string result = GameSession.LastScreen(output);
