@@ -28,6 +28,8 @@ public class UIHighscoreContinueMenu : MonoBehaviour {
 
 	void OnDisable()
 	{
+		// A hidden offer's timer would give up the next run, so it stops here.
+		LeanTween.cancel(gameObject);
 		VELTEREL_AdManager.rewardedVideoCompleted -= VELTEREL_AdManager_rewardedVideoCompleted;
 		VELTEREL_AdManager.rewardedVideoDismissed -= VELTEREL_AdManager_rewardedVideoDismissed;
 		VELTEREL_AdManager.rewardedVideoNotFound -= VELTEREL_AdManager_rewardedVideoNotFound;

@@ -50,6 +50,18 @@ public class EndlessTests
     }
 
     [Fact]
+    public void RestartingFromThePauseMenuWhileTheContinueOfferIsUpLetsTheNewRunGoOn()
+    {
+        using var game = Returning();
+        string output = game.Play("tap PlayButton", "tap EndlessButton", "tap SunnyButton", "wait 4", "hold AccelerateButton", "wait 4", "tilt 1 0", "wait 2",
+            "key Escape", "tap RestartButton", "release AccelerateButton", "tilt 0 0", "wait 4", "hold AccelerateButton", "wait 6", "screen");
+        Assert.DoesNotContain("\n! ", output);
+        string screen = GameSession.LastScreen(output);
+        Assert.DoesNotContain("ResultText", screen);
+        Assert.True(Score(screen) > 0);
+    }
+
+    [Fact]
     public void ContinuingForARewardedAdRespawnsTheDroneAndCountsTheContinue()
     {
         using var game = Returning();
