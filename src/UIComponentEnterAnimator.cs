@@ -89,11 +89,22 @@ public class UIComponentEnterAnimator : MonoBehaviour
     private bool isFirst = true;
 
     /// <summary>
+    /// Whether a re-enabled instance waits for LateUpdate to animate, so the code that enabled it
+    /// (a pool's caller) places and sets it up first.
+    /// </summary>
+    private bool isEnterPending;
+
+    /// <summary>
     /// Raises the enable event.
     /// </summary>
     void OnEnable()
     {
-        if(!isFirst) { this.AnimEnter(); }
+        if(!isFirst) { isEnterPending = true; }
+    }
+
+    void LateUpdate()
+    {
+        if(isEnterPending) { isEnterPending = false; this.AnimEnter(); }
     }
 
     /// <summary>
