@@ -52,10 +52,12 @@ public class UIControlTypeSelector : MonoBehaviour
         controlTypeChanged -= UIControlTypeSelector_controlTypeChanged;
     }
 
+    /// <summary>
+    /// Only the matching toggle is turned on; its group turns the others off, as for the hand type.
+    /// </summary>
     void UIControlTypeSelector_controlTypeChanged(GameControlType type)
     {
         if(type == controlType) { tg.isOn = true; }
-        else { tg.isOn = false; }
     }
 
     private void ReadCurrentControlType()

@@ -39,15 +39,16 @@ public class UIPlayerHandTypeSelector : MonoBehaviour
 
     #region User Methods
 
+    /// <summary>
+    /// Only the matching toggle is turned on; its group turns the others off. Turning one off here,
+    /// before the matching one is enabled, would leave the group with none on, so it would force
+    /// that one back on and save its hand type.
+    /// </summary>
     void Process(PlayerHandType htype)
     {
         if (htype == type)
         {
             tg.isOn = true;
-        }
-        else
-        {
-            tg.isOn = false;
         }
     }
 

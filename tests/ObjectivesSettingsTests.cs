@@ -85,6 +85,18 @@ public class ObjectivesSettingsTests
     }
 
     [Fact]
+    public void ControlAndHandChosenInTheTutorialStayWhenTheSettingsSeenBeforeOpenAgain()
+    {
+        using var game = new GameSession();
+        string output = game.Play("tap SettingsButton", "tap CloseButton", "tap PlayButton", "wait 2", "tap JoystickToggle", "tap LeftHandToggle",
+            "tap DoneButton", "wait 3", "tap OkButton", "wait 2", "tap PauseButton", "tap SettingsButton", "screen");
+        NoErrors(output);
+        Assert.Contains("[ ] AccelerometerToggle\n[x] JoystickToggle\n[ ] RightHandToggle\n[x] LeftHandToggle", GameSession.LastScreen(output));
+        Assert.Equal(-1, (int)game.PlayerPrefs()["HandType"]);
+        Assert.Equal(1, (int)game.ReadSave()["userSelectedControlType"]);
+    }
+
+    [Fact]
     public void TheProfileListsTheVisibleStatisticsAndSignsInAndOut()
     {
         using var game = new GameSession();
