@@ -26,9 +26,10 @@ public class DroneTests
             .. EconomyTests.ToTheCareerMapAndBack, "tap DronesButton", "screen"]));
         string[] screens = GameSession.Screens(output);
         Assert.Contains("CashText: 700", screens[0]);
+        string menu = Screen(output);
         // the scene loads of the trip leave the quick-select strip its slots
-        Assert.Equal(9, Screen(output).Split("[UI_DroneQuickSelectSlot]").Length - 1);
-        Assert.Contains("(hornet)\n  DroneNameText: Hornet\n  (ClassCIcon)\n  (TickMarkIcon)", Screen(output));
+        Assert.Equal(9, menu.Split("[UI_DroneQuickSelectSlot]").Length - 1);
+        Assert.Contains("(hornet)\n  DroneNameText: Hornet\n  (ClassCIcon)\n  (TickMarkIcon)", menu);
         JObject save = game.ReadSave();
         Assert.Equal("hornet", (string)save["CurrentSelectedDroneID"]);
         Assert.True((bool)save["DronesDataDict"]["hornet"]["isBought"]);
