@@ -465,23 +465,23 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 			{
 			case WindSource.WindDirection.Left:
 				// Wind push is scaled down by aerodynamics: at Aerodynamics 100 the factor is 1 -
-				// 100/100/2 = 0.5. maxBrakeChargeVal is used here only as the number 100.
-				windMoveX =  -windZoneSpeed * 7f * (1f - GetAerodynamics() / DroneController.maxBrakeChargeVal / 2);
+				// 100/100/2 = 0.5.
+				windMoveX =  -windZoneSpeed * 7f * (1f - GetAerodynamics() / 100f / 2);
 				break;
 			case WindSource.WindDirection.Right:
-				windMoveX =  windZoneSpeed * 7f * (1f - GetAerodynamics() / DroneController.maxBrakeChargeVal / 2);
+				windMoveX =  windZoneSpeed * 7f * (1f - GetAerodynamics() / 100f / 2);
 				break;
 			case WindSource.WindDirection.Up:
-				windMoveY =  windZoneSpeed * 3f * (1f - GetAerodynamics() / DroneController.maxBrakeChargeVal / 2);
+				windMoveY =  windZoneSpeed * 3f * (1f - GetAerodynamics() / 100f / 2);
 				break;
 			case WindSource.WindDirection.Down:
-				windMoveY =  -windZoneSpeed * 3f * (1f - GetAerodynamics() / DroneController.maxBrakeChargeVal / 2);
+				windMoveY =  -windZoneSpeed * 3f * (1f - GetAerodynamics() / 100f / 2);
 				break;
 			}	
 		}
 		// The flip side-push is multiplied by 100 because GetFlipMoveFactor returns at most 1.75.
 		// A lower flipFactor damps steering while the flip button is held.
-		hMove = new Vector3(GetMovementXbasedOnInput(InputVector) * Time.fixedDeltaTime * flipFactor + windMoveX * Time.fixedDeltaTime + flipMove * Time.fixedDeltaTime * DroneController.maxBrakeChargeVal,
+		hMove = new Vector3(GetMovementXbasedOnInput(InputVector) * Time.fixedDeltaTime * flipFactor + windMoveX * Time.fixedDeltaTime + flipMove * Time.fixedDeltaTime * 100f,
 							GetMovementYBasedOnInput(InputVector) * Time.fixedDeltaTime / upDownFactor + windMoveY * Time.fixedDeltaTime, 0f);
 
 		finalRBPos = rb.position + hMove;
@@ -630,8 +630,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 	float GetBrakeDuration()
 	{
 		// The time it takes to go to a complete stop, is decided by Handling, which drains and fills in 1s at handiling value 100.
-		float finalBrakeDur = VELTEREL_Utilities.GetLinearlyInterpolatedYForX(GetHandling(), brakeDrainFactor, brakeFillFactor, maxBrakeChargeVal, 1f);
-		return finalBrakeDur;
+		return VELTEREL_Utilities.GetLinearlyInterpolatedYForX(GetHandling(), 20f, 2.5f, 100f, 1f);
 	}
 
 	void HaltDrone()
@@ -742,8 +741,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
     void SetAccelerationMaxTime()
     {
         // Power maps linearly to the time to reach full speed: 25 gives 4 s and 100 gives 2.5 s.
-        // maxBrakeChargeVal and brakeFillFactor are used here only as the numbers 100 and 2.5.
-        accFactorMaxTime = VELTEREL_Utilities.GetLinearlyInterpolatedYForX(droneScript.Power, 25, 4, DroneController.maxBrakeChargeVal, DroneController.brakeFillFactor);
+        accFactorMaxTime = VELTEREL_Utilities.GetLinearlyInterpolatedYForX(droneScript.Power, 25, 4, 100, 2.5f);
     }
 
     void GetInvertYSettings()
@@ -847,7 +845,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
     float GetFlipMoveFactor()
     {
         // Flip side-push drops as handling rises: 1.75 at handling 0 and 0 at handling 100.
-        return 1.75f * (1 - GetHandling() / DroneController.maxBrakeChargeVal);
+        return 1.75f * (1 - GetHandling() / 100f);
     }
 
 	void PauseDrone()
@@ -944,7 +942,7 @@ public class DroneController : MonoBehaviour, IResetToDefaults {
 	{
 		// Drag grows with the square of speed: at curSpeed 300 it is (300/50)^2 / 100 * 27.5 =
 		// 9.9. It never drops below 8 before the climb adjustment.
-		float dragFactor = Mathf.Pow((curSpeed / 50f), 2) / maxBrakeChargeVal * 27.5f;
+		float dragFactor = Mathf.Pow((curSpeed / 50f), 2) / 100f * 27.5f;
 		if (dragFactor < 8)
 			dragFactor = 8;
 
