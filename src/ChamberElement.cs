@@ -154,7 +154,7 @@ public class ChamberElement : MonoBehaviour
 			if (((_type == ElementType.OnTriggerMove) && VELTEREL_Utilities.GetChance (_onTriggerChance)) && !_isTriggerred) {
 				// Random delay of 0.1 to 0.2 s before acting; _isTriggerred is checked again in
 				// the callback so only one start ever runs.
-				LeanTween.value (gameObject, 0f, 1f, Random.Range (0.1f, halfBackRotateWait)).setOnComplete (() => {
+				LeanTween.value (gameObject, 0f, 1f, Random.Range (0.1f, 0.2f)).setOnComplete (() => {
 					if (!_isTriggerred) {
 						_isTriggerred = true;
 						DecideMoveTypeAndStart ();
@@ -162,7 +162,7 @@ public class ChamberElement : MonoBehaviour
 				});
 			}
 			if (((_type == ElementType.OnTriggerRotate) && VELTEREL_Utilities.GetChance (_onTriggerChance)) && !_isTriggerred) {
-				LeanTween.value (gameObject, 0f, 1f, Random.Range (0.1f, halfBackRotateWait)).setOnComplete (() => {
+				LeanTween.value (gameObject, 0f, 1f, Random.Range (0.1f, 0.2f)).setOnComplete (() => {
 					if (!_isTriggerred) {
 						_isTriggerred = true;
 						DecideRotateTypeAndStart ();
@@ -170,7 +170,7 @@ public class ChamberElement : MonoBehaviour
 				});
 			}	
 			if (((_type == ElementType.OnTriggerFreeFall) && VELTEREL_Utilities.GetChance (_onTriggerChance)) && !_isTriggerred) {
-				LeanTween.value (gameObject, 0f, 1f, Random.Range (0.1f, halfBackRotateWait)).setOnComplete (() => {
+				LeanTween.value (gameObject, 0f, 1f, Random.Range (0.1f, 0.2f)).setOnComplete (() => {
 					if (!_isTriggerred) {
 						_isTriggerred = true;
 						// Assumes a Rigidbody exists on free-fall elements; only gravity is
