@@ -93,7 +93,7 @@ public class BatteryManager : VELTEREL_DR_Singleton<BatteryManager>, IInitCallBa
         CalculateChargesToBeGiven();
 
         // The count is read after CalculateChargesToBeGiven has granted the offline pips.
-        if(currBatteryData.currBatteryCount == 10)
+        if(currBatteryData.currBatteryCount == GameManager.maxBatteryCount)
         {
             isCharged = true;
         }
@@ -136,9 +136,7 @@ public class BatteryManager : VELTEREL_DR_Singleton<BatteryManager>, IInitCallBa
     public int GetTotalChargesToBeFilled()
     {
         BatteryData currBatteryData = GameDataManager.Instance.GetBatteryData();
-        int chargesToBeFilled = 10 - currBatteryData.currBatteryCount;
-
-        return chargesToBeFilled;
+        return GameManager.maxBatteryCount - currBatteryData.currBatteryCount;
     }
 
     void RestartTimerUpdate()
@@ -172,7 +170,7 @@ public class BatteryManager : VELTEREL_DR_Singleton<BatteryManager>, IInitCallBa
 
     void CheckForBatteryAfterGive()
     {
-        if (GameDataManager.Instance.GetBatteryData().currBatteryCount == 10)
+        if (GameDataManager.Instance.GetBatteryData().currBatteryCount == GameManager.maxBatteryCount)
         {
             timerIsActive = false;
             isCharged = true;
