@@ -16,7 +16,7 @@ public class DronesDataManager : VELTEREL_DR_Singleton<DronesDataManager>, IInit
 	Dictionary<DroneData.DroneClass,DroneCommonData> _dronesCommonDataDict = new Dictionary<DroneData.DroneClass, DroneCommonData>();
 
 	List<string> dronesList = new List<string>();
-	Dictionary<int,List<string>> droneUnlockksForXPLevel = new Dictionary<int, List<string>>();
+	Dictionary<int,List<string>> droneUnlocksForXPLevel = new Dictionary<int, List<string>>();
 
 	//EVENTS
 	public static event System.Action<string> loadDrone;
@@ -49,9 +49,9 @@ public class DronesDataManager : VELTEREL_DR_Singleton<DronesDataManager>, IInit
 	{
 		// Only the exact level reached is checked. A jump past several levels at once announces
 		// just the drones for the final level.
-		if( droneUnlockksForXPLevel.ContainsKey(newLevel))
+		if( droneUnlocksForXPLevel.ContainsKey(newLevel))
 		{
-			List<string> drones = droneUnlockksForXPLevel[newLevel];
+			List<string> drones = droneUnlocksForXPLevel[newLevel];
 			for(int i=0; i<drones.Count; i++)
 			{
 				VELTEREL_DR_Singleton<UISystem>.Instance.ShowGenericUINotification(VELTEREL_DR_Strings.UNLOCKED+" "+ GetDroneDataFor(drones[i])._name, drones[i], UISystem.NotificationLocation.Top);
@@ -244,11 +244,11 @@ public class DronesDataManager : VELTEREL_DR_Singleton<DronesDataManager>, IInit
 			// The drone is added to the unlock list using whatever _id holds at this moment. The
 			// ID node must therefore come before LevelReq in each drone entry, or the list gets
 			// null or the previous default.
-			if(!droneUnlockksForXPLevel.ContainsKey(levelReq))
+			if(!droneUnlocksForXPLevel.ContainsKey(levelReq))
 			{
-				droneUnlockksForXPLevel.Add(levelReq, new List<string>());
+				droneUnlocksForXPLevel.Add(levelReq, new List<string>());
 			}
-			droneUnlockksForXPLevel[levelReq].Add(drdata._id);
+			droneUnlocksForXPLevel[levelReq].Add(drdata._id);
 			break;
 		case "XPBoost":
 			// XPBoost and CashBoost share one slot, so a drone has at most one boost. If both
@@ -319,9 +319,7 @@ public class DronesDataManager : VELTEREL_DR_Singleton<DronesDataManager>, IInit
 			droneID = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDefaultDroneID();
 		}
 		
-		DroneData drData = 	GetDroneDataFor(droneID);
-
-		return drData;
+		return GetDroneDataFor(droneID);
 	}
 
 	public List<string> GetAllDroneIDS()
