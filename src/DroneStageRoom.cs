@@ -37,7 +37,7 @@ public class DroneStageRoom : MonoBehaviour {
 
 		DronesDataManager.loadDrone += DronesDataManager_loadDrone;
 
-		UIDroneCustomizeTypeToggle.droneCustomizeTypeSelected += UIDroneCustomizeMenu_selectActiveCustomizeType;
+		UIDroneCustomizeTypeToggle.droneCustomizeTypeSelected += UIDroneCustomizeTypeToggle_droneCustomizeTypeSelected;
 	}
 
 	void OnDisable()
@@ -54,13 +54,13 @@ public class DroneStageRoom : MonoBehaviour {
 
 		DronesDataManager.loadDrone -= DronesDataManager_loadDrone;
 
-		UIDroneCustomizeTypeToggle.droneCustomizeTypeSelected -= UIDroneCustomizeMenu_selectActiveCustomizeType;
+		UIDroneCustomizeTypeToggle.droneCustomizeTypeSelected -= UIDroneCustomizeTypeToggle_droneCustomizeTypeSelected;
 	}
 
 
 	// switches MAIN CAM posiiton. first person, third person
 	// ONLY IS USED IN THIRD PERSON VIEW
-	private void UIDroneCustomizeMenu_selectActiveCustomizeType(UIDroneCustomizeMenu.CustomizeType type)
+	private void UIDroneCustomizeTypeToggle_droneCustomizeTypeSelected(UIDroneCustomizeMenu.CustomizeType type)
 	{
 		if(type == UIDroneCustomizeMenu.CustomizeType.Nameplate)
 		{
