@@ -18,7 +18,7 @@ public class ChamberPortal : MonoBehaviour
 			return _lmap;
 		}
 	}
-	public LevelMap NextLMmap{
+	public LevelMap NextLmap{
 		get {
 			return _nextlmap;
 		}
