@@ -31,7 +31,6 @@ public class CameraFollow : MonoBehaviour {
 	private Quaternion currentRotation;
 	private Vector3 targetPos;
 	private float currHeight;
-	private float tempHeight;
 	/// <summary>
 	/// Never assigned, so it stays 0 and the FOV multiplier runs linearly from 0 at speed 50 up to
 	/// 1 at speed 400.
@@ -122,8 +121,7 @@ public class CameraFollow : MonoBehaviour {
 
 	private void CalcAndRestrictHeight()
 	{
-		tempHeight = target.transform.localPosition.y + defHeight;
-		currHeight = tempHeight;
+		currHeight = target.transform.localPosition.y + defHeight;
 	}
 
 	float GetFOVMultiplier(float currSpeed)
