@@ -94,7 +94,7 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
         GameManager.startEnvironmentGen += GameManager_startEnvironmentGen;
         LevelLoader.beforeLevelLoad += LevelLoader_beforeLevelLoad;
         GameManager.gameFinished += GameManager_gameFinished;
-        WeatherChangeTrigger.onWeatherChangeTrigger += FogGenTrigger_onWeatherChangeTrigger;
+        WeatherChangeTrigger.onWeatherChangeTrigger += WeatherChangeTrigger_onWeatherChangeTrigger;
         UIDroneCustomizeTypeToggle.droneCustomizeTypeSelected += UIDroneCustomizeTypeToggle_droneCustomizeTypeSelected;
         UIDroneCustomizeMenu.menuClosed += UIDroneCustomizeMenu_menuClosed;
         ReadInfEnvBlocksXML();
@@ -127,7 +127,7 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
             DayTimeLight.intensity = lightIntensityDayTimeMainMenu;
     }
 
-    private void FogGenTrigger_onWeatherChangeTrigger(WeatherChangeTriggerData data)
+    private void WeatherChangeTrigger_onWeatherChangeTrigger(WeatherChangeTriggerData data)
     {
         switch (data.triggerType)
         {
@@ -369,7 +369,7 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
     void AutoFillNodeDataToLevelMap(XmlNode node, ref LevelMap lmap)
     {
         CheckpointData cpData = null;
-        WeatherChangeTriggerData fogTrData = null;
+        WeatherChangeTriggerData weatherTrData = null;
 
         // A block node may hold Checkpoint and WeatherChange children. If one type appears more
         // than once, the last one is kept.
@@ -388,20 +388,20 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
                 else if (node.ChildNodes[i].Name.Equals("WeatherChange"))
                 {
                     XmlNode weatherNode = node.ChildNodes[i];
-                    fogTrData = new WeatherChangeTriggerData();
+                    weatherTrData = new WeatherChangeTriggerData();
                     string triggerType = weatherNode.Attributes["triggerType"].Value;
                     string type = weatherNode.Attributes["type"].Value;
 
                     switch (type)
                     {
                         case "Sun" :
-                            fogTrData.wtype = WeatherType.Sun;
+                            weatherTrData.wtype = WeatherType.Sun;
                             break;
                         case "Fog":
-                            fogTrData.wtype = WeatherType.Fog;
+                            weatherTrData.wtype = WeatherType.Fog;
                             break;
                         case "Night":
-                            fogTrData.wtype = WeatherType.Night;
+                            weatherTrData.wtype = WeatherType.Night;
                             break;
                         default:
                             break;
@@ -410,10 +410,10 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
                     switch (triggerType)
                     {
                         case "Start" :
-                            fogTrData.triggerType = WeatherTriggerType.Start;
+                            weatherTrData.triggerType = WeatherTriggerType.Start;
                             break;
                         case "End":
-                            fogTrData.triggerType = WeatherTriggerType.End;
+                            weatherTrData.triggerType = WeatherTriggerType.End;
                             break;
                         default:
                             break;
@@ -427,7 +427,7 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
         EnvBlockData nodeData = new EnvBlockData();
         nodeData._ID = (node.Attributes["id"].Value);
         nodeData._cpData = cpData;//< maybe null
-        nodeData._weatherChangeData = fogTrData;//< maybe null
+        nodeData._weatherChangeData = weatherTrData;//< maybe null
         lmap._envBlocksList.Add(nodeData);
     }
 
@@ -589,8 +589,8 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
         // that step.
         if (EnvBlocksForLevelDict.ContainsKey(l))
         {
-            int randomIndex = EnvBlocksForLevelDict[l].Count;
-            return EnvBlocksForLevelDict[l][Random.Range(0,randomIndex)];
+            int blockCount = EnvBlocksForLevelDict[l].Count;
+            return EnvBlocksForLevelDict[l][Random.Range(0,blockCount)];
         }
         else
         {

@@ -24,10 +24,10 @@ public class ItemPoolCount
 	
 	}
 	
-	public ItemPoolCount(int c, int cmax)
+	public ItemPoolCount(int min, int max)
 	{
-		minCount = c;
-		maxCount = cmax;
+		minCount = min;
+		maxCount = max;
 	}
 }
 
