@@ -247,7 +247,7 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
                 {
                     // Each attribute is matched by name. Unknown names are ignored, and numeric
                     // values throw if they do not parse.
-                    FillLevelAtrributes(lvlAttribs[j].Name, lvlAttribs[j].Value, ref lmap);
+                    FillLevelAttributes(lvlAttribs[j].Name, lvlAttribs[j].Value, ref lmap);
                 }
                 //--------subnodes--------
                 XmlNodeList lvlChildNodeList = levelsNodeList[i].ChildNodes;
@@ -260,7 +260,7 @@ public class EnvironmentGenerator : VELTEREL_DR_Singleton<EnvironmentGenerator>,
         }
     }
     
-    void FillLevelAtrributes(string attrname, string val, ref LevelMap lmap)
+    void FillLevelAttributes(string attrname, string val, ref LevelMap lmap)
     {
         switch (attrname)
         {

@@ -13,7 +13,7 @@ public class FXTextIndication : MonoBehaviour, IResetToDefaults {
         col = text.color;
     }
     // Use this for initialization
-    public void Initialize(string message, float lifetTime = 1.5f, int fontSize = 30,Color? color = null)
+    public void Initialize(string message, float lifeTime = 1.5f, int fontSize = 30,Color? color = null)
     {
         // A null colour means white; the nullable type is used because a Color default cannot be
         // written as a constant.
@@ -26,14 +26,14 @@ public class FXTextIndication : MonoBehaviour, IResetToDefaults {
 
         // Fade and rise share the lifetime, so the text drifts up 0.5 units while fading to
         // invisible, then returns to the pool.
-        LeanTween.value(gameObject, SetTextAlpha, 1, 0, lifetTime).setOnComplete(OnIndicationComplete);
+        LeanTween.value(gameObject, SetTextAlpha, 1, 0, lifeTime).setOnComplete(OnIndicationComplete);
         // The z coordinate is forced to 0 instead of keeping the current depth.
-        LeanTween.move(gameObject, new Vector3(transform.position.x, transform.position.y + 0.5f, 0), lifetTime);
+        LeanTween.move(gameObject, new Vector3(transform.position.x, transform.position.y + 0.5f, 0), lifeTime);
     }
-    public void Initialize(string message, Vector3 startPosWorldSpace, float lifetTime = 1.5f,int fontSize = 30,Color? color = null)
+    public void Initialize(string message, Vector3 startPosWorldSpace, float lifeTime = 1.5f,int fontSize = 30,Color? color = null)
     {
         gameObject.transform.position = startPosWorldSpace;
-        Initialize(message, lifetTime, fontSize,color);       
+        Initialize(message, lifeTime, fontSize,color);       
     }
 
     void SetTextAlpha(float alpha)

@@ -173,8 +173,8 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 		// This only runs when going from the splash screen to the main menu, so the offer timers
 		// are set up once per launch before the menu reads them.
 		if (lvlname.Equals (GameLevels.MainMenu.ToString())) {
-			bool isSPlashScreen = SceneManager.GetActiveScene ().name.Equals(GameLevels.SplashScreen.ToString());
-			if (isSPlashScreen) {
+			bool isSplashScreen = SceneManager.GetActiveScene ().name.Equals(GameLevels.SplashScreen.ToString());
+			if (isSplashScreen) {
 				InitStarterPack ();
 				InitMysteryBoxData ();
 			}
@@ -299,7 +299,7 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 	}
 
 
-	IEnumerator StartScoingSystemAfterEverythingLoads(){
+	IEnumerator StartScoringSystemAfterEverythingLoads(){
 		LevelLoader.RegisterLoadingObject (gameObject);
 		yield return new WaitForSeconds (1f);
 		VELTEREL_DR_Singleton<ScoringSystem>.Instance.Initialize ();
@@ -374,7 +374,7 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 
 			// Scoring starts one second later. Until then this object is registered as a loading
 			// object, so the loader waits for it.
-			StartCoroutine(StartScoingSystemAfterEverythingLoads());
+			StartCoroutine(StartScoringSystemAfterEverythingLoads());
 
 			if(startEnvironmentGen != null){
 				startEnvironmentGen (CurrentGame.currentLevelData._gameType);
