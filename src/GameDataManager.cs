@@ -756,9 +756,9 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
     public void GiveBatteryCharges(int chargeCount)
     {
         _batteryData.currBatteryCount += chargeCount;
-        if (_batteryData.currBatteryCount > 10)
+        if (_batteryData.currBatteryCount > GameManager.maxBatteryCount)
         {
-            _batteryData.currBatteryCount = 10;
+            _batteryData.currBatteryCount = GameManager.maxBatteryCount;
         }
 
         Save();
