@@ -875,8 +875,7 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
         {
             // This is a shallow copy: the GameStat objects are shared, so mutating one changes
             // stored state.
-            Dictionary<string, GameStat> gStats = new Dictionary<string, GameStat>(gameStats);
-            return gStats;
+            return new Dictionary<string, GameStat>(gameStats);
         }
         else
         {
@@ -888,8 +887,7 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
     {
         if (gameStats != null)
         {
-            List<GameStat> stats = new List<GameStat>(gameStats.Values);
-            return stats;
+            return new List<GameStat>(gameStats.Values);
         }
         else
         {
@@ -910,8 +908,7 @@ public class GameDataManager : VELTEREL_DR_Singleton<GameDataManager>, IInitCall
     {
         if (gameAchievements != null)
         {
-            Dictionary<string, VELTEREL_Achievement> gAchievements = new Dictionary<string, VELTEREL_Achievement>(gameAchievements);
-            return gAchievements;
+            return new Dictionary<string, VELTEREL_Achievement>(gameAchievements);
         }
         else
         {

@@ -211,9 +211,7 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 		// The stored death position is kept in step with an origin reset by zeroing its z, as
 		// ResetOrigins does for the live drone. Otherwise a later respawn would use a z from the
 		// old origin.
-		Vector3 p = _droneDeathPos;
-		p.z = 0f;
-		_droneDeathPos = p;
+		_droneDeathPos.z = 0f;
 	}
 
 	void VELTEREL_DR_CinematicCamera_cinematicAnimationEnd ()

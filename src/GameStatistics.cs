@@ -30,7 +30,6 @@ public class GameStatistics : VELTEREL_DR_Singleton<GameStatistics>, IInitCallBa
 
 	// dictionary of stats
 	private Dictionary<string, GameStat> statsDict = new Dictionary<string, GameStat>();
-	private GameStat tempStat;
 
 	// event signals
 	public delegate void GameStatisticEvent(string statID, GameStat stat, int amountAdded);
