@@ -173,8 +173,8 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 		// This only runs when going from the splash screen to the main menu, so the offer timers
 		// are set up once per launch before the menu reads them.
 		if (lvlname.Equals (GameLevels.MainMenu.ToString())) {
-			bool isSPlashScreen = SceneManager.GetActiveScene ().name.Equals(GameLevels.SplashScreen.ToString());
-			if (isSPlashScreen) {
+			bool isSplashScreen = SceneManager.GetActiveScene ().name.Equals(GameLevels.SplashScreen.ToString());
+			if (isSplashScreen) {
 				InitStarterPack ();
 				InitMysteryBoxData ();
 			}
@@ -211,9 +211,7 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 		// The stored death position is kept in step with an origin reset by zeroing its z, as
 		// ResetOrigins does for the live drone. Otherwise a later respawn would use a z from the
 		// old origin.
-		Vector3 p = _droneDeathPos;
-		p.z = 0f;
-		_droneDeathPos = p;
+		_droneDeathPos.z = 0f;
 	}
 
 	void VELTEREL_DR_CinematicCamera_cinematicAnimationEnd ()
@@ -299,7 +297,7 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 	}
 
 
-	IEnumerator StartScoingSystemAfterEverythingLoads(){
+	IEnumerator StartScoringSystemAfterEverythingLoads(){
 		LevelLoader.RegisterLoadingObject (gameObject);
 		yield return new WaitForSeconds (1f);
 		VELTEREL_DR_Singleton<ScoringSystem>.Instance.Initialize ();
@@ -374,7 +372,7 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 
 			// Scoring starts one second later. Until then this object is registered as a loading
 			// object, so the loader waits for it.
-			StartCoroutine(StartScoingSystemAfterEverythingLoads());
+			StartCoroutine(StartScoringSystemAfterEverythingLoads());
 
 			if(startEnvironmentGen != null){
 				startEnvironmentGen (CurrentGame.currentLevelData._gameType);
