@@ -26,7 +26,7 @@ public class TriggerAdjustOnPlayerSpeed : MonoBehaviour {
 			if(pspeed < 250){
 				sc.radius = minRadius;
 			}else{
-				float rad = VELTEREL_Utilities.GetLinearlyInterpolatedYForX(pspeed, 250, 7, 400, maxRadius);
+				float rad = VELTEREL_Utilities.GetLinearlyInterpolatedYForX(pspeed, 250, minRadius, 400, maxRadius);
 				sc.radius = rad;
 			}
 			yield return new WaitForSeconds(0.25f);

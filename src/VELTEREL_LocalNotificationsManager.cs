@@ -95,7 +95,7 @@ public class VELTEREL_LocalNotificationsManager  :  VELTEREL_DR_Singleton<VELTER
 
 	void CreateAllNotifications()
 	{
-		float maxCharge = 10f;
+		float maxCharge = GameManager.maxBatteryCount;
 		float totalCharges =  VELTEREL_DR_Singleton<BatteryManager>.Instance.GetTotalChargesToBeFilled();
 
 		// The battery reminder is scheduled only when at least half of the 10 charges need
