@@ -220,9 +220,7 @@ public class VELTEREL_Utilities {
     /// <param name="bytes">Bytes.</param>
     public static string ConvertToStringUTF8 (byte[] bytes) {
         UTF8Encoding enc = new UTF8Encoding();
-        string retString;
-        retString = enc.GetString(bytes);
-        return retString;
+        return enc.GetString(bytes);
     }
 
     /// <summary>
@@ -231,9 +229,7 @@ public class VELTEREL_Utilities {
     /// <returns>The to stringB ase64.</returns>
     /// <param name="bytes">Bytes.</param>
     public static string ConvertToStringBase64 (byte[] bytes) {
-        string retString;
-        retString = System.Convert.ToBase64String(bytes);
-        return retString;
+        return System.Convert.ToBase64String(bytes);
     }
 
     public static byte[] ConvertToBytesBase64(string str){
@@ -332,7 +328,7 @@ public class VELTEREL_Utilities {
         if (hex.Length == 8) {
             a = byte.Parse(hex.Substring(6,2), System.Globalization.NumberStyles.HexNumber);
         }
-        return (Color32)new Color32(r, g, b, a);
+        return new Color32(r, g, b, a);
     }
 
     public static float GetLinearlyInterpolatedYForX (float x, float x1, float y1, float x2, float y2) {
