@@ -31,14 +31,12 @@ public class PickupGenerator : MonoBehaviour {
     public PickupGenerator(){
         pickupList = new List<GameObject>();
 
-        Dictionary<PickupAmount, int> amt = new Dictionary<PickupAmount, int>();
+        pickupAmtValues = new Dictionary<PickupAmount, int>();
 
-        amt.Add(PickupAmount.CashSmall, 2);
-        amt.Add(PickupAmount.CashBig, 25);
-        amt.Add(PickupAmount.GoldSmall, 1);
-        amt.Add(PickupAmount.GoldBig, 5);
-
-        pickupAmtValues = amt;
+        pickupAmtValues.Add(PickupAmount.CashSmall, 2);
+        pickupAmtValues.Add(PickupAmount.CashBig, 25);
+        pickupAmtValues.Add(PickupAmount.GoldSmall, 1);
+        pickupAmtValues.Add(PickupAmount.GoldBig, 5);
     }
 
     void Awake(){
