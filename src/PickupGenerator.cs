@@ -122,19 +122,19 @@ public class PickupGenerator : MonoBehaviour {
     }
 
     GameObject GetPickupObjFor(PickupType type){
-        GameObject n = null;
+        GameObject pickup = null;
         switch(type){
             case PickupType.Cash:
-                n = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "CashPickup");
+                pickup = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "CashPickup");
                 break;
             case PickupType.Gold:
-                n = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "GoldPickup");
+                pickup = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "GoldPickup");
                 break;
             case PickupType.Star:
-                n = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "StarPickup");
+                pickup = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "StarPickup");
                 break;
         }
-        return n;
+        return pickup;
     }
 
     public void ReturnPickupsToPool(){

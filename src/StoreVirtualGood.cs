@@ -71,18 +71,18 @@ public class StoreVirtualGood : MonoBehaviour {
             id = sbh.prod_id;
             if (!id.Equals(string.Empty))
             {
-                int balanceFromZerothAccount = VirtualStorage.GetItemBalance(id);
+                int storedBalance = VirtualStorage.GetItemBalance(id);
                 if (itemCountText != null)
                 {
-                    itemCountText.text = balanceFromZerothAccount.ToString();
+                    itemCountText.text = storedBalance.ToString();
                 }
                 // balance starts at 0, so the first refresh of a positive balance also plays
                 // "increase".
-                if (balanceFromZerothAccount > balance && anim != null)
+                if (storedBalance > balance && anim != null)
                 {
                     anim.SetTrigger("increase");
                 }
-                balance = balanceFromZerothAccount;
+                balance = storedBalance;
                 if (vgBalanceUpdated != null)
                 {
                     vgBalanceUpdated(id, balance);

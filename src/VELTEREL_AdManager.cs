@@ -121,8 +121,8 @@ public class VELTEREL_AdManager : VELTEREL_DR_Singleton<VELTEREL_AdManager>,IIni
 		} else {
 			// Range(0, 2) on ints returns 0 or 1, an even split over which network is tried first,
 			// falling back to the other.
-			int temp = UnityEngine.Random.Range (0, 2);
-			if (temp == 0) {
+			int firstNetwork = UnityEngine.Random.Range (0, 2);
+			if (firstNetwork == 0) {
 				if (interstitial.IsLoaded ()) {
 						interstitial.Show ();
 						interstitial = null;

@@ -29,13 +29,13 @@ public class VELTEREL_Utilities {
     /// This provides a group of unique values given a pool.
     /// If the provided group size is larger than the pool, this method returns null.
     /// </summary>
-    public static List<T> GetRandomUniqueValues<T>(int minRange, int maxRange, List<T> valuesPool) {
-        // maxRange is the number of values picked, not an upper index; the pool is reordered in
+    public static List<T> GetRandomUniqueValues<T>(int minRange, int groupSize, List<T> valuesPool) {
+        // groupSize is the number of values picked, not an upper index; the pool is reordered in
         // place, with picks moved to its tail.
-        if (maxRange <= valuesPool.Count) {
+        if (groupSize <= valuesPool.Count) {
             List<T> retVals = new List<T>();
             int maxIndex = valuesPool.Count - 1;
-            for (int i = 0; i < maxRange; i++) {
+            for (int i = 0; i < groupSize; i++) {
                 // Picks only from minRange up to the not-yet-used end, then swaps the pick past
                 // maxIndex so it cannot repeat.
                 int randIndex = UnityEngine.Random.Range(minRange, maxIndex + 1);
