@@ -31,14 +31,12 @@ public class PickupGenerator : MonoBehaviour {
     public PickupGenerator(){
         pickupList = new List<GameObject>();
 
-        Dictionary<PickupAmount, int> amt = new Dictionary<PickupAmount, int>();
+        pickupAmtValues = new Dictionary<PickupAmount, int>();
 
-        amt.Add(PickupAmount.CashSmall, 2);
-        amt.Add(PickupAmount.CashBig, 25);
-        amt.Add(PickupAmount.GoldSmall, 1);
-        amt.Add(PickupAmount.GoldBig, 5);
-
-        pickupAmtValues = amt;
+        pickupAmtValues.Add(PickupAmount.CashSmall, 2);
+        pickupAmtValues.Add(PickupAmount.CashBig, 25);
+        pickupAmtValues.Add(PickupAmount.GoldSmall, 1);
+        pickupAmtValues.Add(PickupAmount.GoldBig, 5);
     }
 
     void Awake(){
@@ -124,19 +122,19 @@ public class PickupGenerator : MonoBehaviour {
     }
 
     GameObject GetPickupObjFor(PickupType type){
-        GameObject n = null;
+        GameObject pickup = null;
         switch(type){
             case PickupType.Cash:
-                n = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "CashPickup");
+                pickup = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "CashPickup");
                 break;
             case PickupType.Gold:
-                n = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "GoldPickup");
+                pickup = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "GoldPickup");
                 break;
             case PickupType.Star:
-                n = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "StarPickup");
+                pickup = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.Pickup, "StarPickup");
                 break;
         }
-        return n;
+        return pickup;
     }
 
     public void ReturnPickupsToPool(){

@@ -29,13 +29,13 @@ public class VELTEREL_Utilities {
     /// This provides a group of unique values given a pool.
     /// If the provided group size is larger than the pool, this method returns null.
     /// </summary>
-    public static List<T> GetRandomUniqueValues<T>(int minRange, int maxRange, List<T> valuesPool) {
-        // maxRange is the number of values picked, not an upper index; the pool is reordered in
+    public static List<T> GetRandomUniqueValues<T>(int minRange, int groupSize, List<T> valuesPool) {
+        // groupSize is the number of values picked, not an upper index; the pool is reordered in
         // place, with picks moved to its tail.
-        if (maxRange <= valuesPool.Count) {
+        if (groupSize <= valuesPool.Count) {
             List<T> retVals = new List<T>();
             int maxIndex = valuesPool.Count - 1;
-            for (int i = 0; i < maxRange; i++) {
+            for (int i = 0; i < groupSize; i++) {
                 // Picks only from minRange up to the not-yet-used end, then swaps the pick past
                 // maxIndex so it cannot repeat.
                 int randIndex = UnityEngine.Random.Range(minRange, maxIndex + 1);
@@ -220,9 +220,7 @@ public class VELTEREL_Utilities {
     /// <param name="bytes">Bytes.</param>
     public static string ConvertToStringUTF8 (byte[] bytes) {
         UTF8Encoding enc = new UTF8Encoding();
-        string retString;
-        retString = enc.GetString(bytes);
-        return retString;
+        return enc.GetString(bytes);
     }
 
     /// <summary>
@@ -231,9 +229,7 @@ public class VELTEREL_Utilities {
     /// <returns>The to stringB ase64.</returns>
     /// <param name="bytes">Bytes.</param>
     public static string ConvertToStringBase64 (byte[] bytes) {
-        string retString;
-        retString = System.Convert.ToBase64String(bytes);
-        return retString;
+        return System.Convert.ToBase64String(bytes);
     }
 
     public static byte[] ConvertToBytesBase64(string str){
@@ -332,7 +328,7 @@ public class VELTEREL_Utilities {
         if (hex.Length == 8) {
             a = byte.Parse(hex.Substring(6,2), System.Globalization.NumberStyles.HexNumber);
         }
-        return (Color32)new Color32(r, g, b, a);
+        return new Color32(r, g, b, a);
     }
 
     public static float GetLinearlyInterpolatedYForX (float x, float x1, float y1, float x2, float y2) {
