@@ -187,7 +187,7 @@ public class UIBatteryBar : MonoBehaviour {
             BatteryData data = VELTEREL_DR_Singleton<GameDataManager>.Instance.GetBatteryData();
             
             // The bar always shows 10 pips, overriding any inspector value of pipCount.
-            pipCount = 10;
+            pipCount = GameManager.maxBatteryCount;
             LoadPips();
             
             // With 7 saved charges this empties 3 pips; a saved count above 10 gives a negative

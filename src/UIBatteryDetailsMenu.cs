@@ -47,7 +47,7 @@ public class UIBatteryDetailsMenu : MonoBehaviour {
     /// This amount must match the "+2" label set in Start.
     /// </summary>
     void VELTEREL_AdManager_rewardedVideoCompleted () {
-        VELTEREL_DR_Singleton<GameManager>.Instance.GiveBatteryCharges(2);
+        VELTEREL_DR_Singleton<GameManager>.Instance.GiveBatteryCharges(BatteryManager.batteryChargesForRewardedVideoAd);
     }
 
     void GameManager_consumeBatteryCharges (int obj) {
@@ -63,8 +63,8 @@ public class UIBatteryDetailsMenu : MonoBehaviour {
     /// reward used below.
     /// </summary>
     void Start () {
-        FullChargeGoldAmtText.text = 5.ToString();
-        BatteryChargesForRewardedVideoText.text = "+" + 2.ToString();
+        FullChargeGoldAmtText.text = BatteryManager.goldRequiredForFullCharge.ToString();
+        BatteryChargesForRewardedVideoText.text = "+" + BatteryManager.batteryChargesForRewardedVideoAd.ToString();
 
         CheckForLowBattery();
     }
