@@ -286,7 +286,7 @@ public class UIChamberSelectMenu : MonoBehaviour
         if(VELTEREL_DR_Singleton<GameDataManager>.Instance.GetCompletionStatusOfLevel(lmap._levelID))
         {
             // Replays pay a tenth of the cash reward, rounded down: 250 shows 25.
-            MainRewardText.text = ((int)(lmap._cashReward / 10)).ToString();
+            MainRewardText.text = (lmap._cashReward / 10).ToString();
         }
         else
         {

@@ -66,8 +66,8 @@ public class UICurrencyReader : MonoBehaviour
 			currAmount = balance;
 			// Counts from the old balance: a balance of 150 after adding 50 counts from 100 to 150
 			// over 0.7 s.
-			int h = currAmount - amountAdded;
-			LeanTween.value(this.gameObject, this.SetAmount, (float)h, (float)balance, 0.7f).setEase(LeanTweenType.easeOutSine).setIgnoreTimeScale(true);
+			int prevAmount = currAmount - amountAdded;
+			LeanTween.value(this.gameObject, this.SetAmount, prevAmount, balance, 0.7f).setEase(LeanTweenType.easeOutSine).setIgnoreTimeScale(true);
 		}
 		else
 		{
@@ -100,7 +100,6 @@ public class UICurrencyReader : MonoBehaviour
 	private void SetAmount(float value)
 	{
 		// Tween values are fractional, so the shown figure is rounded down to a whole number.
-		int i = Mathf.FloorToInt(value);
-		Amount.text = i.ToString();
+		Amount.text = Mathf.FloorToInt(value).ToString();
 	}
 }

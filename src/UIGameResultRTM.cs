@@ -290,9 +290,8 @@ public class UIGameResultRTM : MonoBehaviour , IResetToDefaults{
 	string GetStatsText(RTMProfileData rtmd)
 	{
 		int total = rtmd.winCount + rtmd.lossCount;
-		int wr = total > 0 ? (int)(100.0f*((float)rtmd.winCount/ ((float)total))) : 0;
-		string wl = string.Format("{0} W / {1} L [{2}%]", rtmd.winCount, rtmd.lossCount, wr);
-		return wl;
+		int winRate = total > 0 ? (int)(100.0f*((float)rtmd.winCount/ total)) : 0;
+		return string.Format("{0} W / {1} L [{2}%]", rtmd.winCount, rtmd.lossCount, winRate);
 	}
 
 	GP_Participant p2gpp;
