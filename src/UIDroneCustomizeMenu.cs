@@ -65,7 +65,7 @@ public class UIDroneCustomizeMenu : MonoBehaviour,IResetToDefaults
         UILightTypeToggle.lightTypeSelected += UILightTypeToggle_lightTypeSelected;
         UIDroneCustomizeTypeToggle.droneCustomizeTypeSelected += UIDroneCustomizeTypeToggle_droneCustomizeTypeSelected;
         UIColorPicker.colorPicked += UIColorPicker_colorPicked;
-        UINameplateEnterMenu.textEntered += UINameplateInputField_textEntered;
+        UINameplateEnterMenu.textEntered += UINameplateEnterMenu_textEntered;
         UIMPRoom.rtmRoomOpened += UIMPRoom_rtmRoomOpened;
     }
 
@@ -74,7 +74,7 @@ public class UIDroneCustomizeMenu : MonoBehaviour,IResetToDefaults
         UILightTypeToggle.lightTypeSelected -= UILightTypeToggle_lightTypeSelected;
         UIDroneCustomizeTypeToggle.droneCustomizeTypeSelected -= UIDroneCustomizeTypeToggle_droneCustomizeTypeSelected;
         UIColorPicker.colorPicked -= UIColorPicker_colorPicked;
-        UINameplateEnterMenu.textEntered -= UINameplateInputField_textEntered;
+        UINameplateEnterMenu.textEntered -= UINameplateEnterMenu_textEntered;
         UIMPRoom.rtmRoomOpened -= UIMPRoom_rtmRoomOpened;
     }
 
@@ -86,7 +86,7 @@ public class UIDroneCustomizeMenu : MonoBehaviour,IResetToDefaults
         CloseAndReturnToDroneSelectMenu();
     }
 
-    void UINameplateInputField_textEntered(string text)
+    void UINameplateEnterMenu_textEntered(string text)
     {
 
         // Every event handler drops input until Initialize has given a drone, because the edits
