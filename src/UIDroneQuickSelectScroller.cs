@@ -64,13 +64,13 @@ public class UIDroneQuickSelectScroller : MonoBehaviour, IPointerDownHandler
         ResetToDefaults();
         yield return null;
         VELTEREL_DR_Singleton<UISystem>.Instance.ShowGenericLoading();
-        List<string> droneNames = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetAllDroneIDS();
-        for (int j = 0; j < droneNames.Count;j++)
+        List<string> droneIDs = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetAllDroneIDS();
+        for (int j = 0; j < droneIDs.Count;j++)
         {
-            GameObject levelSelector = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_DroneQuickSelectSlot");
-            levelSelector.GetComponent<UIDroneQuickSelectSlot>().Initialize(droneNames[j], j);
-            ResetSlotPos(levelSelector);
-            slotsList.Add(levelSelector);
+            GameObject droneSlot = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_DroneQuickSelectSlot");
+            droneSlot.GetComponent<UIDroneQuickSelectSlot>().Initialize(droneIDs[j], j);
+            ResetSlotPos(droneSlot);
+            slotsList.Add(droneSlot);
             yield return null;
         }
 
@@ -103,33 +103,32 @@ public class UIDroneQuickSelectScroller : MonoBehaviour, IPointerDownHandler
         MoveSlotsHolderIfPossible(initialX, finalX);
     }
 
-    void MoveSlotsHolderIfPossible(float currX, float X)
+    void MoveSlotsHolderIfPossible(float currX, float targetX)
     {
         // The rightmost allowed position is negative when the strip is wider than its parent. It
         // is scaled by screen width over the reference width to move from canvas units to screen
         // units. For example, a 400 overflow at 1920 reference on a 960 wide screen gives -200.
         float maxRightBoundOffset = parentRT.rect.size.x - slotsRT.rect.size.x;
-        float changeFactor = 1.0f;
-        changeFactor = Screen.width / CS.referenceResolution.x;
+        float changeFactor = Screen.width / CS.referenceResolution.x;
         maxRightBoundOffset *= (changeFactor);
         // A strip that fits inside its parent never scrolls.
         if (slotsRT.rect.size.x > parentRT.rect.size.x)//slots width greater than parent width scrollable
         {
-            if (X <= 0 && X >= maxRightBoundOffset)
+            if (targetX <= 0 && targetX >= maxRightBoundOffset)
             {
                 LeanTween.value(this.gameObject, (val) => {
                     SlotsHolder.transform.position = new Vector3(val, SlotsHolder.transform.position.y, SlotsHolder.transform.position.z);
 
-                }, currX, X, 0.5f).setEase(LeanTweenType.easeOutQuad);
+                }, currX, targetX, 0.5f).setEase(LeanTweenType.easeOutQuad);
             }
-            else if (X > 0)
+            else if (targetX > 0)
             {
                 LeanTween.value(this.gameObject, (val) => {
                     SlotsHolder.transform.position = new Vector3(val, SlotsHolder.transform.position.y, SlotsHolder.transform.position.z);
 
                 }, currX, 0, 0.5f).setEase(LeanTweenType.easeOutQuad);
             }
-            else if (X < 0)
+            else if (targetX < 0)
             {
                 // Past the right limit the clamp tweens anchoredPosition, so the offset is divided
                 // by changeFactor to get back to canvas units.
