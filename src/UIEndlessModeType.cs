@@ -25,7 +25,7 @@ public class UIEndlessModeType : MonoBehaviour {
 	Button _button;
 
 	void Awake () {
-		_button = base.GetComponent<Button> ();
+		_button = GetComponent<Button> ();
 	}
 
 	void OnEnable () {
