@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using ResultReward_DisplayMode = ResultRewardComponent.DisplayType;
 
 /// <summary>
 /// End-of-level result screen. Rewards appear one by one, and pooled reward elements are returned
@@ -155,7 +154,7 @@ public class UIGameResult : MonoBehaviour, IResetToDefaults {
 
 		for (int i = 0; i < rewards.Count; i++) {
 			GameObject rew = null;
-			if (rewards[i]._displayType == ResultReward_DisplayMode.SIMPLE) {
+			if (rewards[i]._displayType == ResultRewardComponent.DisplayType.NORMAL) {
 				rew = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_RewardElement");
 			} else {
 				rew = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_RewardElementTotal");
