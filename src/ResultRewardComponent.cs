@@ -6,13 +6,12 @@ using UnityEngine;
 public class ResultRewardComponent
 {
 	/// <summary>
-	/// NORMAL (also called SIMPLE) uses UI_RewardElement, TOTAL uses UI_RewardElementTotal.
+	/// NORMAL uses UI_RewardElement, TOTAL uses UI_RewardElementTotal.
 	/// </summary>
 	public enum DisplayType
 	{
 		NORMAL,
-		TOTAL,
-		SIMPLE = NORMAL
+		TOTAL
 	}
 
 	public DisplayType _displayType;
