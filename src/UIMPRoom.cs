@@ -98,7 +98,7 @@ public class UIMPRoom : MonoBehaviour, IResetToDefaults
 	{
 		// The opponent must report exactly this RTM version; any other value ends the match
 		// through the popup.
-		if (pdata._playerRTMVersion != 25) {
+		if (pdata._playerRTMVersion != VELTEREL_DR_MultiplayerManager.rtmVersionCode) {
 			isConsistentPlayerData = false;
 			VELTEREL_DR_Singleton<UISystem>.Instance.OpenInfoPopUp (VELTEREL_DR_Strings.OPPONENT_GAME_VERSION_DIFFERENT, (isok) => {
 				LeaveRoomAndClose ();
