@@ -184,19 +184,19 @@ public class UILevelSelectScroller : MonoBehaviour, IPointerDownHandler, IPointe
 
 	public void MoveToNextSlot ()
 	{
-		int pressedSlotIndex = slotsList.IndexOf (lastLockedSlot);
+		int lockedSlotIndex = slotsList.IndexOf (lastLockedSlot);
 		// IndexOf gives -1 when nothing is locked yet, which here moves to slot 0.
-		if (pressedSlotIndex != slotsList.Count - 1) {
-			LockToSlot (slotsList [pressedSlotIndex + 1]);
+		if (lockedSlotIndex != slotsList.Count - 1) {
+			LockToSlot (slotsList [lockedSlotIndex + 1]);
 		}
 	}
 
 	public void MoveToPreviousSlot ()
 	{
-		int pressedSlotIndex = slotsList.IndexOf (lastLockedSlot);
+		int lockedSlotIndex = slotsList.IndexOf (lastLockedSlot);
 		// -1 when nothing is locked yet: there is no previous slot.
-		if (pressedSlotIndex > 0) {
-			LockToSlot (slotsList [pressedSlotIndex - 1]);
+		if (lockedSlotIndex > 0) {
+			LockToSlot (slotsList [lockedSlotIndex - 1]);
 		}
 	}
 

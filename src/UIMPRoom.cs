@@ -193,18 +193,18 @@ public class UIMPRoom : MonoBehaviour, IResetToDefaults
 
 	}
 
-	GP_Participant p2gpp;
+	GP_Participant p2Participant;
 
 	void LoadP2Data (VELTEREL_DR_MP_PlayerData p2data)
 	{
 		Debug.Log ("<color=green>**** Loading P2 Data</color>");
 		P2Name.text = p2data._playerName;
 		P2Icon.sprite = VELTEREL_DR_Singleton<SpritesManager>.Instance.GetUIIconFor ("GuestIcon");
-		p2gpp = SA.Common.Pattern.Singleton<GooglePlayRTM>.Instance.currentRoom.GetParticipantById (p2data._pid);
+		p2Participant = SA.Common.Pattern.Singleton<GooglePlayRTM>.Instance.currentRoom.GetParticipantById (p2data._pid);
 		// Handler removes itself on load; if the photo never loads it stays attached to that
 		// participant.
-		p2gpp.SmallPhotoLoaded += OnP2IconLoaded;
-		p2gpp.LoadSmallPhoto ();
+		p2Participant.SmallPhotoLoaded += OnP2IconLoaded;
+		p2Participant.LoadSmallPhoto ();
 		P2Level.text = p2data._playerXPLevel.ToString ();
 		P2DroneName.text = VELTEREL_DR_Singleton<DronesDataManager>.Instance.GetDroneNameForID (p2data._currDroneName);
 		P2DroneIcon.sprite = VELTEREL_DR_Singleton<SpritesManager>.Instance.GetUIIconFor (p2data._currDroneName);
@@ -229,14 +229,14 @@ public class UIMPRoom : MonoBehaviour, IResetToDefaults
 	{
 		int totalGames = rtmd.winCount + rtmd.lossCount;
 		// Win percent is truncated and 0 when no games are played. Example: 2 W and 1 L gives 66%.
-		int playpercentage = totalGames > 0 ? (int)(100f * ((float)rtmd.winCount / (float)totalGames)) : 0;
-		string stats = string.Format ("{0} W / {1} L [{2}%]", rtmd.winCount, rtmd.lossCount, playpercentage);
+		int winPercentage = totalGames > 0 ? (int)(100f * ((float)rtmd.winCount / (float)totalGames)) : 0;
+		string stats = string.Format ("{0} W / {1} L [{2}%]", rtmd.winCount, rtmd.lossCount, winPercentage);
 		return stats;
 	}
 
 	void OnP2IconLoaded (Texture2D tex2d)
 	{
-		p2gpp.SmallPhotoLoaded -= OnP2IconLoaded;
+		p2Participant.SmallPhotoLoaded -= OnP2IconLoaded;
 		Sprite icon = VELTEREL_Utilities.GetSpriteFromTexutre2D (tex2d);
 		if (icon == null) {
 			icon = VELTEREL_DR_Singleton<SpritesManager>.Instance.GetEmptySprite ();

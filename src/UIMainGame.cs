@@ -461,13 +461,13 @@ public class UIMainGame : MonoBehaviour
     /// </summary>
     void ShowBlinkerNotification(Vector3 wpos)
     {
-        Vector3 temp = cw_controller.TransformPoint(wpos, BEND_TYPE.Regular);
-        Vector2 screenWorldPos = RectTransformUtility.WorldToScreenPoint(Camera.main,temp);
-        GameObject blinkeObj = ObjectPool.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_Blinker");
-        blinkeObj.transform.SetParent(transform);
-        blinkeObj.transform.position = screenWorldPos;
-        blinkeObj.transform.localScale = Vector3.one;
-        blinkeObj.GetComponent<UIBlinker>().Inititalize();
+        Vector3 bentPos = cw_controller.TransformPoint(wpos, BEND_TYPE.Regular);
+        Vector2 screenWorldPos = RectTransformUtility.WorldToScreenPoint(Camera.main,bentPos);
+        GameObject blinkerObj = ObjectPool.Instance.GetItemFromPool(Tags.GameTags.UI, "UI_Blinker");
+        blinkerObj.transform.SetParent(transform);
+        blinkerObj.transform.position = screenWorldPos;
+        blinkerObj.transform.localScale = Vector3.one;
+        blinkerObj.GetComponent<UIBlinker>().Inititalize();
     }
 
     /// <summary>

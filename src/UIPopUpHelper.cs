@@ -14,7 +14,7 @@ public class UIPopUpHelper : MonoBehaviour, IResetToDefaults
     public Text PopUpTitle;
     public Image OptionalIcon;
 
-    private bool flag;
+    private bool isWaitingForChoice;
     private bool isConfirm = false;
     private Action<bool> confirmCallback;
     private string defaultTitle= "Are You Sure?";
@@ -72,8 +72,8 @@ public class UIPopUpHelper : MonoBehaviour, IResetToDefaults
     /// </summary>
     IEnumerator waitForConfirm()
     {
-        flag = true;
-        while (flag)
+        isWaitingForChoice = true;
+        while (isWaitingForChoice)
         {
             yield return null;
         }
@@ -88,10 +88,10 @@ public class UIPopUpHelper : MonoBehaviour, IResetToDefaults
     /// </summary>
     public void Confirm()
     {
-        if (flag)
+        if (isWaitingForChoice)
         {
             isConfirm = true;
-            flag = false;
+            isWaitingForChoice = false;
         }
         else
         {
@@ -103,10 +103,10 @@ public class UIPopUpHelper : MonoBehaviour, IResetToDefaults
 
     public void Cancel()
     {
-        if (flag)
+        if (isWaitingForChoice)
         {
             isConfirm = false;
-            flag = false;
+            isWaitingForChoice = false;
         }
         else
         {
@@ -133,7 +133,7 @@ public class UIPopUpHelper : MonoBehaviour, IResetToDefaults
     {
         InfoText.text = string.Empty;
         isConfirm = false;
-        flag = false;
+        isWaitingForChoice = false;
         confirmCallback = null;
 
         if (PopUpTitle != null)

@@ -111,10 +111,10 @@ public class UIStarterPackButton : MonoBehaviour
     public void StarterPackOpenedManually()
     {
         string eventName = "Starter Pack Clicked";
-        Dictionary<string, object> adatime = new Dictionary<string, object>();
-        adatime.Add("Player Level", ProgressionManager.Instance.CurrLevel);
-        adatime.Add("Player Current Cash", ResourceManager.Instance.Cash);
-        adatime.Add("Player Current Gold", ResourceManager.Instance.Gold);
-        Analytics.CustomEvent(eventName, adatime);
+        Dictionary<string, object> eventParams = new Dictionary<string, object>();
+        eventParams.Add("Player Level", ProgressionManager.Instance.CurrLevel);
+        eventParams.Add("Player Current Cash", ResourceManager.Instance.Cash);
+        eventParams.Add("Player Current Gold", ResourceManager.Instance.Gold);
+        Analytics.CustomEvent(eventName, eventParams);
     }
 }

@@ -9,27 +9,27 @@ public class UITempCheaterMenu : MonoBehaviour {
 
 	public void GiveCash()
 	{
-        int ca = 0;
-        if (int.TryParse(cashField.text, out ca))
+        int cash = 0;
+        if (int.TryParse(cashField.text, out cash))
         {
             // Positive values grant the amount; zero or negative values remove its absolute value.
             // Input that does not parse is ignored.
-            if (ca > 0)
-				ResourceManager.Instance.GiveCash(ca);
+            if (cash > 0)
+				ResourceManager.Instance.GiveCash(cash);
             else
-				ResourceManager.Instance.TakeCash(-ca);
+				ResourceManager.Instance.TakeCash(-cash);
         }
 	}
 
 	public void GiveGold()
 	{
-        int go = 0;
-        if (int.TryParse(goldField.text, out go))
+        int gold = 0;
+        if (int.TryParse(goldField.text, out gold))
         {
-            if (go > 0)
-				ResourceManager.Instance.GiveGold(go);
+            if (gold > 0)
+				ResourceManager.Instance.GiveGold(gold);
             else
-				ResourceManager.Instance.TakeGold(-go);
+				ResourceManager.Instance.TakeGold(-gold);
         }
 	}
 
