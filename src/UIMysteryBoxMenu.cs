@@ -197,9 +197,7 @@ public class UIMysteryBoxMenu : MonoBehaviour
     {
         float totalSeconds = (int)ts.TotalSeconds;
         float maxValue = 14400f;
-        float value = totalSeconds / maxValue;
-
-        FillImg.fillAmount = value;
+        FillImg.fillAmount = totalSeconds / maxValue;
     }
 
     private void SetReadyToOpen()

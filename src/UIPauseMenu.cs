@@ -63,7 +63,7 @@ public class UIPauseMenu : MonoBehaviour {
     }
     public void SettingsMenu()
     {
-        GameObject obj = VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, Tags.Prefabs.UI_SettingsMenu);
+        VELTEREL_DR_Singleton<ObjectPool>.Instance.GetItemFromPool(Tags.GameTags.UI, Tags.Prefabs.UI_SettingsMenu);
     }
 
     #endregion

@@ -43,7 +43,7 @@ public class UISettings : MonoBehaviour {
     void InitSensitivity()
     {
         // Sensitivity defaults to 1.0 when nothing has been saved yet.
-        SensitivitySlider.value = PlayerPrefs.GetFloat("ControlSensitivity", 1.0f); ;
+        SensitivitySlider.value = PlayerPrefs.GetFloat("ControlSensitivity", 1.0f);
     }
 	/// <summary>
     /// Initializes sound settings from stored values
