@@ -125,7 +125,7 @@ public class UIMysteryBoxMenu : MonoBehaviour
         MysteryBoxData mbd = VELTEREL_DR_Singleton<GameDataManager>.Instance.GetMysteryBoxData();
         timerStartStamp = mbd.LastOpenedTimerStamp.ToUniversalTime();
 
-        timerEndStamp = timerStartStamp.AddSeconds(14400);
+        timerEndStamp = timerStartStamp.AddSeconds(GameManager.mysteryBoxDuration);
 
         StartCoroutine(UpdateTimerDetails());
     }
@@ -196,7 +196,7 @@ public class UIMysteryBoxMenu : MonoBehaviour
     private void SetFillImageValue(TimeSpan ts)
     {
         float totalSeconds = (int)ts.TotalSeconds;
-        float maxValue = 14400f;
+        float maxValue = GameManager.mysteryBoxDuration;
         FillImg.fillAmount = totalSeconds / maxValue;
     }
 
@@ -212,7 +212,7 @@ public class UIMysteryBoxMenu : MonoBehaviour
     private void SetOpenedTimer()
     {
         timerStartStamp = UnbiasedTime.Instance.UtcNow();
-        timerEndStamp = timerStartStamp.AddSeconds(14400);
+        timerEndStamp = timerStartStamp.AddSeconds(GameManager.mysteryBoxDuration);
 
         MysteryBoxData myData = new MysteryBoxData();
 

@@ -62,7 +62,7 @@ public class UIMysteryBoxOpener : MonoBehaviour
         MysteryBoxData mbd = VELTEREL_DR_Singleton<GameDataManager>.Instance.GetMysteryBoxData();
         timerStartStamp = mbd.LastOpenedTimerStamp.ToUniversalTime();
 
-        timerEndStamp = timerStartStamp.AddSeconds(14400);
+        timerEndStamp = timerStartStamp.AddSeconds(GameManager.mysteryBoxDuration);
 
         TimeSpan currTimerSpan = timerEndStamp - UnbiasedTime.Instance.UtcNow();
 
