@@ -367,15 +367,15 @@ public class UIMainGame : MonoBehaviour
         float currBrakeChargeVal = DroneController.currBrakeChargeVal;
         // The bar shows only while the charge is below full (100). At 100 or more it is hidden,
         // and the fill is the charge divided by 100.
-        if(currBrakeChargeVal < 100)
+        if(currBrakeChargeVal < DroneController.maxBrakeChargeVal)
         {
             if(!BrakeChargeBarObj.activeInHierarchy)
                 BrakeChargeBarObj.SetActive(true);
 
-            BrakeChargeFillImg.fillAmount = DroneController.currBrakeChargeVal/100f;
+            BrakeChargeFillImg.fillAmount = DroneController.currBrakeChargeVal/DroneController.maxBrakeChargeVal;
         }
 
-        if(currBrakeChargeVal >= 100)
+        if(currBrakeChargeVal >= DroneController.maxBrakeChargeVal)
         {
             if(BrakeChargeBarObj.activeInHierarchy)
                 BrakeChargeBarObj.SetActive(false);
