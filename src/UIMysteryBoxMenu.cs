@@ -125,7 +125,7 @@ public class UIMysteryBoxMenu : MonoBehaviour
         MysteryBoxData mbd = VELTEREL_DR_Singleton<GameDataManager>.Instance.GetMysteryBoxData();
         timerStartStamp = mbd.LastOpenedTimerStamp.ToUniversalTime();
 
-        timerEndStamp = timerStartStamp.AddSeconds(14400);
+        timerEndStamp = timerStartStamp.AddSeconds(GameManager.mysteryBoxDuration);
 
         StartCoroutine(UpdateTimerDetails());
     }
@@ -196,10 +196,8 @@ public class UIMysteryBoxMenu : MonoBehaviour
     private void SetFillImageValue(TimeSpan ts)
     {
         float totalSeconds = (int)ts.TotalSeconds;
-        float maxValue = 14400f;
-        float value = totalSeconds / maxValue;
-
-        FillImg.fillAmount = value;
+        float maxValue = GameManager.mysteryBoxDuration;
+        FillImg.fillAmount = totalSeconds / maxValue;
     }
 
     private void SetReadyToOpen()
@@ -214,7 +212,7 @@ public class UIMysteryBoxMenu : MonoBehaviour
     private void SetOpenedTimer()
     {
         timerStartStamp = UnbiasedTime.Instance.UtcNow();
-        timerEndStamp = timerStartStamp.AddSeconds(14400);
+        timerEndStamp = timerStartStamp.AddSeconds(GameManager.mysteryBoxDuration);
 
         MysteryBoxData myData = new MysteryBoxData();
 
