@@ -58,7 +58,7 @@ namespace SolveTia
 					UpdateCurrentValue();
 					// Refreshes twice a second outside edit mode; in edit mode the field is not
 					// read, so the tester's toggle choice is not overwritten.
-					yield return new WaitForSeconds(0.50F);
+					yield return new WaitForSeconds(VELTEREL_EasyTesting.UpdateRate);
 				}
 				else
 				{

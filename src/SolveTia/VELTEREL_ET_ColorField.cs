@@ -168,7 +168,7 @@ namespace SolveTia
 				{
 					// Waits before reading, so after edit mode ends the shown colour updates about
 					// half a second later.
-					yield return new WaitForSeconds(0.5f);
+					yield return new WaitForSeconds(VELTEREL_EasyTesting.UpdateRate);
 					UpdateCurrentColor();
 				}
 				else

@@ -94,7 +94,7 @@ namespace SolveTia {
             // every half second.
             if (!inEditMode) {
                UpdateCurrentValue();
-               yield return new WaitForSeconds(.5f);
+               yield return new WaitForSeconds(VELTEREL_EasyTesting.UpdateRate);
             }
             else
                yield return null;

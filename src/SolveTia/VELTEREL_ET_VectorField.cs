@@ -173,7 +173,7 @@ namespace SolveTia
                 }
             // Refreshes twice a second while viewing; in edit mode it polls every frame without
             // touching the inputs so typed text is not overwritten.
-            yield return new WaitForSeconds(.5f);
+            yield return new WaitForSeconds(VELTEREL_EasyTesting.UpdateRate);
             }
             else{
                 yield return null;
