@@ -97,7 +97,7 @@ namespace SolveTia
 				// Empty or short text makes parsing throw; the catch below shows a message and
 				// leaves the field unchanged.
 				Color c = HexToColor(ValueFields[0].text);
-				_customValue = (Color)c;
+				_customValue = c;
 				_fieldInfo.SetValue(_scriptInstance, _customValue);
 			}
 			catch(Exception)
@@ -142,7 +142,7 @@ namespace SolveTia
 
 		void AddSampleColor(Color col)
 		{
-			GameObject go = Instantiate(SampleColorPrefab) as GameObject;
+			GameObject go = Instantiate(SampleColorPrefab);
 			go.transform.SetParent(SampleColorsContainer.transform);
 			go.transform.localScale = Vector3.one;
 			go.GetComponent<VELTEREL_ET_ColorSample>().Initialize(col);

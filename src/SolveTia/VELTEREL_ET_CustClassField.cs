@@ -107,7 +107,7 @@ namespace SolveTia
 			GameObject go = GetItemFromPool(ET_FieldNamePrefab.tag, ET_FieldNamePrefab.name);
 			if(go == null)
 			{
-				go = Instantiate(ET_FieldNamePrefab) as GameObject;
+				go = Instantiate(ET_FieldNamePrefab);
 			}
 			go.transform.SetParent(ValuesContainer.transform);
 			go.transform.localScale = Vector3.one;
@@ -120,7 +120,7 @@ namespace SolveTia
 			GameObject go = GetItemFromPool(ET_FieldValPrefab.tag, ET_FieldValPrefab.name);
 			if(go == null)
 			{
-				go = Instantiate(ET_FieldValPrefab) as GameObject;
+				go = Instantiate(ET_FieldValPrefab);
 			}
 			go.transform.SetParent(ValuesContainer.transform);
 			go.transform.localScale = Vector3.one;

@@ -617,7 +617,7 @@ namespace SolveTia
 
         private void OpenFieldInfoWindow(FieldInfo finfo, FieldType ftype)
         {
-            MemberInfo mInfo = (MemberInfo)finfo;
+            MemberInfo mInfo = finfo;
             switch (ftype)
             {
                 case FieldType.List:
