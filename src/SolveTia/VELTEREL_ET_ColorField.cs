@@ -182,8 +182,7 @@ namespace SolveTia
 		{
 			// Channels are truncated, e.g. r = 0.5 gives 127 = 7F; alpha is always written, giving
 			// #RRGGBBAA.
-			string hex = string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", (int)(c.r * 255), (int)(c.g * 255), (int)(c.b * 255), (int)(c.a * 255));
-			return hex;
+			return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", (int)(c.r * 255), (int)(c.g * 255), (int)(c.b * 255), (int)(c.a * 255));
 		}
 
 		Color HexToColor(string hex)
@@ -201,8 +200,7 @@ namespace SolveTia
 			{
 				a = byte.Parse(hex.Substring(6,2), System.Globalization.NumberStyles.HexNumber);
 			}
-			Color32 c = new Color32(r,g,b,a);
-			return c;
+			return new Color32(r,g,b,a);
 		}
 	}
 }

@@ -41,9 +41,8 @@ namespace SolveTia
         Vector2 GetNewWindowPos(){
             // Random.Range with ints excludes the upper bound, so the offset is -50..49 pixels on
             // each axis.
-            Vector2 newPosition = new Vector2(VELTEREL_Singleton<VELTEREL_EasyTesting>.Instance.lastOpenedPosition.x + UnityEngine.Random.Range(-50, 50),
-                                              VELTEREL_Singleton<VELTEREL_EasyTesting>.Instance.lastOpenedPosition.y + UnityEngine.Random.Range(-50, 50));
-            return newPosition;
+            return new Vector2(VELTEREL_Singleton<VELTEREL_EasyTesting>.Instance.lastOpenedPosition.x + UnityEngine.Random.Range(-50, 50),
+                               VELTEREL_Singleton<VELTEREL_EasyTesting>.Instance.lastOpenedPosition.y + UnityEngine.Random.Range(-50, 50));
         }
 
         virtual public void SwitchViews(){
