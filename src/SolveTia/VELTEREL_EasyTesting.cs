@@ -286,7 +286,7 @@ namespace SolveTia
         #endregion
 
         #region Load Objects, Scripts and Fields List Items
-        private IEnumerator LoadTestOjbects()
+        private IEnumerator LoadTestObjects()
         {
             UpdateUIHeaderInfo(ViewType.Objects);
             UnloadTestObjects();
@@ -343,7 +343,7 @@ namespace SolveTia
             {
                 StopCoroutine(loadObjectsCR);
             }
-            loadObjectsCR = StartCoroutine(LoadTestOjbects());
+            loadObjectsCR = StartCoroutine(LoadTestObjects());
         }
 
         private IEnumerator LoadScriptItems(UnityEngine.Object currTestGameObject)
