@@ -50,7 +50,7 @@ namespace SolveTia
 
 		void CheckTypeAndCreate()
 		{
-			int c = 0;
+			int count = 0;
 			if(_classObj == null)
 			{
 				VELTEREL_Singleton<VELTEREL_EasyTesting>.Instance.DisplayMessage("Field no longer exists!", VELTEREL_ET_Message.MessageType.Warning, (RectTransform)this.transform, 3);
@@ -60,10 +60,10 @@ namespace SolveTia
 			LoadKeysAndValues();
 			// The count is the number of declared fields; each field gets a name row and a value
 			// row.
-			c = _fields.Count;
+			count = _fields.Count;
 			StartCoroutine(PopulateClassFields());
-			CountText.text = c.ToString();
-			MiniVal.text = "(C)" + c.ToString();
+			CountText.text = count.ToString();
+			MiniVal.text = "(C)" + count.ToString();
 		}
 		
 		void LoadFields(object obj)
