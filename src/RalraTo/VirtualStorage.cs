@@ -141,8 +141,7 @@ namespace RalraTo {
 		public static List<VirtualItem> GetAllVirtualItems ()
 		{
 			// A new list, but it holds the live items, so changing them changes storage.
-			List<VirtualItem> retList = new List<VirtualItem>(virtualItemsDict.Values);
-			return retList;
+			return new List<VirtualItem>(virtualItemsDict.Values);
 	    }
 
     }
