@@ -18,7 +18,7 @@ public class CubeScript : MonoBehaviour {
 		cubePos = this.transform.position;
 		testStruct.intval = 2;
 		testStruct.floatval = 5.5f;
-		PopulateDicitonary();
+		PopulateDictionary();
 	}
 	
 	// Update is called once per frame
@@ -43,7 +43,7 @@ public class CubeScript : MonoBehaviour {
         public float floatval;
     }
 
-	void PopulateDicitonary(){
+	void PopulateDictionary(){
 		// Add throws on a duplicate key, so this must run only once; Start calls it once.
 		genericDictionary.Add("Colors", new List<object>());
 		genericDictionary.Add("Names", new List<object>());
