@@ -97,7 +97,7 @@ namespace SolveTia
 				// Empty or short text makes parsing throw; the catch below shows a message and
 				// leaves the field unchanged.
 				Color c = HexToColor(ValueFields[0].text);
-				_customValue = (Color)c;
+				_customValue = c;
 				_fieldInfo.SetValue(_scriptInstance, _customValue);
 			}
 			catch(Exception)
@@ -142,7 +142,7 @@ namespace SolveTia
 
 		void AddSampleColor(Color col)
 		{
-			GameObject go = Instantiate(SampleColorPrefab) as GameObject;
+			GameObject go = Instantiate(SampleColorPrefab);
 			go.transform.SetParent(SampleColorsContainer.transform);
 			go.transform.localScale = Vector3.one;
 			go.GetComponent<VELTEREL_ET_ColorSample>().Initialize(col);
@@ -168,7 +168,7 @@ namespace SolveTia
 				{
 					// Waits before reading, so after edit mode ends the shown colour updates about
 					// half a second later.
-					yield return new WaitForSeconds(0.5f);
+					yield return new WaitForSeconds(VELTEREL_EasyTesting.UpdateRate);
 					UpdateCurrentColor();
 				}
 				else
@@ -182,8 +182,7 @@ namespace SolveTia
 		{
 			// Channels are truncated, e.g. r = 0.5 gives 127 = 7F; alpha is always written, giving
 			// #RRGGBBAA.
-			string hex = string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", (int)(c.r * 255), (int)(c.g * 255), (int)(c.b * 255), (int)(c.a * 255));
-			return hex;
+			return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", (int)(c.r * 255), (int)(c.g * 255), (int)(c.b * 255), (int)(c.a * 255));
 		}
 
 		Color HexToColor(string hex)
@@ -201,8 +200,7 @@ namespace SolveTia
 			{
 				a = byte.Parse(hex.Substring(6,2), System.Globalization.NumberStyles.HexNumber);
 			}
-			Color32 c = new Color32(r,g,b,a);
-			return c;
+			return new Color32(r,g,b,a);
 		}
 	}
 }

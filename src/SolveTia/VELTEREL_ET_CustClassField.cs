@@ -50,7 +50,7 @@ namespace SolveTia
 
 		void CheckTypeAndCreate()
 		{
-			int c = 0;
+			int count = 0;
 			if(_classObj == null)
 			{
 				VELTEREL_Singleton<VELTEREL_EasyTesting>.Instance.DisplayMessage("Field no longer exists!", VELTEREL_ET_Message.MessageType.Warning, (RectTransform)this.transform, 3);
@@ -60,10 +60,10 @@ namespace SolveTia
 			LoadKeysAndValues();
 			// The count is the number of declared fields; each field gets a name row and a value
 			// row.
-			c = _fields.Count;
+			count = _fields.Count;
 			StartCoroutine(PopulateClassFields());
-			CountText.text = c.ToString();
-			MiniVal.text = "(C)" + c.ToString();
+			CountText.text = count.ToString();
+			MiniVal.text = "(C)" + count.ToString();
 		}
 		
 		void LoadFields(object obj)
@@ -107,7 +107,7 @@ namespace SolveTia
 			GameObject go = GetItemFromPool(ET_FieldNamePrefab.tag, ET_FieldNamePrefab.name);
 			if(go == null)
 			{
-				go = Instantiate(ET_FieldNamePrefab) as GameObject;
+				go = Instantiate(ET_FieldNamePrefab);
 			}
 			go.transform.SetParent(ValuesContainer.transform);
 			go.transform.localScale = Vector3.one;
@@ -120,7 +120,7 @@ namespace SolveTia
 			GameObject go = GetItemFromPool(ET_FieldValPrefab.tag, ET_FieldValPrefab.name);
 			if(go == null)
 			{
-				go = Instantiate(ET_FieldValPrefab) as GameObject;
+				go = Instantiate(ET_FieldValPrefab);
 			}
 			go.transform.SetParent(ValuesContainer.transform);
 			go.transform.localScale = Vector3.one;
