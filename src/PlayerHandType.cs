@@ -1,10 +1,8 @@
 /// <summary>
-/// Which hand holds the joystick. RightHand and Right are older spellings of RightHanded.
+/// Which hand holds the joystick.
 /// </summary>
 public enum PlayerHandType
 {
 	RightHanded,
-	LeftHanded,
-	RightHand = RightHanded,
-	Right = RightHanded
+	LeftHanded
 }

@@ -789,7 +789,7 @@ public class UIMainGame : MonoBehaviour
         // Right hand: accelerate is anchored bottom-left and the joystick bottom-right, each at
         // its recorded X. Otherwise both swap corners and their X is negated, so the margin from
         // the screen edge stays the same.
-        if(GameManager.Instance.HandType == PlayerHandType.RightHand)
+        if(GameManager.Instance.HandType == PlayerHandType.RightHanded)
         {
             RectTransform accRect = (RectTransform)AcclerateButtonObj.transform;
             Vector2 t = accRect.anchoredPosition;

@@ -66,8 +66,8 @@ public class UIPlayerHandTypeSelector : MonoBehaviour
         if (val)
         {
             VELTEREL_DR_Singleton<GameManager>.Instance.HandType = type;
-            // Saved as 1 for Right and -1 for any other hand type.
-            PlayerPrefs.SetInt("HandType", type == PlayerHandType.Right ? 1 : -1);
+            // Saved as 1 for RightHanded and -1 for any other hand type.
+            PlayerPrefs.SetInt("HandType", type == PlayerHandType.RightHanded ? 1 : -1);
             PlayerPrefs.Save();
 
             if (onHandTypeSelected != null)
