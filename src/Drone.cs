@@ -291,8 +291,8 @@ public class Drone : MonoBehaviour, IResetToDefaults
     {
         if(_droneMode == DroneMode.Normal)
         {
-            // Day and Fog both switch the headlight off.
-            if(VELTEREL_DR_Singleton<EnvironmentGenerator>.Instance._currentWeatherType == WeatherType.Day || 
+            // Sun and Fog both switch the headlight off.
+            if(VELTEREL_DR_Singleton<EnvironmentGenerator>.Instance._currentWeatherType == WeatherType.Sun || 
                 VELTEREL_DR_Singleton<EnvironmentGenerator>.Instance._currentWeatherType == WeatherType.Fog)
             {
                 headLight.enabled = false;

@@ -1,10 +1,9 @@
 /// <summary>
-/// Sun, Fog and Night keep 0, 1 and 2 (RTM picks one by number); Day is the old name of Sun.
+/// Sun, Fog and Night keep 0, 1 and 2 (RTM picks one by number).
 /// </summary>
 public enum WeatherType
 {
 	Sun,
 	Fog,
-	Night,
-	Day = Sun
+	Night
 }
