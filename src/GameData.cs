@@ -33,7 +33,6 @@ public enum BonusObjectiveStatus
     AvailableButFailed,
     AvailableAndCompleted,
     NotAvailable,
-    AvailableButNotCompleted = AvailableButFailed,
 }
 
 //Drone Boost Type
@@ -50,5 +49,4 @@ public enum GameControlType
     Accelerometer,
     Joystick,
     Controller,
-    OnlyTouches = Accelerometer,
 }

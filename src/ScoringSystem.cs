@@ -476,7 +476,7 @@ public class ScoringSystem : VELTEREL_DR_Singleton<ScoringSystem>
 		{
 			return BonusObjectiveStatus.NotAvailable;
 		}
-		return success && timeLeft >= lmap._bonusWithTimeLeft ? BonusObjectiveStatus.AvailableAndCompleted : BonusObjectiveStatus.AvailableButNotCompleted;
+		return success && timeLeft >= lmap._bonusWithTimeLeft ? BonusObjectiveStatus.AvailableAndCompleted : BonusObjectiveStatus.AvailableButFailed;
 	}
 
 	/// <summary>

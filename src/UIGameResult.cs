@@ -130,7 +130,7 @@ public class UIGameResult : MonoBehaviour, IResetToDefaults {
 				BonusResultIcon.sprite = VELTEREL_DR_Singleton<SpritesManager>.Instance.GetUIIconFor ("TickMarkIcon");
 				BonusResultIcon.color = Color.green;
 				BonusDisabledImg.enabled = false;
-			} else if (bonusStatus == BonusObjectiveStatus.AvailableButNotCompleted) {
+			} else if (bonusStatus == BonusObjectiveStatus.AvailableButFailed) {
 				BonusObj.SetActive (true);
 				BonusText.text = string.Format (VELTEREL_DR_Strings.COMPLETE_IT_WITH_SECONDS_LEFT, CurrentGame.currentLevelData._bonusWithTimeLeft);
 				BonusResultAmtText.text = CurrentGame.currentLevelData._bonusGoldReward.ToString ();

@@ -770,7 +770,7 @@ public class UIMainGame : MonoBehaviour
 
     void InitControlTypeUI()
     {
-        if(GameManager.Instance.ControlType == GameControlType.OnlyTouches)
+        if(GameManager.Instance.ControlType == GameControlType.Accelerometer)
         {
             AcclerateButtonObj.SetActive(true);
             TouchJoystickObj.SetActive(false);

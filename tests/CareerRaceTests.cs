@@ -78,7 +78,7 @@ public class CareerRaceTests
     public void BonusNeedsAWinWithEnoughTimeLeftOnALevelThatHasOne()
     {
         Assert.Equal(BonusObjectiveStatus.AvailableAndCompleted, ScoringSystem.GetBonusStatus(Level(), true, 10f));
-        Assert.Equal(BonusObjectiveStatus.AvailableButNotCompleted, ScoringSystem.GetBonusStatus(Level(), false, 30f));
+        Assert.Equal(BonusObjectiveStatus.AvailableButFailed, ScoringSystem.GetBonusStatus(Level(), false, 30f));
         Assert.Equal(BonusObjectiveStatus.NotAvailable, ScoringSystem.GetBonusStatus(new LevelMap(), true, 30f));
     }
 
