@@ -161,9 +161,9 @@ public class RTMTransform : MonoBehaviour,IResetToDefaults {
     void SendTransformData()
     {
         VELTEREL_DR_MP_TransformData rtmtd = GetRTMTransformData();
-        RDS rds = RDS.TransformData;
-        // Wire format: the RDS id as an integer, a '|', then the JSON, for example "N|{...}".
-        string json = ((int) rds) + "|" + JsonConvert.SerializeObject(rtmtd);
+        RTMDataType dataType = RTMDataType.TransformData;
+        // Wire format: the RTMDataType id as an integer, a '|', then the JSON, for example "N|{...}".
+        string json = ((int) dataType) + "|" + JsonConvert.SerializeObject(rtmtd);
         byte[] bytes = VELTEREL_Utilities.ConvertToBytesUTF8(json);
         // Sent unreliably. A lost packet is simply replaced by the next one.
         VELTEREL_DR_Singleton<VELTEREL_DR_MultiplayerManager>.Instance.RTM_SendDataToAll(bytes,RTMDataSendType.UNRELIABLE);
