@@ -138,8 +138,7 @@ public class VELTEREL_Utilities {
             heightRatio = scaler.referenceResolution.y / Screen.height;
         }
 
-        Vector2 scaledPos = new Vector2(pos.x * widthRatio, pos.y * heightRatio);
-        return scaledPos;
+        return new Vector2(pos.x * widthRatio, pos.y * heightRatio);
     } 
 
     /// <summary>
@@ -209,8 +208,7 @@ public class VELTEREL_Utilities {
     /// <param name="str">String.</param>
     public static byte[] ConvertToBytesUTF8 (string str) {
         UTF8Encoding enc = new UTF8Encoding();
-        byte[] bytes = enc.GetBytes (str);
-        return bytes;
+        return enc.GetBytes (str);
     }
 
     /// <summary>
@@ -262,9 +260,7 @@ public class VELTEREL_Utilities {
     public static string GetSecondsInTimeFormat(double seconds) {
         var t = System.TimeSpan.FromSeconds(seconds);
         // Hours are dropped, so 3725.5 seconds gives "02:05:500" rather than 62 minutes.
-        string str = string.Format("{0:D2}:{1:D2}:{2:D3}", t.Minutes, t.Seconds, t.Milliseconds);
-
-        return str;
+        return string.Format("{0:D2}:{1:D2}:{2:D3}", t.Minutes, t.Seconds, t.Milliseconds);
     }
 
     public static void SetParentForUIElement(GameObject parent, GameObject uielement) {
@@ -312,8 +308,7 @@ public class VELTEREL_Utilities {
 
     public static string colorToHex (Color32 color) {
         // Alpha is not written, so hexToColor of this output is always opaque.
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     public static Color hexToColor (string hex) {
@@ -333,8 +328,7 @@ public class VELTEREL_Utilities {
 
     public static float GetLinearlyInterpolatedYForX (float x, float x1, float y1, float x2, float y2) {
         // Extrapolates beyond x1..x2 without clamping. x1 == x2 divides by zero.
-        float y = y1 + (x - x1) * ((y2 - y1) / (x2 - x1));
-        return y;
+        return y1 + (x - x1) * ((y2 - y1) / (x2 - x1));
     }
 }
 
