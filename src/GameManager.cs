@@ -1037,9 +1037,6 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 		while (appQuitListeners.Count > 0) {
 			yield return null;
 		}
-		// Each of the four levels contributes up to 1.0: 0.5 for completion and 0.5 for the bonus.
-		// With 10 levels, 6 completed and 2 of them with bonus, the sum is 4.0, giving 4.0 / 10 *
-		// 100 = 40%.
 		Application.Quit ();
 	}
 
@@ -1081,6 +1078,9 @@ public class GameManager : VELTEREL_DR_Singleton<GameManager>, IInitCallBack
 
 	public float GetCareerCompletionPercentage(){
 		float percent = 0;
+		// Each level contributes up to 1.0: 0.5 for completion and 0.5 for the bonus.
+		// With 10 levels, 6 completed and 2 of them with bonus, the sum is 4.0, giving 4.0 / 10 *
+		// 100 = 40%.
 		List<string> levels = VELTEREL_DR_Singleton<EnvironmentGenerator> .Instance.GetAllLevelIDS ();
 		for (int j = 0; j < levels.Count; j++) {
 			if(VELTEREL_DR_Singleton<GameDataManager>.Instance.GetCompletionStatusOfLevel(levels[j])){
