@@ -252,11 +252,11 @@ public class UIGameResultRTM : MonoBehaviour , IResetToDefaults{
 		// The guest icon is a placeholder until the participant's photo loads. If the participant
 		// is not in the current room, the placeholder stays.
 		P2Icon.sprite = VELTEREL_DR_Singleton<SpritesManager>.Instance.GetUIIconFor("GuestIcon");
-		p2gpp = SA.Common.Pattern.Singleton<GooglePlayRTM>.Instance.currentRoom.GetParticipantById(p2data._pid);
-		if(p2gpp != null)
+		p2Participant = SA.Common.Pattern.Singleton<GooglePlayRTM>.Instance.currentRoom.GetParticipantById(p2data._pid);
+		if(p2Participant != null)
 		{
-			p2gpp.SmallPhotoLoaded += OnP2IconLoaded;
-			p2gpp.LoadSmallPhoto();
+			p2Participant.SmallPhotoLoaded += OnP2IconLoaded;
+			p2Participant.LoadSmallPhoto();
 		}
 
 		P2Level.text = p2data._playerXPLevel.ToString();
@@ -294,13 +294,13 @@ public class UIGameResultRTM : MonoBehaviour , IResetToDefaults{
 		return string.Format("{0} W / {1} L [{2}%]", rtmd.winCount, rtmd.lossCount, winRate);
 	}
 
-	GP_Participant p2gpp;
+	GP_Participant p2Participant;
 
 	private void OnP2IconLoaded(Texture2D tex2d)
 	{
 		// Unsubscribe first so that each LoadSmallPhoto call sets the icon once. A null sprite
 		// falls back to the empty sprite.
-		p2gpp.SmallPhotoLoaded -= OnP2IconLoaded;
+		p2Participant.SmallPhotoLoaded -= OnP2IconLoaded;
 		Sprite icon = VELTEREL_Utilities.GetSpriteFromTexutre2D(tex2d);
 		if(icon == null){
 			icon = VELTEREL_DR_Singleton<SpritesManager>.Instance.GetEmptySprite();

@@ -229,7 +229,7 @@ public class UIMPRoom : MonoBehaviour, IResetToDefaults
 	{
 		int totalGames = rtmd.winCount + rtmd.lossCount;
 		// Win percent is truncated and 0 when no games are played. Example: 2 W and 1 L gives 66%.
-		int winPercentage = totalGames > 0 ? (int)(100f * ((float)rtmd.winCount / (float)totalGames)) : 0;
+		int winPercentage = totalGames > 0 ? (int)(100f * ((float)rtmd.winCount / totalGames)) : 0;
 		return string.Format ("{0} W / {1} L [{2}%]", rtmd.winCount, rtmd.lossCount, winPercentage);
 	}
 
