@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SolveTia;
 using UnityEngine;
 
 using UnityEngine.UI;
