@@ -14,7 +14,7 @@ public class GameDifficultyManager : VELTEREL_DR_Singleton<GameDifficultyManager
 
     private void InitComplete()
     {
-        UISplashScreen.UnRegisterSingleton(base.gameObject);
+        UISplashScreen.UnRegisterSingleton(gameObject);
     }
     #endregion
 
