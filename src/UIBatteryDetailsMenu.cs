@@ -43,9 +43,6 @@ public class UIBatteryDetailsMenu : MonoBehaviour {
     void VELTEREL_AdManager_rewardedVideoDismissed () {
     }
 
-    /// <summary>
-    /// This amount must match the "+2" label set in Start.
-    /// </summary>
     void VELTEREL_AdManager_rewardedVideoCompleted () {
         VELTEREL_DR_Singleton<GameManager>.Instance.GiveBatteryCharges(BatteryManager.batteryChargesForRewardedVideoAd);
     }
@@ -59,8 +56,8 @@ public class UIBatteryDetailsMenu : MonoBehaviour {
     }
 
     /// <summary>
-    /// These labels are fixed text and must be kept in step with the 5 gold cost and 2-charge ad
-    /// reward used below.
+    /// The ad label reads the same constant as the ad reward. The gold label must be kept in step
+    /// with the 5 gold cost that FullChargeBattery checks and takes.
     /// </summary>
     void Start () {
         FullChargeGoldAmtText.text = BatteryManager.goldRequiredForFullCharge.ToString();

@@ -196,8 +196,7 @@ public class UIMysteryBoxMenu : MonoBehaviour
     private void SetFillImageValue(TimeSpan ts)
     {
         float totalSeconds = (int)ts.TotalSeconds;
-        float maxValue = GameManager.mysteryBoxDuration;
-        FillImg.fillAmount = totalSeconds / maxValue;
+        FillImg.fillAmount = totalSeconds / GameManager.mysteryBoxDuration;
     }
 
     private void SetReadyToOpen()
